@@ -29,7 +29,7 @@ public class AppGlobal
     /// <summary>
     /// 登录相关的key
     /// </summary>
-    public static string RegAndLoginKey = "REG_LOGIN_KEY_PLACEHOLDER";
+    public static string RegAndLoginKey = System.Environment.GetEnvironmentVariable("JH_REG_LOGIN_KEY") ?? "REG_LOGIN_KEY_PLACEHOLDER";
     /// <summary>
     /// 请求服务器的IP地址
     /// </summary>
@@ -37,7 +37,7 @@ public class AppGlobal
     /// <summary>
     /// 请求主服务器的IP地址
     /// </summary>
-    public static readonly string MAIN_SERVER_IP = "http://mainjh.peltenix.example/mainjh/";
+    public static readonly string MAIN_SERVER_IP = System.Environment.GetEnvironmentVariable("JH_MAIN_SERVER_IP") ?? "http://mainjh.peltenix.example/mainjh/";
     /// <summary>
     /// 程序的包名
     /// </summary>

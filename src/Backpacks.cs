@@ -507,7 +507,7 @@ public class Backpacks : MonoBehaviour {
         if(jd["state"].ToString() == "1") {
             UM.playAudio(UM.audioManager.b_god);
             // Selling always removes a single unit regardless of stack size.
-            int oldCt = JHDataTools.removeUserWuPin(currentUsWpId, 1);
+            JHDataTools.removeUserWuPin(currentUsWpId, 1);
 
             if(isDaoju) {
                 StartCoroutine(initBackPacks(true, false));

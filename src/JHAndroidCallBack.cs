@@ -60,7 +60,7 @@ public class JHAndroidCallBack : MonoBehaviour {
                 string ProductCode = (string)info.get("productcode");//产品编号
                 Debug.LogError("## id:" + id + " channelId:" + channelId + " ChannelUserId:" + ChannelUserId + " UserName:" + username + " ProductCode:" + ProductCode);
                 StringBuilder builder = new StringBuilder();
-                builder.Append("http://sync.1sdk.cn/login/check.html");
+                builder.Append(System.Environment.GetEnvironmentVariable("JH_SDK_CHECK_URL") ?? "http://sync.1sdk.cn/login/check.html");
                 builder.Append("?app=");
                 builder.Append(ToUrlEncode(ProductCode));
                 builder.Append("&sdk=");

@@ -89,6 +89,10 @@ public class JhSDKUtils{
     {
        
         Debug.Log("doSetRoleData:uid:" + AppGlobal.USER_ID + "nickName:" + AppGlobal.UM.nickName.text + "lv:" + AppGlobal.UM.level.text + "serName:" + AppGlobal.serverName);
+        if (Application.platform != RuntimePlatform.Android)
+        {
+            return;
+        }
         setRoleData(mJo.GetRawObject(), AppGlobal.USER_ID, AppGlobal.UM.nickName.text, AppGlobal.UM.level.text, "1", AppGlobal.serverName);
     }
     /// <summary>
@@ -110,6 +114,10 @@ public class JhSDKUtils{
         mSFJson.put("roleCTime", GetCreatetime(c).ToString());
         mSFJson.put("roleLevelMTime", GetCreatetime(DateTime.Now).ToString());
         Debug.Log("doSetDataJHD:uid:" + AppGlobal.USER_ID + "nickName:" + AppGlobal.UM.nickName.text + "roleLevel:" + AppGlobal.UM.level.text +"zoneId:1zoneName:"+AppGlobal.serverName+"vip"+ AppGlobal.UM.vipLevel.ToString()+"partyName:"+ GetCreatetime(c).ToString()+"lvTime:"+ GetCreatetime(DateTime.Now).ToString());
+        if (Application.platform != RuntimePlatform.Android)
+        {
+            return;
+        }
         setData(mJo.GetRawObject(), type, mSFJson.toString());
     }
     /// <summary>

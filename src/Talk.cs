@@ -25,7 +25,7 @@ public class Talk : MonoBehaviour {
 		rightTween=rightModel.imgModel.transform.DOScaleY(1.02f,0.9f).SetEase(Ease.InOutSine).SetLoops(-1,LoopType.Yoyo);
 		rightTween.Pause ();
 	}
-	public void startTk(List<TalkContentModel> tk,mHandle tag){
+	public void startTk(List<TalkContentModel> tk,mHandle tag=null){
 		canNext = true;
 		// A null list skips the dialogue and runs the callback at once.
 		if (tk == null) {

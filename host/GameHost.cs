@@ -1,0 +1,323 @@
+// The host: the settings, the scenes' root scripts (the scenes themselves are not written: the
+// engine stand-in hands out blank objects for what they held), and the player's typed input.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using GameServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class GameHost
+{
+    // 16 characters: the stand-in server and the game share it (the first commit's placeholder is too long for AES)
+    public const string StandInKey = "jhStandInKey0016";
+    public static StandInServer Server;
+    public static bool Quitting;
+
+    public static void Start()
+    {
+        if (Environment.GetEnvironmentVariable("JH_REG_LOGIN_KEY") == null)
+        {
+            Environment.SetEnvironmentVariable("JH_REG_LOGIN_KEY", StandInKey);
+        }
+        if (Environment.GetEnvironmentVariable("JH_MAIN_SERVER_IP") == null)
+        {
+            int.TryParse(Environment.GetEnvironmentVariable("JH_SERVER_PORT"), out int port);
+            Server = new StandInServer(port, Environment.GetEnvironmentVariable("JH_REG_LOGIN_KEY"));
+            Server.Start();
+            Environment.SetEnvironmentVariable("JH_MAIN_SERVER_IP", Server.MainServerUrl);
+            if (Environment.GetEnvironmentVariable("JH_SDK_CHECK_URL") == null)
+            {
+                Environment.SetEnvironmentVariable("JH_SDK_CHECK_URL", Server.SdkCheckUrl);
+            }
+        }
+        EngineHost.QuitHandler = () => Quitting = true;
+        EngineHost.Scenes["loading"] = () => new GameObject("Loading").AddComponent<LoadingInit>();
+        EngineHost.Scenes["main"] = BuildMain;
+        SceneManager.LoadScene("loading");
+        Settle();
+    }
+
+    public static void Stop()
+    {
+        Server?.Dispose();
+        Server = null;
+    }
+
+    // The root scripts of the scene "main", and the login screens under "Window" linked as the scene links them.
+    static void BuildMain()
+    {
+        new GameObject("MainCameraUM").AddComponent<UIUtilManager>();
+        new GameObject("InitJhData").AddComponent<InitJhData>();
+        new GameObject("AndroidCallBack").AddComponent<JHAndroidCallBack>();
+        Transform window = new GameObject("Window").transform;
+        var screens = new Dictionary<GameObject, bool>
+        {
+            [Make(window, "selectServer", typeof(SelectServer))] = true,
+            [Make(window, "gongGao", typeof(GongGao))] = true,
+            [Make(window, "login", typeof(Login))] = false,
+            [Make(window, "register", typeof(Register))] = false,
+            [Make(window, "ScenceWinowMain", typeof(InitScenceWindowMain))] = false,
+            [Make(window, "firstSelectRole", typeof(FirstAnimOne))] = false,
+            [Make(window, "selectRole", typeof(FirstLogin))] = false,
+            [Make(window, "dialog", null)] = true,
+            [Make(window, "loginInit", typeof(LoginInit))] = true,
+        };
+        Link<SelectServer>("loginGm", "Window/login");
+        Link<Login>("loginGm", "Window/login");
+        Link<Login>("loginUiGm", "Window/login");
+        Link<Login>("scenceWindow", "Window/ScenceWinowMain");
+        Link<Login>("firstSelectRole", "Window/firstSelectRole");
+        Link<Login>("selectRoleGm", "Window/selectRole");
+        Link<Register>("loginGm", "Window/login");
+        Link<Register>("RegGm", "Window/register");
+        Link<FirstAnimOne>("selectRoleGm", "Window/selectRole");
+        Link<FirstLogin>("scenceWindow", "Window/ScenceWinowMain");
+        Link<FirstLogin>("loginGm", "Window/login");
+        Link<LoginInit>("firstSelectRole", "Window/firstSelectRole");
+        foreach (var s in screens) s.Key.SetActive(s.Value);
+    }
+
+    // an inactive screen carrying its script, so that links are made before it wakes
+    static GameObject Make(Transform parent, string name, Type script)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        if (script != null)
+        {
+            typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(script).Invoke(go, null);
+        }
+        return go;
+    }
+
+    static void Link<T>(string field, string path) where T : Component
+    {
+        T c = Live(typeof(T)) as T;
+        typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(c, Lookup(path));
+    }
+
+    // Runs frames until no request has been pending for a virtual second.
+    public static void Settle(int quietFrames = 50)
+    {
+        int quiet = 0;
+        for (int i = 0; i < 20000 && quiet < quietFrames && !Quitting; i++)
+        {
+            EngineHost.RunFrame();
+            if (EngineHost.PendingRequests > 0)
+            {
+                EngineHost.WaitForRequests(15000);
+                quiet = 0;
+            }
+            else
+            {
+                quiet++;
+            }
+        }
+    }
+
+    public static void Run(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith("#"))
+        {
+            return;
+        }
+        Console.WriteLine("> " + line);
+        string[] w = line.Split(' ', 2);
+        string rest = w.Length > 1 ? w[1].Trim() : "";
+        try
+        {
+            switch (w[0])
+            {
+                case "press": Press(rest); break;
+                case "call": Call(rest); break;
+                case "type": TypeText(rest); break;
+                case "open": Open(rest); break;
+                case "show": Show(Lookup(rest), rest); return;
+                case "tree": Tree(Lookup(rest), rest, 0); return;
+                case "frames": for (int i = int.Parse(rest); i > 0; i--) EngineHost.RunFrame(); break;
+                case "quit": Quitting = true; return;
+                default: Console.WriteLine("commands: press PATH | call [PATH:]Type.method args | type PATH TEXT | open PATH [Type] | show PATH | tree PATH | frames N | quit"); return;
+            }
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("host: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message);
+        }
+        Settle();
+    }
+
+    static void Press(string path)
+    {
+        GameObject go = Lookup(path);
+        Button b = EngineHost.ComponentsOf(go).OfType<Button>().FirstOrDefault();
+        Toggle t = EngineHost.ComponentsOf(go).OfType<Toggle>().FirstOrDefault();
+        if (b != null) b.onClick.Invoke();
+        else if (t != null) t.isOn = !t.isOn;
+        else Console.WriteLine("host: no button at " + path);
+    }
+
+    static void TypeText(string rest)
+    {
+        string[] w = rest.Split(' ', 2);
+        Lookup(w[0]).GetComponent<InputField>().text = w.Length > 1 ? w[1] : "";
+    }
+
+    static void Open(string rest)
+    {
+        string[] w = rest.Split(' ');
+        GameObject go = GameObject.Find(w[0]);
+        if (w.Length > 1)
+        {
+            typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(FindType(w[1])).Invoke(go, null);
+        }
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            stack.Push(t.gameObject);
+        }
+        while (stack.Count > 0) stack.Pop().SetActive(true);
+    }
+    static readonly Stack<GameObject> stack = new Stack<GameObject>();
+
+    // call [PATH:]Type.method arg…: as a scene button bound to the method would call it
+    static void Call(string rest)
+    {
+        List<string> args = Tokens(rest);
+        string target = args[0];
+        args.RemoveAt(0);
+        int colon = target.LastIndexOf(':');
+        int dot = target.LastIndexOf('.');
+        Type type = FindType(target.Substring(colon + 1, dot - colon - 1));
+        Component c = colon >= 0
+            ? EngineHost.ComponentsOf(Lookup(target.Substring(0, colon))).FirstOrDefault(type.IsInstanceOfType)
+            : Live(type);
+        if (c == null)
+        {
+            Console.WriteLine("host: no live " + type.Name);
+            return;
+        }
+        string name = target.Substring(dot + 1);
+        MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+            .FirstOrDefault(x => x.Name == name && x.GetParameters().Count(p => !p.IsOptional) <= args.Count && x.GetParameters().Length >= args.Count);
+        if (m == null)
+        {
+            Console.WriteLine("host: no method " + name + " with " + args.Count + " arguments");
+            return;
+        }
+        ParameterInfo[] ps = m.GetParameters();
+        object[] values = ps.Select((p, i) => i < args.Count ? Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
+        object result = m.Invoke(c, values);
+        if (result is IEnumerator e)
+        {
+            ((MonoBehaviour)c).StartCoroutine(e);
+        }
+    }
+
+    static List<string> Tokens(string s)
+    {
+        var list = new List<string>();
+        for (int i = 0; i < s.Length;)
+        {
+            if (s[i] == ' ') { i++; continue; }
+            if (s[i] == '"')
+            {
+                int end = s.IndexOf('"', i + 1);
+                if (end < 0) end = s.Length;
+                list.Add(s.Substring(i + 1, end - i - 1));
+                i = end + 1;
+            }
+            else
+            {
+                int end = s.IndexOf(' ', i);
+                if (end < 0) end = s.Length;
+                list.Add(s.Substring(i, end - i));
+                i = end;
+            }
+        }
+        return list;
+    }
+
+    public static Type FindType(string name)
+    {
+        return new[] { typeof(UIUtilManager).Assembly, typeof(GameObject).Assembly }
+            .Select(a => a.GetTypes().FirstOrDefault(t => t.Name == name)).FirstOrDefault(t => t != null)
+            ?? throw new ArgumentException("no type " + name);
+    }
+
+    static IEnumerable<GameObject> All(GameObject go)
+    {
+        yield return go;
+        for (int i = 0; i < go.transform.childCount; i++)
+        {
+            foreach (GameObject c in All(go.transform.GetChild(i).gameObject)) yield return c;
+        }
+    }
+
+    // the live script of a type: an active one first
+    public static Component Live(Type type)
+    {
+        var found = EngineHost.Roots.ToList().SelectMany(All).SelectMany(EngineHost.ComponentsOf).Where(type.IsInstanceOfType).ToList();
+        return found.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
+    }
+
+    // A path of names from a root; "name#2" is the third child of that name, "#2" the third child.
+    public static GameObject Lookup(string path)
+    {
+        IEnumerable<GameObject> level = EngineHost.Roots.ToList();
+        GameObject cur = null;
+        foreach (string part in path.Split('/'))
+        {
+            string name = part;
+            int index = 0;
+            int hash = part.IndexOf('#');
+            if (hash >= 0)
+            {
+                name = part.Substring(0, hash);
+                index = int.Parse(part.Substring(hash + 1));
+            }
+            cur = level.Where(g => name.Length == 0 || g.name == name).Skip(index).FirstOrDefault()
+                ?? throw new ArgumentException("no object " + path);
+            level = Enumerable.Range(0, cur.transform.childCount).Select(i => cur.transform.GetChild(i).gameObject).ToList();
+        }
+        return cur;
+    }
+
+    static void Show(GameObject go, string path)
+    {
+        if (!go.activeInHierarchy) return;
+        foreach (Component c in EngineHost.ComponentsOf(go))
+        {
+            string value = c is Text t ? t.text : c is InputField f ? f.text : null;
+            if (!string.IsNullOrEmpty(value))
+            {
+                Console.WriteLine(path + " = " + value);
+            }
+        }
+        NameChildren(go, (child, p) => Show(child, path + "/" + p));
+    }
+
+    static void Tree(GameObject go, string path, int depth)
+    {
+        Console.WriteLine(new string(' ', depth * 2) + path.Split('/').Last() + (go.activeSelf ? "" : " (inactive)") + " [" +
+            string.Join(",", EngineHost.ComponentsOf(go).Where(c => !(c is Transform)).Select(c => c.GetType().Name)) + "]");
+        if (depth < 6) NameChildren(go, (child, p) => Tree(child, path + "/" + p, depth + 1));
+    }
+
+    // children with the path part that Lookup reads back ("name#i" where names repeat)
+    static void NameChildren(GameObject go, Action<GameObject, string> each)
+    {
+        var seen = new Dictionary<string, int>();
+        for (int i = 0; i < go.transform.childCount; i++)
+        {
+            GameObject child = go.transform.GetChild(i).gameObject;
+            seen.TryGetValue(child.name, out int n);
+            seen[child.name] = n + 1;
+            each(child, n == 0 ? child.name : child.name + "#" + n);
+        }
+    }
+}

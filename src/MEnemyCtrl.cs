@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// 兵器之争的敌人：在750高的格子区域内沿一个方向移动，碰到边界掉头；关卡越高越快
+/// </summary>
+public class MEnemyCtrl : MonoBehaviour
+{
+    public Transform playerTrs;
+    float speed = 2f;
+    protected Vector3 dir = Vector3.right;
+    protected bool followPlayer;//是否追踪玩家
+
+    public void SetBossTimes(int bossTimes)
+    {
+        speed += (bossTimes - 1) * 0.5f;
+    }
+
+    //与MonsterGameCtrl相同的格子坐标，每格50
+    public void setLocalPosByRowAndCol(int row, int col)
+    {
+        transform.localPosition = new Vector3(50 * col + 25, 750 - (1 + row) * 50 + 25, 0);
+    }
+
+    public void setRandomDir()
+    {
+        switch (Random.Range(0, 4))
+        {
+            case 0: dir = Vector3.up; break;
+            case 1: dir = -Vector3.up; break;
+            case 2: dir = Vector3.left; break;
+            case 3: dir = Vector3.right; break;
+        }
+    }
+
+    void Update()
+    {
+        if (followPlayer && playerTrs != null)
+        {
+            dir = Vector3.Normalize(playerTrs.localPosition - transform.localPosition);
+        }
+        Vector3 pos = transform.localPosition + dir * speed * 60 * Time.deltaTime;
+        if (pos.x < 0 || pos.x > MonsterGameCtrl.instance.ScreenInfo.x || pos.y < 0 || pos.y > 750)
+        {
+            dir = -dir;
+            return;
+        }
+        transform.localPosition = pos;
+    }
+}

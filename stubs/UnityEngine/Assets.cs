@@ -1,0 +1,103 @@
+// Part of the stand-in for the Unity engine: asset types (plain value holders) and Resources.Load.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public string text { get; internal set; } = "";
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; } = 64;
+        public virtual int height { get; set; } = 64;
+    }
+
+    public class Texture2D : Texture { }
+
+    public class Sprite : Object
+    {
+        Texture2D _texture;
+        public Texture2D texture => _texture ??= new Texture2D { name = name };
+    }
+
+    public class AudioClip : Object { }
+
+    public class Material : Object
+    {
+        public Material() { }
+        public Material(Material source) { name = source.name; mainTexture = source.mainTexture; }
+        public Texture mainTexture { get; set; }
+        public void SetInt(string name, int value) { }   // shader values: nothing is drawn
+    }
+
+    /// <summary>
+    /// Load(path): a TextAsset where a file ResourcesDir/path.ext exists; a prefab asset where ResourcesDir/path.prefab
+    /// exists (a text file naming the root's component types, one a line); otherwise a blank placeholder.
+    /// Assets are cached per path and live outside the scene until Instantiate copies them in.
+    /// </summary>
+    public static class Resources
+    {
+        internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+
+        static Object Load(string path, Type type)
+        {
+            string dir = Path.Combine(EngineHost.ResourcesDir, Path.GetDirectoryName(path) ?? "");
+            string leaf = Path.GetFileName(path);
+            bool prefabType = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+            if (!prefabType && (type == typeof(Object) || type == typeof(TextAsset)) && Directory.Exists(dir))
+                foreach (var f in Directory.GetFiles(dir, leaf + ".*"))
+                    if (Path.GetFileNameWithoutExtension(f) == leaf && !f.EndsWith(".prefab"))
+                        return Cached(path + "|text", () => new TextAsset { name = leaf, text = File.ReadAllText(f) });
+            if (prefabType || type == typeof(Object))
+            {
+                var go = (GameObject)Cached(path + "|prefab", () => Prefab(Path.Combine(dir, leaf + ".prefab"), leaf));
+                return type == typeof(GameObject) || type == typeof(Object) ? go : go.GetOrAdd(type);
+            }
+            if (type.IsAbstract) return null;
+            return Cached(path + "|" + type.Name, () => { var o = (Object)Activator.CreateInstance(type, true); o.name = leaf; return o; });
+        }
+
+        static Object Cached(string key, Func<Object> make)
+        {
+            if (!cache.TryGetValue(key, out var o) || o == null) cache[key] = o = make();
+            return o;
+        }
+
+        static GameObject Prefab(string file, string name)
+        {
+            var go = GameObject.Raw(name);
+            go.asset = true;
+            go.Attach(new Transform());
+            if (File.Exists(file))
+                foreach (var line in File.ReadAllLines(file))
+                {
+                    string n = line.Trim();
+                    if (n.Length == 0) continue;
+                    Type t = FindType(n);
+                    if (t == null) Debug.LogWarning($"Prefab {file}: no component type {n}");
+                    else go.GetOrAdd(t);
+                }
+            return go;
+        }
+
+        static Type FindType(string name)
+        {
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var t = a.GetType(name);
+                if (t == null)
+                    try { foreach (var x in a.GetTypes()) if (x.Name == name) { t = x; break; } } catch { }
+                if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
+            }
+            return null;
+        }
+    }
+}

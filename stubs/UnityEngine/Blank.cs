@@ -1,0 +1,70 @@
+// Part of the stand-in for the Unity engine: the blank scene. When a game script is added, its serialized
+// fields that are null get what the scene would have held (see the README of the stand-ins).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class BlankScene
+    {
+        static int depth;
+        static readonly System.Reflection.Assembly engine = typeof(Object).Assembly;
+
+        internal static void Fill(MonoBehaviour mb)
+        {
+            if (depth >= 8) return;
+            depth++;
+            try
+            {
+                for (var t = mb.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    {
+                        if (!Serialized(f) || f.GetValue(mb) != null) continue;
+                        object v = Make(f.FieldType, f.Name, mb.go);
+                        if (v != null) f.SetValue(mb, v);
+                    }
+            }
+            finally { depth--; }
+        }
+
+        static bool Serialized(FieldInfo f) =>
+            (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
+            && !f.IsDefined(typeof(HideInInspector), true);
+
+        static bool EngineObject(Type t) => typeof(Object).IsAssignableFrom(t) && t.Assembly == engine && !t.IsAbstract;
+
+        static object Make(Type ft, string name, GameObject owner)
+        {
+            if (ft == typeof(string)) return "";
+            if (ft == typeof(GameObject)) return GameObject.Blank(name, owner.tr);
+            if (typeof(Component).IsAssignableFrom(ft))
+            {
+                if (ft.IsAbstract) return null;
+                if (EngineObject(ft)) return GameObject.Blank(name, owner.tr).GetOrAdd(ft);
+                foreach (var b in Engine.behaviours)
+                    if (ft.IsInstanceOfType(b) && !b.destroyed && !b.go.IsAsset) return b;
+                return GameObject.Blank(name, owner.tr, false).AddComponent(ft);
+            }
+            if (typeof(Object).IsAssignableFrom(ft))
+            {
+                if (!EngineObject(ft)) return null;
+                var o = (Object)Activator.CreateInstance(ft, true);
+                o.name = name;
+                return o;
+            }
+            if (ft.IsArray)
+            {
+                Type et = ft.GetElementType();
+                var a = Array.CreateInstance(et, EngineObject(et) || et == typeof(GameObject) ? 10 : 0);
+                for (int i = 0; i < a.Length; i++) a.SetValue(Make(et, name + "_" + i, owner), i);
+                return a;
+            }
+            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            if (ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && !typeof(Delegate).IsAssignableFrom(ft) && ft.Assembly != typeof(object).Assembly
+                && ft.GetConstructor(Type.EmptyTypes) != null && (ft.IsSerializable || ft.Assembly == engine))
+                return Activator.CreateInstance(ft);
+            return null;
+        }
+    }
+}
