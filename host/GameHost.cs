@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using GameServer;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -210,12 +211,30 @@ public static class GameHost
             return;
         }
         ParameterInfo[] ps = m.GetParameters();
-        object[] values = ps.Select((p, i) => i < args.Count ? Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
+        object[] values = ps.Select((p, i) => i < args.Count ? Arg(args[i], p.ParameterType) : p.DefaultValue).ToArray();
         object result = m.Invoke(c, values);
         if (result is IEnumerator e)
         {
             ((MonoBehaviour)c).StartCoroutine(e);
         }
+    }
+
+    // "@PATH": the object there (or its component of the parameter's type, as a collider sits on it);
+    // "x,y": a point (a Vector2/Vector3, or a pointer event at that position, as a touch or drag gives)
+    static object Arg(string a, Type t)
+    {
+        if (a.StartsWith("@"))
+        {
+            GameObject go = Lookup(a.Substring(1));
+            return t == typeof(GameObject) ? go : typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(t).Invoke(go, null);
+        }
+        if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(PointerEventData))
+        {
+            float[] xy = a.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+            Vector3 v = new Vector3(xy[0], xy[1], xy.Length > 2 ? xy[2] : 0);
+            return t == typeof(Vector3) ? v : t == typeof(Vector2) ? (object)(Vector2)v : new PointerEventData { position = v };
+        }
+        return Convert.ChangeType(a, t, CultureInfo.InvariantCulture);
     }
 
     static List<string> Tokens(string s)

@@ -13,7 +13,7 @@ public class OtherGameManager : MonoBehaviour
 
     GameObject openGame(string path)
     {
-        isRiskGame = true;
+        isRiskGame = FindObjectOfType<RiskGame>() != null;
         GameObject obj = Resources.Load(path) as GameObject;
         GameObject en = (GameObject)Instantiate(obj);
         en.transform.SetParent(GameObject.Find("Window/dialog").transform, false);

@@ -13,6 +13,7 @@ public class UIUtilManager : MonoBehaviour
     public Text jinBi;
     public Text zuanShi;
     public Text vipText;
+    public Text tiLiText;//体力 当前/上限
     public Image newChengJiuImg;//成就按钮
     public Sprite defaultSkIcon;//默认技能图标
     public GameObject pingBi;//屏蔽点击
@@ -39,8 +40,17 @@ public class UIUtilManager : MonoBehaviour
 
     public string HeadId = "0";//头像
     public string blId = "0";//部落id，"0"为未加入部落
-    public string TiLi = "0";//体力
     public string maxTiLi = "0";
+    string tiLi = "0";
+    public string TiLi//体力，赋值时刷新显示
+    {
+        get { return tiLi; }
+        set
+        {
+            tiLi = value;
+            tiLiText.text = value + "/" + maxTiLi;
+        }
+    }
     public string mingWang = "0";//名望
     public string maxShangZhen = "0";
     public string jinState = "0";//禁言状态

@@ -130,8 +130,13 @@ namespace DG.Tweening
 
         internal static T Add<T>(T t) where T : Tween { active.Add(t); return t; }
 
+        static float lastTime;
+
         static void Tick()
         {
+            // the engine's clock went back: the scene was reset, its tweens went with it
+            if (Time.time < lastTime) active.Clear();
+            lastTime = Time.time;
             float dt = Time.deltaTime;
             foreach (var t in active.ToArray())
             {

@@ -24,6 +24,8 @@ namespace GameServer
             public int Id;
             public string Name, Pwd, NickName, HeadGid;
             public DateTime Created = DateTime.Now;
+            public int ZuanShi, JinBi;   // 余额：每次登录取 xingLogin2 的值，购买时扣除
+            public Dictionary<string, int> Bought = new Dictionary<string, int>();   // 本次登录买到的物品 id -> 数量
         }
 
         // FirstLogin 的五个初始生物（selectId 0..4）对应的头像 id
@@ -108,6 +110,12 @@ namespace GameServer
             var form = HttpUtility.ParseQueryString(body);
             string cookie = SessionCookie(req);
             JsonObject reply;
+            if (cookie != null && name != "xingLogin2" && name != "login" && !sessions.ContainsKey(cookie.Substring("PHPSESSID=".Length)))
+            {
+                // 会话已失效（超时或账号在别处登录）：客户端回到 loading
+                Send(ctx.Response, 200, "application/json; charset=utf-8", Result("-1", "登录超时").ToJsonString(JsonOut));
+                return;
+            }
             switch (name)
             {
                 case "getServerList": reply = ServerList(); break;
@@ -117,6 +125,16 @@ namespace GameServer
                 case "login": reply = EnterGame(ChannelAccount(Decrypt(form["chUid"], regLoginKey)), ctx.Response); break;
                 case "setNickName": reply = SetNickName(cookie, form["selectId"], form["nickName"]); break;
                 case "getFirendMessage": reply = Messages(cookie, form["msgId"]); break;
+                case "getShopList": reply = Pick(cookie, name, form["type"]); break;
+                case "maoxian": reply = Pick(cookie, name, form["level"]); break;
+                case "pkWithYiYu": reply = Pick(cookie, name, form["yyid"]); break;
+                case "getMapStarJlInfo": reply = Pick(cookie, name, form["mapId"]); break;
+                case "sureStarLq": reply = Pick(cookie, name, form["map"]); break;
+                case "buZhuaMons": reply = Pick(cookie, name, form["isdj"]); break;
+                case "getMaoXianGlv": reply = Pick(cookie, name, form["lv"]); break;
+                case "getMaoXianGlvInfo": reply = Pick(cookie, name, form["id"]); break;
+                case "gouMaiForJinBi": reply = Buy(cookie, form, name, false); break;
+                case "gouMaiForZuanShi": reply = Buy(cookie, form, name, true); break;
                 default: reply = Entry(name); break;
             }
             if (!reply.ContainsKey("state")) reply["state"] = "1";
@@ -200,6 +218,7 @@ namespace GameServer
             char[] token = new char[26];
             for (int i = 0; i < token.Length; i++) token[i] = chars[RandomNumberGenerator.GetInt32(chars.Length)];
             string value = new string(token);
+            foreach (string old in sessions.Where(kv => kv.Value == a).Select(kv => kv.Key).ToList()) sessions.Remove(old);   // 别处的登录失效
             sessions[value] = a;
             resp.AppendHeader("Set-Cookie", "PHPSESSID=" + value + "; path=/");
             JsonObject p = Entry("xingLogin2");
@@ -208,6 +227,9 @@ namespace GameServer
             if (a.HeadGid != null) p["headGid"] = a.HeadGid;
             p["createTime"] = a.Created.ToString("yyyy-MM-dd HH:mm:ss");
             p["loginTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
+            a.ZuanShi = int.Parse(p["zuanshi"].ToString());
+            a.JinBi = int.Parse(p["jinbi"].ToString());
+            a.Bought.Clear();
             return p;
         }
 
@@ -250,13 +272,22 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>消息轮询：只发 id 大于客户端 msgId 的消息，syslastId 为已发的最大 id</summary>
+        /// <summary>消息轮询：每次只发一条 id 大于客户端 msgId 的消息（消息陆续到达），syslastId 为已发的最大 id</summary>
         JsonObject Messages(string cookie, string encMsgId)
         {
             JsonObject r = Entry("getFirendMessage");
             string key;
             int last = 0;
-            if (Session(cookie, out key) != null) int.TryParse(Decrypt(encMsgId, key), out last);
+            Account a = Session(cookie, out key);
+            if (a != null)
+            {
+                int.TryParse(Decrypt(encMsgId, key), out last);
+                if (r["userInfo"] is JsonObject u)
+                {
+                    u["zuanshi"] = a.ZuanShi.ToString();
+                    u["jinbi"] = a.JinBi.ToString();
+                }
+            }
             JsonArray msgs = r["msgs"] as JsonArray;
             if (msgs == null) return r;
             JsonArray news = new JsonArray();
@@ -268,10 +299,52 @@ namespace GameServer
                 if (id <= last) continue;
                 news.Add(m.DeepClone());
                 max = Math.Max(max, id);
+                break;
             }
             r["msgs"] = news;
             r["syslastId"] = max.ToString();
             return r;
+        }
+
+        /// <summary>按请求字段的值取回复：条目中以该值为键的一项，没有时为整个条目</summary>
+        JsonObject Pick(string cookie, string name, string encValue)
+        {
+            string key;
+            Session(cookie, out key);
+            JsonObject r = Entry(name);
+            return r[Decrypt(encValue, key) ?? ""]?.DeepClone() as JsonObject ?? r;
+        }
+
+        /// <summary>商店购买：按物品 id 取回复；单价×数量超过余额时拒绝，成功时扣除余额并累加物品数量</summary>
+        JsonObject Buy(string cookie, System.Collections.Specialized.NameValueCollection form, string name, bool zuan)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            string id = Decrypt(form["id"], key) ?? "";
+            int n;
+            int.TryParse(Decrypt(form["gmCount"], key), out n);
+            JsonObject r = Entry(name)[id]?.DeepClone() as JsonObject;
+            if (r == null || n < 1) return Result("0", "该物品不存在");
+            int cost = Price(id, zuan ? "zuanShi" : "price") * n;
+            if (cost > (zuan ? a.ZuanShi : a.JinBi)) return Result("0", zuan ? "钻石不足，请先充值" : "金币不足");
+            if (zuan) a.ZuanShi -= cost; else a.JinBi -= cost;
+            r[zuan ? "zuanshi" : "jinbi"] = (zuan ? a.ZuanShi : a.JinBi).ToString();
+            int had;
+            a.Bought.TryGetValue(id, out had);
+            a.Bought[id] = had + n;
+            r["wpInfo"]["count"] = (int.Parse(r["wpInfo"]["count"].ToString()) + had + n).ToString();
+            return r;
+        }
+
+        /// <summary>单价：商店列表（getShopList 各类）或钻石兑换（getPriceZuanShi）中该物品的价格</summary>
+        int Price(string id, string field)
+        {
+            foreach (var list in replies["getShopList"] as JsonObject ?? new JsonObject())
+                foreach (JsonNode d in list.Value?["data"] as JsonArray ?? new JsonArray())
+                    if (d?["wpid"]?.ToString() == id && d[field] != null) return int.Parse(d[field].ToString());
+            JsonNode p = replies["getPriceZuanShi"]?[id]?["data"]?[field];
+            return p == null ? 0 : int.Parse(p.ToString());
         }
 
         /// <summary>解密客户端字段（JHCodeUtil.Encrypt 的逆运算）；失败返回 null</summary>

@@ -36,7 +36,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Load(path): a TextAsset where a file ResourcesDir/path.ext exists; a prefab asset where ResourcesDir/path.prefab
-    /// exists (a text file naming the root's component types, one a line); otherwise a blank placeholder.
+    /// exists (a text file naming the root's component types, one a line, or "child/path Type" for a child's, with "field=value" words for serialized values and "tag=T"); otherwise a blank placeholder.
     /// Assets are cached per path and live outside the scene until Instantiate copies them in.
     /// </summary>
     public static class Resources
@@ -79,11 +79,23 @@ namespace UnityEngine
             if (File.Exists(file))
                 foreach (var line in File.ReadAllLines(file))
                 {
-                    string n = line.Trim();
-                    if (n.Length == 0) continue;
-                    Type t = FindType(n);
-                    if (t == null) Debug.LogWarning($"Prefab {file}: no component type {n}");
-                    else go.GetOrAdd(t);
+                    // "[child/path] Type [field=value …]": a script on the root or on an active child, with its serialized values
+                    var words = new List<string>(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                    var values = words.FindAll(w => w.Contains('='));
+                    words.RemoveAll(w => w.Contains('='));
+                    if (words.Count == 0) continue;
+                    Transform at = words.Count < 2 ? go.tr : go.tr.Find(words[0]);
+                    for (var p = at; p != go.tr; p = p._parent) p.go.activeSelfRaw = true;
+                    Type t = FindType(words[words.Count - 1]);
+                    if (t == null) { Debug.LogWarning($"Prefab {file}: no component type {words[words.Count - 1]}"); continue; }
+                    Component c = at.go.GetOrAdd(t);
+                    foreach (var v in values)
+                    {
+                        if (v.StartsWith("tag=")) { at.go.tag = v.Substring(4); continue; }
+                        var f = t.GetField(v.Split('=')[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                        string x = v.Substring(v.IndexOf('=') + 1);
+                        f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, x) : Convert.ChangeType(x, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    }
                 }
             return go;
         }

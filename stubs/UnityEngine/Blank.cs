@@ -15,14 +15,15 @@ namespace UnityEngine
         {
             if (depth >= 8) return;
             depth++;
+            var held = new HashSet<object>();//a script held by another field of this one is not handed out twice (two fields, two objects in a scene)
             try
             {
                 for (var t = mb.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     {
                         if (!Serialized(f) || f.GetValue(mb) != null) continue;
-                        object v = Make(f.FieldType, f.Name, mb.go);
-                        if (v != null) f.SetValue(mb, v);
+                        object v = Make(f.FieldType, f.Name, mb.go, held);
+                        if (v != null) { f.SetValue(mb, v); held.Add(v); }
                     }
             }
             finally { depth--; }
@@ -34,7 +35,7 @@ namespace UnityEngine
 
         static bool EngineObject(Type t) => typeof(Object).IsAssignableFrom(t) && t.Assembly == engine && !t.IsAbstract;
 
-        static object Make(Type ft, string name, GameObject owner)
+        static object Make(Type ft, string name, GameObject owner, HashSet<object> held)
         {
             if (ft == typeof(string)) return "";
             if (ft == typeof(GameObject)) return GameObject.Blank(name, owner.tr);
@@ -43,7 +44,7 @@ namespace UnityEngine
                 if (ft.IsAbstract) return null;
                 if (EngineObject(ft)) return GameObject.Blank(name, owner.tr).GetOrAdd(ft);
                 foreach (var b in Engine.behaviours)
-                    if (ft.IsInstanceOfType(b) && !b.destroyed && !b.go.IsAsset) return b;
+                    if (ft.IsInstanceOfType(b) && !b.destroyed && !b.go.IsAsset && !held.Contains(b)) return b;
                 return GameObject.Blank(name, owner.tr, false).AddComponent(ft);
             }
             if (typeof(Object).IsAssignableFrom(ft))
@@ -57,10 +58,18 @@ namespace UnityEngine
             {
                 Type et = ft.GetElementType();
                 var a = Array.CreateInstance(et, EngineObject(et) || et == typeof(GameObject) ? 10 : 0);
-                for (int i = 0; i < a.Length; i++) a.SetValue(Make(et, name + "_" + i, owner), i);
+                for (int i = 0; i < a.Length; i++) a.SetValue(Make(et, name + "_" + i, owner, held), i);
                 return a;
             }
-            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                // a list of engine objects is serialized as an array is: 10 blank elements
+                Type et = ft.GetGenericArguments()[0];
+                var l = (System.Collections.IList)Activator.CreateInstance(ft);
+                if (EngineObject(et) || et == typeof(GameObject))
+                    for (int i = 0; i < 10; i++) l.Add(Make(et, name + "_" + i, owner, held));
+                return l;
+            }
             if (ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && !typeof(Delegate).IsAssignableFrom(ft) && ft.Assembly != typeof(object).Assembly
                 && ft.GetConstructor(Type.EmptyTypes) != null && (ft.IsSerializable || ft.Assembly == engine))
                 return Activator.CreateInstance(ft);
