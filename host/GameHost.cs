@@ -12,7 +12,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public static class GameHost
+public static partial class GameHost
 {
     // 16 characters: the stand-in server and the game share it (the first commit's placeholder is too long for AES)
     public const string StandInKey = "jhStandInKey0016";
@@ -49,42 +49,53 @@ public static class GameHost
         Server = null;
     }
 
-    // The root scripts of the scene "main", and the login screens under "Window" linked as the scene links them.
+    // The root scripts of the scene "main", and the login screens, the battle view and the message
+    // poller under "Window", linked as the scene links them.
     static void BuildMain()
     {
-        new GameObject("MainCameraUM").AddComponent<UIUtilManager>();
+        UIUtilManager um = new GameObject("MainCameraUM").AddComponent<UIUtilManager>();
         new GameObject("InitJhData").AddComponent<InitJhData>();
         new GameObject("AndroidCallBack").AddComponent<JHAndroidCallBack>();
         Transform window = new GameObject("Window").transform;
+        // the battle view that UM.PC got sits at Window/PK, its animation part active
+        GameObject pk = um.PC.gameObject;
+        pk.name = "PK";
+        pk.transform.SetParent(window, false);
+        um.PC.MC.gameObject.SetActive(true);
+        GameObject selectServer = Make(window, "selectServer", typeof(SelectServer));
+        GameObject gongGao = Make(window, "gongGao", typeof(GongGao));
+        GameObject login = Make(window, "login", typeof(Login));
+        GameObject opening = Make(login.transform, "firstSelectRole", typeof(FirstAnimOne));
+        GameObject selectRole = Make(login.transform, "selectRole", typeof(FirstLogin));
+        GameObject register = Make(window, "register", typeof(Register));
+        GameObject main = Make(window, "ScenceWinowMain", typeof(InitScenceWindowMain));
+        GameObject dialog = Make(window, "dialog");
+        GameObject getMsg = Make(dialog.transform, "getMsg", typeof(HttpGetMsg));
+        GameObject loginInit = Make(window, "loginInit", typeof(LoginInit));
         var screens = new Dictionary<GameObject, bool>
         {
-            [Make(window, "selectServer", typeof(SelectServer))] = true,
-            [Make(window, "gongGao", typeof(GongGao))] = true,
-            [Make(window, "login", typeof(Login))] = false,
-            [Make(window, "register", typeof(Register))] = false,
-            [Make(window, "ScenceWinowMain", typeof(InitScenceWindowMain))] = false,
-            [Make(window, "firstSelectRole", typeof(FirstAnimOne))] = false,
-            [Make(window, "selectRole", typeof(FirstLogin))] = false,
-            [Make(window, "dialog", null)] = true,
-            [Make(window, "loginInit", typeof(LoginInit))] = true,
+            [selectServer] = true, [gongGao] = true, [login] = false, [opening] = false, [selectRole] = false, [register] = false, [main] = false,
+            [dialog] = true, [getMsg] = true, [pk] = true, [loginInit] = true,
         };
-        Link<SelectServer>("loginGm", "Window/login");
-        Link<Login>("loginGm", "Window/login");
-        Link<Login>("loginUiGm", "Window/login");
-        Link<Login>("scenceWindow", "Window/ScenceWinowMain");
-        Link<Login>("firstSelectRole", "Window/firstSelectRole");
-        Link<Login>("selectRoleGm", "Window/selectRole");
-        Link<Register>("loginGm", "Window/login");
-        Link<Register>("RegGm", "Window/register");
-        Link<FirstAnimOne>("selectRoleGm", "Window/selectRole");
-        Link<FirstLogin>("scenceWindow", "Window/ScenceWinowMain");
-        Link<FirstLogin>("loginGm", "Window/login");
-        Link<LoginInit>("firstSelectRole", "Window/firstSelectRole");
+        Link<PKControl>("HG", getMsg);
+        Link<SelectServer>("loginGm", login);
+        Link<Login>("loginGm", login);
+        Link<Login>("scenceWindow", main);
+        Link<Login>("firstSelectRole", opening);
+        Link<Login>("selectRoleGm", selectRole);
+        Link<Register>("loginGm", login);
+        Link<Register>("RegGm", register);
+        Link<Register>("LI", loginInit);
+        Link<FirstAnimOne>("selectRoleGm", selectRole);
+        Link<FirstLogin>("scenceWindow", main);
+        Link<FirstLogin>("loginGm", login);
+        Link<LoginInit>("firstSelectRole", opening);
         foreach (var s in screens) s.Key.SetActive(s.Value);
+        BuildScreens(window);
     }
 
     // an inactive screen carrying its script, so that links are made before it wakes
-    static GameObject Make(Transform parent, string name, Type script)
+    static GameObject Make(Transform parent, string name, Type script = null)
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
@@ -96,10 +107,15 @@ public static class GameHost
         return go;
     }
 
-    static void Link<T>(string field, string path) where T : Component
+    // sets a script's field to a screen (the object, or its script of the field's type)
+    static void Link<T>(string field, GameObject go) where T : Component
     {
         T c = Live(typeof(T)) as T;
-        typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(c, Lookup(path));
+        FieldInfo f = typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        // the blank object that the field got stands where the screen now does
+        GameObject blank = f.GetValue(c) as GameObject;
+        if (blank != null && blank.transform.parent == c.transform && blank.transform.childCount == 0) UnityEngine.Object.Destroy(blank);
+        f.SetValue(c, f.FieldType == typeof(GameObject) ? go : EngineHost.ComponentsOf(go).FirstOrDefault(f.FieldType.IsInstanceOfType));
     }
 
     // Runs frames until no request has been pending for a virtual second.

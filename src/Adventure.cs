@@ -53,8 +53,8 @@ public class Adventure : MonoBehaviour
 		AppGlobal.UM.setActiveForAnim (maps, false, 0, true);
 		RewardBt.onClick.RemoveAllListeners ();
 		RewardBt.onClick.AddListener (() => {
-			// Rewards are requested with the 0-based map index.
-			RewardForMap (level);
+			// Rewards are requested with the 1-based map number, the one GetSumStar counts.
+			RewardForMap (level + 1);
 		});
 	}
 

@@ -117,12 +117,14 @@ public class ChatSelectMos : MonoBehaviour {
 		Destroy(gameObject);
 	}
 	/// <summary>
-	/// Only moitemParent's children are removed, so item rows under wpItemParent build up on each
-	/// switch to item mode.
+	/// The rows of both lists are removed before the current list is built again.
 	/// </summary>
 	void init(){
 		for(int i=0;i<moitemParent.childCount;i++){
 			Destroy(moitemParent.GetChild(i).gameObject);
+		}
+		for(int i=0;i<wpItemParent.childCount;i++){
+			Destroy(wpItemParent.GetChild(i).gameObject);
 		}
 		if(isShowMon){
 			int am=0;

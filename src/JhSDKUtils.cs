@@ -167,6 +167,10 @@ public class JhSDKUtils{
     /// </summary>
     public static string getChannelId()
     {
+        if (Application.platform != RuntimePlatform.Android)
+        {
+            return string.Empty;
+        }
         return mJo.Call<string>("getChannelId");
     }
 	/// <summary>

@@ -25,7 +25,13 @@ namespace GameServer
             public string Name, Pwd, NickName, HeadGid;
             public DateTime Created = DateTime.Now;
             public int ZuanShi, JinBi;   // 余额：每次登录取 xingLogin2 的值，购买时扣除
-            public Dictionary<string, int> Bought = new Dictionary<string, int>();   // 本次登录买到的物品 id -> 数量
+            public Dictionary<string, int> Bought = new Dictionary<string, int>();   // 本次登录买到的物品 id -> 数量；买走的生物、领过的奖励
+            public Dictionary<string, int> Bound = new Dictionary<string, int>();    // 生物 id -> 绑定的技能序号（本次登录）
+            public Dictionary<string, JsonObject> Mons = new Dictionary<string, JsonObject>();   // 本次登录改动过的生物
+            public JsonArray[] Store;                                                // 仓库（本次登录）：物品、生物
+            public Dictionary<string, int> Held = new Dictionary<string, int>();     // 存取过的用户物品 id -> 背包里的数量
+            public int WpPages, SwPages;                                             // 已解锁的仓库页数
+            public int MaoXian;                                                      // 新注册玩家的冒险关卡（从第1关开始）；0：用 xingLogin2 的数据
         }
 
         // FirstLogin 的五个初始生物（selectId 0..4）对应的头像 id
@@ -110,9 +116,9 @@ namespace GameServer
             var form = HttpUtility.ParseQueryString(body);
             string cookie = SessionCookie(req);
             JsonObject reply;
-            if (cookie != null && name != "xingLogin2" && name != "login" && !sessions.ContainsKey(cookie.Substring("PHPSESSID=".Length)))
+            if (cookie != null && !path.StartsWith("/mainjh/") && name != "xingLogin2" && name != "login" && !sessions.ContainsKey(cookie.Substring("PHPSESSID=".Length)))
             {
-                // 会话已失效（超时或账号在别处登录）：客户端回到 loading
+                // 游戏服务器的会话已失效（超时或账号在别处登录）：客户端回到 loading
                 Send(ctx.Response, 200, "application/json; charset=utf-8", Result("-1", "登录超时").ToJsonString(JsonOut));
                 return;
             }
@@ -126,17 +132,45 @@ namespace GameServer
                 case "setNickName": reply = SetNickName(cookie, form["selectId"], form["nickName"]); break;
                 case "getFirendMessage": reply = Messages(cookie, form["msgId"]); break;
                 case "getShopList": reply = Pick(cookie, name, form["type"]); break;
-                case "maoxian": reply = Pick(cookie, name, form["level"]); break;
+                case "maoxian": reply = MaoXian(cookie, form); break;
                 case "pkWithYiYu": reply = Pick(cookie, name, form["yyid"]); break;
                 case "getMapStarJlInfo": reply = Pick(cookie, name, form["mapId"]); break;
                 case "sureStarLq": reply = Pick(cookie, name, form["map"]); break;
                 case "buZhuaMons": reply = Pick(cookie, name, form["isdj"]); break;
                 case "getMaoXianGlv": reply = Pick(cookie, name, form["lv"]); break;
                 case "getMaoXianGlvInfo": reply = Pick(cookie, name, form["id"]); break;
+                case "addPkPostion": reply = Formation(cookie, form); break;
+                case "getPriceZuanShi": reply = Pick(cookie, name, form["wpId"]); break;
+                case "getSingerMonsterInfo": reply = Pick(cookie, name, form["umid"]); break;
+                case "getMessage": reply = Chat(cookie, form); break;
+                case "getShopMonList": reply = MonList(cookie); break;
+                case "gouMaiMons": reply = BuyMon(cookie, form); break;
+                case "lingQuPaiMaiMonsters": reply = Once(cookie, name, null, "没有可以领取的生物"); break;
+                case "addFirend": reply = Once(cookie, name, form["nickName"], "对方已经是你的好友", "该玩家不存在"); break;
+                case "getTJFriendsTwo": reply = Recommend(cookie); break;
+                case "canUsInfo": reply = Pick(cookie, name, form["suid"]); break;
+                case "getInviteInfo": case "writeCode": case "lqInvitePrize": reply = Invite(cookie, form, name); break;
+                case "getChengJiuInfo": reply = Achievements(cookie, form); break;
+                case "lingQuChengJiu": reply = Once(cookie, name, form["id"], "该成就奖励已领取"); break;
+                case "getChouQuInfo": reply = DrawInfo(cookie); break;
+                case "chouQuJiYin": reply = Draw(cookie, form); break;
+                case "getDantiaoShopList": reply = Points(cookie); break;
+                case "exchangeDantiao": reply = Exchange(cookie, form); break;
                 case "gouMaiForJinBi": reply = Buy(cookie, form, name, false); break;
                 case "gouMaiForZuanShi": reply = Buy(cookie, form, name, true); break;
+                case "useWuPin": reply = ByItem(cookie, form, name, "uwpId"); break;
+                case "chuShou": reply = ByItem(cookie, form, name, "id"); break;
+                case "getMonsterTuJian": reply = Pick(cookie, name, form["raceId"]); break;
+                case "getMonsterInfo": reply = Pick(cookie, name, form["mid"]); break;
+                case "getZBTJ": reply = Pick(cookie, name, form["wpLevel"]); break;
+                case "getZhuangBeiInfo": reply = Pick(cookie, name, form["wpId"]); break;
+                case "useCh": reply = Pick(cookie, name, form["currentId"]); break;
+                case "bianSe": case "xianjiMos": case "fenPeiShuXing": case "xingGeConver": case "zhuanSheng":
+                case "reloadAtt": case "reloadAttToOk": case "checkMonSkilIsBd": case "monSkBangDing": reply = Creature(cookie, form, name); break;
+                case "wupinCK": case "monCK": case "wpCkSj": case "swCkSj": case "storeThings": case "getStoreThings": reply = Store(cookie, form, name); break;
                 default: reply = Entry(name); break;
             }
+            Balance(cookie, reply);
             if (!reply.ContainsKey("state")) reply["state"] = "1";
             Send(ctx.Response, 200, "application/json; charset=utf-8", reply.ToJsonString(JsonOut));
         }
@@ -183,7 +217,7 @@ namespace GameServer
             string name = Decrypt(encName, regLoginKey), pwd = Decrypt(encPwd, regLoginKey);
             if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pwd)) return Result("0", "账号或密码不能为空");
             if (accounts.ContainsKey(name)) return Result("0", "账号已存在");
-            AddAccount(name, pwd);
+            AddAccount(name, pwd).MaoXian = 1;
             return Result("1", "注册成功");
         }
 
@@ -227,9 +261,20 @@ namespace GameServer
             if (a.HeadGid != null) p["headGid"] = a.HeadGid;
             p["createTime"] = a.Created.ToString("yyyy-MM-dd HH:mm:ss");
             p["loginTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
+            if (a.MaoXian > 0)
+            {
+                p["maoxianlevel"] = a.MaoXian.ToString();   // 新玩家：冒险和食物链从头开始
+                p["level"] = "1";
+                p["starInfo"] = new JsonArray();
+            }
             a.ZuanShi = int.Parse(p["zuanshi"].ToString());
             a.JinBi = int.Parse(p["jinbi"].ToString());
             a.Bought.Clear();
+            a.Bound.Clear();
+            a.Mons.Clear();
+            a.Held.Clear();
+            a.Store = new[] { Entry("wupinCK")["result"]?.DeepClone() as JsonArray ?? new JsonArray(), Entry("monCK")["result"]?.DeepClone() as JsonArray ?? new JsonArray() };
+            a.WpPages = a.SwPages = 1;
             return p;
         }
 
@@ -306,13 +351,47 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>按请求字段的值取回复：条目中以该值为键的一项，没有时为整个条目</summary>
+        /// <summary>冒险：新玩家打当前关卡为首通（条目 "new"，关卡+1）；其余按关卡取回复，新玩家的关卡不变</summary>
+        JsonObject MaoXian(string cookie, System.Collections.Specialized.NameValueCollection form)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            bool first = a != null && a.MaoXian > 0 && Decrypt(form["level"], key) == a.MaoXian.ToString();
+            JsonObject r = first ? (JsonObject)Entry("maoxian")["new"].DeepClone() : Pick(cookie, "maoxian", form["level"]);
+            if (first) a.MaoXian++;
+            if (a != null && a.MaoXian > 0 && r.ContainsKey("maoxianlevel")) r["maoxianlevel"] = a.MaoXian.ToString();
+            return r;
+        }
+
+        /// <summary>布阵：生物上到该位置，原在该位置的生物下阵；回复全部生物（本次登录改动过的为准）</summary>
+        JsonObject Formation(string cookie, System.Collections.Specialized.NameValueCollection form)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            string id = Decrypt(form["usGuaiWuId"], key) ?? "", pos = Decrypt(form["postion"], key) ?? "0";
+            JsonObject r = Result("1", "布阵成功");
+            JsonArray mos = new JsonArray();
+            foreach (JsonNode m in (JsonArray)Entry("xingLogin2")["mos"])
+            {
+                string mid = m["id"].ToString();
+                JsonObject mon = a.Mons.TryGetValue(mid, out JsonObject c) ? c : (JsonObject)m.DeepClone();
+                if (mid == id) mon["pkPostion"] = pos;
+                else if (mon["pkPostion"].ToString() == pos) mon["pkPostion"] = "0";
+                a.Mons[mid] = mon;
+                mos.Add(mon.DeepClone());
+            }
+            r["mos"] = mos;
+            return r;
+        }
+
+        /// <summary>按请求字段的值取回复：replies.json 中该动作的条目以字段值为键分项（"*" 为其余的值）</summary>
         JsonObject Pick(string cookie, string name, string encValue)
         {
             string key;
             Session(cookie, out key);
-            JsonObject r = Entry(name);
-            return r[Decrypt(encValue, key) ?? ""]?.DeepClone() as JsonObject ?? r;
+            JsonObject entry = Entry(name);
+            return (entry[Decrypt(encValue, key) ?? ""] ?? entry["*"])?.DeepClone() as JsonObject ?? Result("0", "没有该项");
         }
 
         /// <summary>商店购买：按物品 id 取回复；单价×数量超过余额时拒绝，成功时扣除余额并累加物品数量</summary>
@@ -330,10 +409,199 @@ namespace GameServer
             if (cost > (zuan ? a.ZuanShi : a.JinBi)) return Result("0", zuan ? "钻石不足，请先充值" : "金币不足");
             if (zuan) a.ZuanShi -= cost; else a.JinBi -= cost;
             r[zuan ? "zuanshi" : "jinbi"] = (zuan ? a.ZuanShi : a.JinBi).ToString();
+            Add(a, r["wpInfo"], n);
+            return r;
+        }
+
+        /// <summary>物品到手 n 个：回复中的数量为登录时的数量加上本次登录买到、换到的</summary>
+        static void Add(Account a, JsonNode wp, int n)
+        {
+            string id = wp["wupinId"].ToString();
             int had;
             a.Bought.TryGetValue(id, out had);
             a.Bought[id] = had + n;
-            r["wpInfo"]["count"] = (int.Parse(r["wpInfo"]["count"].ToString()) + had + n).ToString();
+            wp["count"] = (int.Parse(wp["count"].ToString()) + had + n).ToString();
+        }
+
+        /// <summary>积分商店：可用积分为列表的 jf 减去本次登录兑换用掉的</summary>
+        JsonObject Points(string cookie)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            JsonObject r = Entry("getDantiaoShopList");
+            int spent;
+            if (a != null && a.Bought.TryGetValue("jf", out spent)) r["jf"] = (int.Parse(r["jf"].ToString()) - spent).ToString();
+            return r;
+        }
+
+        /// <summary>积分兑换（条目按 exid 分项：wpData）：数量须为正整数，积分不足时拒绝</summary>
+        JsonObject Exchange(string cookie, System.Collections.Specialized.NameValueCollection form)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            string id = Decrypt(form["id"], key) ?? "";
+            JsonNode row = (replies["getDantiaoShopList"]?["data"] as JsonArray)?.FirstOrDefault(d => d?["exid"]?.ToString() == id);
+            JsonObject r = Entry("exchangeDantiao")[id]?.DeepClone() as JsonObject;
+            if (row == null || r == null) return Result("0", "没有该物品");
+            int n;
+            if (!int.TryParse(Decrypt(form["ct"], key), out n) || n < 1) return Result("0", "兑换数量错误");
+            int left = int.Parse(Points(cookie)["jf"].ToString()) - int.Parse(row["jiFen"].ToString()) * n;
+            if (left < 0) return Result("0", "积分不足");
+            int spent;
+            a.Bought.TryGetValue("jf", out spent);
+            a.Bought["jf"] = spent + int.Parse(row["jiFen"].ToString()) * n;
+            r["jiFen"] = left.ToString();
+            Add(a, r["wpData"], n);
+            return r;
+        }
+
+        /// <summary>聊天轮询：只发 id 大于 msgId 的消息；"全部"发各频道的，其他频道只发该频道的</summary>
+        JsonObject Chat(string cookie, System.Collections.Specialized.NameValueCollection form)
+        {
+            string key;
+            Session(cookie, out key);
+            int last;
+            int.TryParse(Decrypt(form["msgId"], key), out last);
+            string type = Decrypt(form["type"], key) ?? "全部";
+            JsonObject r = Entry("getMessage");
+            JsonArray msgs = r["msgs"] as JsonArray ?? new JsonArray();
+            r["msgs"] = new JsonArray(msgs.Where(m => int.Parse(m["id"].ToString()) > last && (type == "全部" || m["type"].ToString() == type)).Select(m => m.DeepClone()).ToArray());
+            return r;
+        }
+
+        /// <summary>生物交易列表：本次登录买走的生物不再列出，领过拍卖生物后不再提示领取</summary>
+        JsonObject MonList(string cookie)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            JsonObject r = Entry("getShopMonList");
+            if (a == null || !(r["data"] is JsonArray list)) return r;
+            r["data"] = new JsonArray(list.Where(d => !a.Bought.ContainsKey("mon" + d["userMid"])).Select(d => d.DeepClone()).ToArray());
+            if (a.Bought.ContainsKey("lingQuPaiMaiMonsters")) r["canPaiMaiLq"] = "0";
+            return r;
+        }
+
+        /// <summary>购买生物：价格以列表为准，提交的价格不同时回复 state 2 和现价；条目按 userMid 分项（msg, mos）</summary>
+        JsonObject BuyMon(string cookie, System.Collections.Specialized.NameValueCollection form)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            string umid = Decrypt(form["userMid"], key) ?? "";
+            JsonNode row = (replies["getShopMonList"]?["data"] as JsonArray)?.FirstOrDefault(d => d?["userMid"]?.ToString() == umid);
+            JsonObject r = Entry("gouMaiMons")[umid]?.DeepClone() as JsonObject;
+            if (row == null || r == null || a.Bought.ContainsKey("mon" + umid)) return Result("0", "该生物已下架");
+            int price = int.Parse(row["price"].ToString());
+            if (Decrypt(form["newPrice"], key) != price.ToString())
+            {
+                JsonObject c = Result("2", "该生物的价格已变为" + price + "钻石，请确认后再购买");
+                c["zuanshi"] = a.ZuanShi.ToString();
+                c["price"] = price.ToString();
+                return c;
+            }
+            if (price > a.ZuanShi) return Result("0", "钻石不足，请先充值");
+            a.ZuanShi -= price;
+            a.Bought["mon" + umid] = 1;
+            r["zuanshi"] = a.ZuanShi.ToString();
+            return r;
+        }
+
+        /// <summary>只能成一次的请求：按字段值取条目的分项（没有字段时为整个条目），本次登录成过的再来时拒绝</summary>
+        JsonObject Once(string cookie, string name, string encValue, string msg, string missing = "没有该项")
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            string value = encValue == null ? "" : Decrypt(encValue, key) ?? "";
+            JsonObject r = value == "" ? Entry(name) : Entry(name)[value]?.DeepClone() as JsonObject;
+            if (r == null) return Result("0", missing);
+            if (a.Bought.ContainsKey(name + value)) return Result("0", msg);
+            if (r["state"]?.ToString() != "0") a.Bought[name + value] = 1;
+            return r;
+        }
+
+        /// <summary>邀请：填写邀请码（条目按邀请码分项）、领取宝箱（按 lqid 分项）；回复的 datas 带上本次登录的填写和领取</summary>
+        JsonObject Invite(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            JsonObject r = name == "getInviteInfo" ? Entry(name)
+                : name == "writeCode" ? Once(cookie, name, form["code"], "你已填写完成邀请码", "邀请码不存在")
+                : Once(cookie, name, form["lqid"], "对不起，你已领取该宝箱物品，不能重复领取");
+            if (r["state"]?.ToString() == "0") return r;
+            if (name == "writeCode") a.Bought["code"] = 1;
+            JsonObject d = Entry("getInviteInfo")["datas"][0].DeepClone().AsObject();
+            if (a.Bought.ContainsKey("code")) d["writecode"] = "1";
+            for (int i = 1; i <= 6; i++)
+                if (a.Bought.ContainsKey("lqInvitePrize" + i)) d["b" + i] = "1";
+            r["datas"] = new JsonArray(d);
+            return r;
+        }
+
+        /// <summary>成就（条目按类型分项）：本次登录领过的记为已领；notGetData 为还有奖励可领的类型</summary>
+        JsonObject Achievements(string cookie, System.Collections.Specialized.NameValueCollection form)
+        {
+            JsonObject r = Pick(cookie, "getChengJiuInfo", form["type"]);
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null || !(r["data"] is JsonArray list)) return r;
+            Func<JsonNode, bool> claimed = c => a.Bought.ContainsKey("lingQuChengJiu" + c["id"]);
+            foreach (JsonNode c in list.Where(claimed)) c["isLwu"] = "1";
+            r["notGetData"] = new JsonArray(Entry("getChengJiuInfo").Where(t => t.Value?["data"] is JsonArray l && l.Any(c => c["isLwu"]?.ToString() == "0" && !claimed(c)))
+                .Select(t => (JsonNode)new JsonObject { ["type"] = t.Key }).ToArray());
+            return r;
+        }
+
+        /// <summary>推荐好友：本次登录已加的不再推荐</summary>
+        JsonObject Recommend(string cookie)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            JsonObject r = Entry("getTJFriendsTwo");
+            if (a != null && r["data"] is JsonArray list)
+                r["data"] = new JsonArray(list.Where(d => !a.Bought.ContainsKey("addFirend" + d["nickName"])).Select(d => d.DeepClone()).ToArray());
+            return r;
+        }
+
+        /// <summary>提取信息：本次登录用过的免费单抽记为 0 小时前，计数加上本次登录的提取次数</summary>
+        JsonObject DrawInfo(string cookie)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            JsonObject r = Entry("getChouQuInfo");
+            if (a == null || r["data"] == null) return r;
+            foreach (string kind in new[] { "jy", "zb" })
+            {
+                if (a.Bought.ContainsKey("free" + kind)) r["data"][kind] = "0";
+                int ct;
+                a.Bought.TryGetValue(kind + "Ct", out ct);
+                r["data"][kind + "Ct"] = ((int.Parse(r["data"][kind + "Ct"].ToString()) + ct) % 10).ToString();
+            }
+            return r;
+        }
+
+        /// <summary>提取（条目按 type 分项）：满 24 小时的单抽免费一次，否则单抽 30、十连 270 钻石；钻石不足回复 state 2</summary>
+        JsonObject Draw(string cookie, System.Collections.Specialized.NameValueCollection form)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            string type = Decrypt(form["type"], key) ?? "";
+            JsonObject r = Entry("chouQuJiYin")[type]?.DeepClone() as JsonObject;
+            if (r == null) return Result("0", "没有该项");
+            string kind = type.StartsWith("jiYin") ? "jy" : "zb";
+            int n = type.EndsWith("10") ? 10 : 1;
+            bool free = n == 1 && !a.Bought.ContainsKey("free" + kind) && int.Parse(Entry("getChouQuInfo")["data"][kind].ToString()) >= 24;
+            int cost = free ? 0 : n == 1 ? 30 : 270;
+            if (cost > a.ZuanShi) return Result("2", "钻石不足");
+            a.ZuanShi -= cost;
+            if (free) a.Bought["free" + kind] = 1;
+            int ct;
+            a.Bought.TryGetValue(kind + "Ct", out ct);
+            a.Bought[kind + "Ct"] = ct + n;
+            r["zuanShi"] = a.ZuanShi.ToString();
             return r;
         }
 
@@ -345,6 +613,163 @@ namespace GameServer
                     if (d?["wpid"]?.ToString() == id && d[field] != null) return int.Parse(d[field].ToString());
             JsonNode p = replies["getPriceZuanShi"]?[id]?["data"]?[field];
             return p == null ? 0 : int.Parse(p.ToString());
+        }
+
+        /// <summary>回复中以 + 或 - 开头的 jinbi / zuanshi 是余额的变化：记入账号并回复新余额，不够时拒绝</summary>
+        void Balance(string cookie, JsonObject r)
+        {
+            Account a = Session(cookie, out _);
+            foreach (string f in new[] { "jinbi", "zuanshi" })
+            {
+                string v = r[f]?.ToString();
+                if (a == null || string.IsNullOrEmpty(v) || (v[0] != '+' && v[0] != '-')) continue;
+                int left = (f == "jinbi" ? a.JinBi : a.ZuanShi) + int.Parse(v);
+                if (left < 0)
+                {
+                    r.Clear();
+                    r["state"] = "0";
+                    r["msg"] = f == "jinbi" ? "金币不足" : "钻石不足";
+                    return;
+                }
+                if (f == "jinbi") a.JinBi = left; else a.ZuanShi = left;
+                r[f] = left.ToString();
+            }
+        }
+
+        /// <summary>玩家的一个物品或生物（登录数据 userWupin / mos，或仓库里原有的）的副本</summary>
+        JsonObject Owned(string list, string id)
+        {
+            var all = (replies["xingLogin2"][list] as JsonArray).Concat(Entry(list == "mos" ? "monCK" : "wupinCK")["result"] as JsonArray ?? new JsonArray());
+            return all.FirstOrDefault(x => x["id"].ToString() == id)?.DeepClone() as JsonObject;
+        }
+
+        /// <summary>生物 id 的数据加上回复中的改动（没有该生物时原样返回改动）；newSkId 加到技能里</summary>
+        JsonNode Changed(Account a, JsonNode change, string id, string newSkId)
+        {
+            JsonObject mon = a != null && a.Mons.TryGetValue(id ?? "", out JsonObject m) ? (JsonObject)m.DeepClone() : Owned("mos", id);
+            if (!(change is JsonObject c) || mon == null) return change;
+            foreach (var kv in c) mon[kv.Key] = kv.Value?.DeepClone();
+            if (newSkId != null) mon["Skills"] = mon["Skills"] + "|" + newSkId;
+            if (a != null) a.Mons[id] = (JsonObject)mon.DeepClone();
+            return mon;
+        }
+
+        /// <summary>按用户物品的物品 id（wupinId）取回复，没有时为整个条目；rCount 为使用数量</summary>
+        JsonObject ByItem(string cookie, System.Collections.Specialized.NameValueCollection form, string name, string field)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            JsonObject r = Entry(name);
+            JsonObject item = Owned("userWupin", Decrypt(form[field], key) ?? "");
+            r = item != null && r[item["wupinId"].ToString()] is JsonObject v ? (JsonObject)v.DeepClone() : r;
+            if (!r.ContainsKey("rCount")) return r;
+            string ct = Decrypt(form["useCt"], key) ?? "1";
+            int n = int.Parse(ct);
+            if (n < 1) return Result("0", "使用数量必须大于0");
+            r["rCount"] = ct;
+            foreach (string f in new[] { "jinbi", "zuanshi" })
+                if (r[f] != null) r[f] = (int.Parse(r[f].ToString()) * n).ToString("+0;-0");
+            if (r["newMos"] is JsonObject) r["newMos"] = Changed(a, r["newMos"].DeepClone(), Decrypt(form["usMid"], key), r["newSkId"]?.ToString());
+            return r;
+        }
+
+        /// <summary>生物操作：回复的 newMons / mos[0] 是对请求中那只生物（登录数据）的改动，userMid 回显；
+        /// 绑定的技能记在账号上；刷新成长要先买到成长之水（2003），没有时 state 3</summary>
+        JsonObject Creature(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            string id = Decrypt(form["userMid"] ?? form["usermid"] ?? form["mid"], key) ?? "";
+            JsonObject r = Entry(name);
+            int n;
+            if (name == "reloadAtt")
+            {
+                if (!a.Bought.TryGetValue("2003", out n) || n < 1) return Result("3", "刷新成长需要【成长之水】");
+                a.Bought["2003"] = n - 1;
+            }
+            if (name == "monSkBangDing") a.Bound[id] = int.Parse(Decrypt(form["index"], key) ?? "-1");
+            if (name == "checkMonSkilIsBd") r["skIndex"] = (a.Bound.TryGetValue(id, out n) ? n : -1).ToString();
+            if (r.ContainsKey("userMid")) r["userMid"] = id;
+            JsonArray mos = r["mos"] as JsonArray;
+            JsonObject mon = Changed(a, (mos != null ? mos[0] : r["newMons"])?.DeepClone(), id, null) as JsonObject;
+            if (mon == null) return r;
+            if (name == "fenPeiShuXing")
+            {
+                int sum = 0;
+                foreach (string[] f in new[] { new[] { "li", "liliang" }, new[] { "min", "minjie" }, new[] { "mo", "moli" } })
+                {
+                    int.TryParse(Decrypt(form[f[0]], key), out n);
+                    mon[f[1]] = (int.Parse(mon[f[1]].ToString()) + n).ToString();
+                    sum += n;
+                }
+                mon["huiGen"] = Math.Max(0, int.Parse(mon["huiGen"].ToString()) - sum).ToString();
+                a.Mons[id] = (JsonObject)mon.DeepClone();
+            }
+            if (mos != null) mos[0] = mon; else r["newMons"] = mon;
+            return r;
+        }
+
+        /// <summary>仓库（本次登录）：第 1 页放物品或生物（最多 16 格，满时 state 2），页数花 页数×100 钻石解锁（最多 5 页）；
+        /// 存入把背包里的物品或生物移进仓库，取出移回背包</summary>
+        JsonObject Store(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            bool wp = name == "wupinCK" || name == "wpCkSj" || (name.EndsWith("Things") && Decrypt(form["type"], key) == "wupin");
+            int pages = wp ? a.WpPages : a.SwPages, n;
+            JsonObject r = Entry(name);
+            if (name.EndsWith("CkSj"))
+            {
+                if (pages >= 5) return Result("0", "仓库已全部解锁");
+                if (a.ZuanShi < pages * 100) return Result("0", "钻石不足");
+                a.ZuanShi -= pages * 100;
+                if (wp) a.WpPages = ++pages; else a.SwPages = ++pages;
+                r["zuanshi"] = a.ZuanShi.ToString();
+                r["maxpage"] = pages.ToString();
+                return r;
+            }
+            JsonArray rows = a.Store[wp ? 0 : 1];
+            string sid = Decrypt(form["sid"], key) ?? "";
+            int.TryParse(Decrypt(form["count"], key) ?? "1", out n);
+            if (name == "storeThings")
+            {
+                JsonObject thing = Owned(wp ? "userWupin" : "mos", sid);
+                if (thing == null) return Result("0", wp ? "该物品不存在" : "该生物不存在");
+                if (rows.Count >= 16) return Result("2", "仓库已满");
+                int held = a.Held.TryGetValue(sid, out int h) ? h : int.Parse(thing["count"]?.ToString() ?? "1");
+                if (wp && n > held) return Result("0", "数量不足");
+                a.Held[sid] = held - n;
+                JsonObject row = rows.FirstOrDefault(x => wp && x["id"].ToString() == sid) as JsonObject;
+                if (row == null)
+                {
+                    thing["ckid"] = (rows.Select(x => int.Parse(x["ckid"].ToString())).DefaultIfEmpty(500).Max() + 1).ToString();
+                    thing["count"] = "0";
+                    rows.Add(row = thing);
+                }
+                row["count"] = (int.Parse(row["count"].ToString()) + (wp ? n : 1)).ToString();
+                r["needCount"] = n.ToString();
+            }
+            if (name == "getStoreThings")
+            {
+                JsonObject row = rows.FirstOrDefault(x => x["ckid"].ToString() == sid) as JsonObject;
+                if (row == null) return Result("0", "该物品不存在");
+                JsonObject back = (JsonObject)row.DeepClone();
+                r["data"] = wp ? new JsonArray(back) : back;
+                if (!wp || (n = Math.Min(n, int.Parse(row["count"].ToString()))) == int.Parse(row["count"].ToString())) rows.Remove(row);
+                else row["count"] = (int.Parse(row["count"].ToString()) - n).ToString();
+                if (wp)
+                {
+                    string uid = row["id"].ToString();
+                    int held = a.Held.TryGetValue(uid, out int h) ? h : int.Parse(Owned("userWupin", uid)?["count"]?.ToString() ?? "0");
+                    back["count"] = (a.Held[uid] = held + n).ToString();
+                }
+            }
+            r["type"] = wp ? "wupin" : "monster";
+            r["maxpage"] = pages.ToString();
+            r["result"] = Decrypt(form["page"], key) == "1" ? rows.DeepClone() : new JsonArray();
+            return r;
         }
 
         /// <summary>解密客户端字段（JHCodeUtil.Encrypt 的逆运算）；失败返回 null</summary>

@@ -80,6 +80,7 @@ namespace UnityEngine
                 foreach (var line in File.ReadAllLines(file))
                 {
                     // "[child/path] Type [field=value …]": a script on the root or on an active child, with its serialized values
+                    // (a value "@child/path" links the prefab's own object there, as a field of a prefab points into it)
                     var words = new List<string>(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                     var values = words.FindAll(w => w.Contains('='));
                     words.RemoveAll(w => w.Contains('='));
@@ -94,6 +95,7 @@ namespace UnityEngine
                         if (v.StartsWith("tag=")) { at.go.tag = v.Substring(4); continue; }
                         var f = t.GetField(v.Split('=')[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                         string x = v.Substring(v.IndexOf('=') + 1);
+                        if (x.StartsWith("@")) { var to = go.tr.Find(x.Substring(1)); f.SetValue(c, f.FieldType == typeof(GameObject) ? to.go : (object)to.go.GetOrAdd(f.FieldType)); continue; }
                         f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, x) : Convert.ChangeType(x, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }

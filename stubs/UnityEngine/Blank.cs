@@ -43,9 +43,10 @@ namespace UnityEngine
             {
                 if (ft.IsAbstract) return null;
                 if (EngineObject(ft)) return GameObject.Blank(name, owner.tr).GetOrAdd(ft);
+                MonoBehaviour live = null;//an active one first, as the scene's own would be
                 foreach (var b in Engine.behaviours)
-                    if (ft.IsInstanceOfType(b) && !b.destroyed && !b.go.IsAsset && !held.Contains(b)) return b;
-                return GameObject.Blank(name, owner.tr, false).AddComponent(ft);
+                    if (ft.IsInstanceOfType(b) && !b.destroyed && !b.go.IsAsset && !held.Contains(b) && (live == null || b.go.activeInHierarchy && !live.go.activeInHierarchy)) live = b;
+                return live ?? GameObject.Blank(name, owner.tr, false).AddComponent(ft);
             }
             if (typeof(Object).IsAssignableFrom(ft))
             {

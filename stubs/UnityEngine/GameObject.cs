@@ -28,7 +28,7 @@ namespace UnityEngine
         {
             var go = Raw(name);
             go.activeSelfRaw = active;
-            go.Attach(parent is RectTransform ? new RectTransform() : new Transform());
+            go.Attach(new RectTransform());//the scene's objects are UI objects: each has a RectTransform
             go.tr.SetParentRaw(parent);
             return go;
         }

@@ -120,6 +120,7 @@ namespace UnityEngine
             WaitForSeconds _ => time + 1e-4f >= co.until,
             WaitForEndOfFrame _ => false,
             Coroutine c => c.done,
+            CustomYieldInstruction y => frame > co.frame && !y.keepWaiting,
             _ => frame > co.frame,
         };
 
@@ -140,7 +141,8 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
+                // a CustomYieldInstruction (WWW) is a wait checked from the next frame on, not a nested routine
+                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
                 co.wait = y;
                 co.frame = frame;
                 if (y is WaitForSeconds w) co.until = time + w.seconds;
