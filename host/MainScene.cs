@@ -9,6 +9,106 @@ public static partial class GameHost
 {
     static void BuildScreens(Transform window)
     {
+        // One friends panel at Window/firents for HttpGetMsg.FC, AddFriend.FC, ChatSelectMos and the friends
+        // button; AddFriend fills its four recommendation slots (tJFriends); ChatGetMessage.leftClick picks
+        // the channel by its five tabs (btns: all, world, tribe, team, system); FriendInvitation.Awake wires
+        // the five chests under boxParent
+        {
+            GameObject firents = Make(window, "firents", typeof(FirendsControls));
+            GameObject add = Make(Child(firents.transform, "bg").transform, "selectFirendWindow", typeof(AddFriend));
+            Transform tj = Child(add.transform, "tj").transform;
+            for (int i = 0; i < 4; i++) add.GetComponent<AddFriend>().tJFriends.Add(Child(tj, i.ToString(), typeof(FirendItem)).GetComponent<FirendItem>());
+            Link<HttpGetMsg>("FC", firents);
+            Link<AddFriend>("FC", firents);
+            GameObject chat = Make(window, "Chat", typeof(ChatGetMessage));
+            Transform tabs = Child(chat.transform, "tabs").transform;
+            foreach (string tab in new[] { "all", "world", "buluo", "duiwu", "sys" }) chat.GetComponent<ChatGetMessage>().btns.Add(Child(tabs, tab, typeof(Button)).GetComponent<Button>());
+            GameObject yaoQing = Make(window.Find("dialog"), "yaoQing", typeof(FriendInvitation));
+            for (int i = 1; i <= 5; i++) Child(yaoQing.GetComponent<FriendInvitation>().boxParent, "box" + i, typeof(Button), typeof(Image));
+        }
+        // HuoYue.goTask ("daTi", "daoMu") opens the quiz and the dig board that SmallAssistant finds at
+        // Window/dialog/dati and Window/dialog/kaoGu; Bao sits on KaoGu's Animator (animation event hideWp)
+        {
+            Transform dlg = window.Find("dialog");
+            GameObject dati = Make(dlg, "dati", typeof(DaTi));
+            GameObject kaoGu = Make(dlg, "kaoGu", typeof(KaoGu));
+            kaoGu.GetComponent<KaoGu>().anim.gameObject.AddComponent<Bao>();
+            GameObject huoyue = Make(dlg, "huoyue", typeof(HuoYue));
+            // HuoYue.Awake: one chest button a child of heshuo (five chests)
+            GameObject heshuo = Child(huoyue.transform, "heshuo");
+            for (int i = 0; i < 5; i++) Child(heshuo.transform, "box" + i, typeof(Button));
+            Link<HuoYue>("daTiGm", dati);
+            Link<HuoYue>("daoMuGm", kaoGu);
+        }
+        // ShowFuli (the 福利 button Window/ScenceWinowMain/fuLi that HuoYue, Backpacks and openServiceActivities
+        // find): its top-up screen CZJM stays shut until HuoDongCtrl opens it
+        GameObject fuLi = Child(window.Find("ScenceWinowMain"), "fuLi", typeof(ShowFuli));
+        Link<ShowFuli>("CZJM", Make(fuLi.transform, "CZJM"));
+        // openServiceActivities (the server-launch events panel): its entry buttons switch between the page
+        // holding Info and the (shut) page holding InfoImage
+        GameObject kaiFu = Make(window.Find("dialog"), "kaiFuHuoDong", typeof(openServiceActivities));
+        Link<openServiceActivities>("Info", Child(Child(kaiFu.transform, "textPage").transform, "Info", typeof(Text)));
+        Link<openServiceActivities>("InfoImage", Child(Make(kaiFu.transform, "imagePage").transform, "InfoImage", typeof(RawImage)));
+        // The adventure (Window/Adventure: Adventure, MaoXianControl, LevelControl): MaoXianControl.Awake takes each map
+        // page's first ten children as its stage buttons and, like PKControl.pkOver, colours the star Images under a
+        // button's "Grade" up to its star count (3); NewPlayerGuide presses Window/Adventure/luosende/<n>;
+        // Adventure.refreshUI fills four icons in the reward row. It wakes at Adventure.openLevel (after the login).
+        // The world map (Window/maps, MapControl): Awake takes children 1..n-2 as the 7 areas of getKeyByLevel.
+        // The formation (Window/dialog/buZhens): BuZhenSelectMonster counts 8 slots whose first child, named by
+        // its index, is dragged (BuZhenDropMe.OnDrop parses both names); positions "1".."9" are the drop targets.
+        // NewPlayerGuide starts coroutines (addEvent…), so it is live and knows these screens.
+        {
+            GameObject adv = Make(window, "Adventure");
+            var pages = new List<GameObject>();
+            foreach (string p in new[] { "luosende", "baiYangGu", "daLaRan", "bianYuan", "heiSe", "hanYu", "chengHai" })
+            {
+                GameObject page = Make(adv.transform, p);
+                for (int i = 1; i <= 10; i++)
+                {
+                    Transform grade = Child(Child(page.transform, i.ToString(), typeof(Button)).transform, "Grade").transform;
+                    for (int s = 1; s <= 3; s++) Child(grade, "star" + s, typeof(Image));
+                }
+                Child(page.transform, "AllStart", typeof(Text));
+                pages.Add(page);
+            }
+            Adventure av = adv.AddComponent<Adventure>();
+            av.levelList = pages;
+            Transform icons = Child(av.getRewardItem.transform, "RewardImagePanel").transform;
+            for (int i = 1; i <= 4; i++) Child(icons, i.ToString(), typeof(Image));
+            adv.AddComponent<MaoXianControl>().lv = pages.ConvertAll(p => p.transform).ToArray();
+            GameObject maps = Make(window, "maps");
+            foreach (string a in new[] { "bg", "luoSenDe", "baiYangGu", "daLaRan", "bianYuan", "heiSe", "hanYu", "chengHai", "close" }) Child(maps.transform, a, typeof(Button));
+            MapControl mc = maps.AddComponent<MapControl>();
+            mc.currentLevParPre.transform.SetParent(window, false);
+            mc.exoticImage.SetParent(window, false);
+            Link<Adventure>("maps", maps);
+            GameObject buZhens = Make(window.Find("dialog"), "buZhens");
+            Transform bg = Child(buZhens.transform, "bg").transform;
+            GameObject left = Child(bg, "leftSelect");
+            Transform gw = Child(left.transform, "selectMonsters").transform;
+            for (int i = 0; i < 8; i++)
+            {
+                Transform slot = Child(gw, i == 0 ? "0" : "0 (" + i + ")").transform;
+                Child(slot, i.ToString(), typeof(BuZhenDragMe), typeof(Button));
+                Child(slot, "bg");
+                Make(slot, "isChuZhan");
+            }
+            BuZhenSelectMonster sel = left.AddComponent<BuZhenSelectMonster>();
+            sel.parentGw = gw;
+            PkPostion pos = Child(bg, "pkPostion", typeof(PkPostion)).GetComponent<PkPostion>();
+            for (int i = 1; i <= 9; i++)
+            {
+                BuZhenDropMe d = Child(pos.postionParent, i.ToString(), typeof(BuZhenDropMe)).GetComponent<BuZhenDropMe>();
+                d.buZhenSelectMonster = sel;
+                d.pkPostion = pos;
+            }
+            NewPlayerGuide guide = AppGlobal.UM.newPlayerGuide;
+            UnityEngine.Object.Destroy(guide.AV.gameObject);
+            guide.AV = av;
+            Link<NewPlayerGuide>("buZhenGm", buZhens);
+            Link<NewPlayerGuide>("buzhenGm", buZhens);
+            guide.gameObject.SetActive(true);
+        }
     }
 
     // an active child carrying the given components

@@ -32,10 +32,9 @@ public class MiniGamesTests
 
         Play.Run(Manager);
         bool closed = false;
-        string o = Play.Run("frames 1");
         Live<OtherGameManager>().uploadScorce("120", "shiZhe", () => closed = true);
-        o = Play.Run("frames 1");
-        Assert.True(o.Contains("/postYXScore: "), o + EngineHost.PendingRequests + closed + Live<OtherGameManager>().gameObject.name + Play.Run("frames 300"));
+        string o = Play.Run("frames 1");
+        Assert.Contains("/postYXScore: ", o);
         Assert.Contains("消息: 分数提交成功", o);
         Assert.True(closed);
     }

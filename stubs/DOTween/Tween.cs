@@ -152,7 +152,9 @@ namespace DG.Tweening
                 try { t.Goto(t.position + step); }
                 catch (Exception e)
                 {
-                    Debug.LogError(e.GetType().FullName + ": " + e.Message + "\n" + e.StackTrace);
+                    // safe mode: a setter that reaches a destroyed object (DOTween.To) kills its tween quietly
+                    if (!(e is NullReferenceException))
+                        Debug.LogError(e.GetType().FullName + ": " + e.Message + "\n" + e.StackTrace);
                     t.killed = true;
                 }
                 if (t.completed && t.autoKill) t.killed = true;

@@ -32,6 +32,7 @@ namespace GameServer
             public Dictionary<string, int> Held = new Dictionary<string, int>();     // 存取过的用户物品 id -> 背包里的数量
             public int WpPages, SwPages;                                             // 已解锁的仓库页数
             public int MaoXian;                                                      // 新注册玩家的冒险关卡（从第1关开始）；0：用 xingLogin2 的数据
+            public JsonObject Pvp = new JsonObject();                                // 竞技玩法（本次登录）：防守阵容、排位/单挑/3v3 的出战生物、轮询次数
         }
 
         // FirstLogin 的五个初始生物（selectId 0..4）对应的头像 id
@@ -106,6 +107,12 @@ namespace GameServer
             HttpListenerRequest req = ctx.Request;
             string path = req.Url.AbsolutePath.TrimEnd('/');
             string name = path.Substring(path.LastIndexOf('/') + 1);
+            if (path.StartsWith("/img/"))
+            {
+                // 开服活动的图片：replies.json 的 "img" 条目列出存在的图片，其余 404
+                Send(ctx.Response, replies["img"]?[name] != null ? 200 : 404, "image/png", "");
+                return;
+            }
             if (name == "check.html")
             {
                 // 渠道登录验证：有 token 即通过（"0" 表示成功）
@@ -168,9 +175,30 @@ namespace GameServer
                 case "bianSe": case "xianjiMos": case "fenPeiShuXing": case "xingGeConver": case "zhuanSheng":
                 case "reloadAtt": case "reloadAttToOk": case "checkMonSkilIsBd": case "monSkBangDing": reply = Creature(cookie, form, name); break;
                 case "wupinCK": case "monCK": case "wpCkSj": case "swCkSj": case "storeThings": case "getStoreThings": reply = Store(cookie, form, name); break;
+                case "getLqLJCZ": case "getDailyCZLq": case "getHdXhzsLq": case "getSWLLq": case "getMxLq": reply = Once(cookie, name, form["hid"], "该奖励已领取"); break;
+                case "getExchangeUrl": reply = Once(cookie, name, form["id"], "该商品已经售完"); break;
+                case "fuHuaAgg": reply = Once(cookie, name, null, "今天已经孵化过彩蛋了"); break;
+                case "sureBzdh": reply = Once(cookie, name, form["id"], "材料不足"); break;
+                case "getKaiFuQianDaoJiangLi": reply = Once(cookie, name, form["cDay"], "该天奖励已领取"); break;
+                case "getQianDaoJiangLi": reply = Once(cookie, name, null, "今天已经签到过了"); break;
+                case "getLunchInfoUrl": case "getLunch": case "getWishInfoUrl": case "getWishImgsUrl": case "getWishPrize":
+                case "getKaiFuQianDaoList": case "getQianDaoList": case "getKaiFuAllInfo": reply = Welfare(cookie, name); break;
+                case "getDefend": case "defendBattle": case "downBattle": case "getPaiWeiUpInfo": case "upPaiweMons":
+                case "getDanTiaoZhiWangInfo": case "topMonsterForDanTiao": case "getKofInfo": case "kofBattle":
+                case "startKoftMatch": case "kofReLoad": case "getHuSongJL": case "shiWuLianPk":
+                case "getJinJiChangInfo": case "jinJiChangPk": case "danTiaoPk": reply = Pvp(cookie, form, name); break;
+                case "huSong": reply = Pick(cookie, name, form["level"]); break;
+                case "qiangDuoHuSong": reply = Pick(cookie, name, form["quid"]); break;
+                case "useZhenFa": reply = Pick(cookie, name, form["zfId"]); break;
+                case "lqHuoYueSinger": reply = Once(cookie, name, form["typeId"], "该任务奖励已领取"); break;
+                case "daTiMu": reply = Pick(cookie, name, form["tid"]); break;
+                case "getDaoMuData": case "DaoMuing": case "reloadDaoMu": reply = DaoMu(cookie, name); break;
+                case "hangUpJPCW": reply = Pick(cookie, name, form["MonId"]); break;
+                case "lQSW": reply = Pick(cookie, name, form["zuanShi"]); break;
                 default: reply = Entry(name); break;
             }
             Balance(cookie, reply);
+            if (name == "getExchangeUrl" && reply["zuanshi"] != null) { reply["zuanShi"] = reply["zuanshi"].ToString(); reply.Remove("zuanshi"); }   // 限时兑换的回复读 zuanShi
             if (!reply.ContainsKey("state")) reply["state"] = "1";
             Send(ctx.Response, 200, "application/json; charset=utf-8", reply.ToJsonString(JsonOut));
         }
@@ -273,6 +301,7 @@ namespace GameServer
             a.Bound.Clear();
             a.Mons.Clear();
             a.Held.Clear();
+            a.Pvp.Clear();
             a.Store = new[] { Entry("wupinCK")["result"]?.DeepClone() as JsonArray ?? new JsonArray(), Entry("monCK")["result"]?.DeepClone() as JsonArray ?? new JsonArray() };
             a.WpPages = a.SwPages = 1;
             return p;
@@ -394,6 +423,69 @@ namespace GameServer
             return (entry[Decrypt(encValue, key) ?? ""] ?? entry["*"])?.DeepClone() as JsonObject ?? Result("0", "没有该项");
         }
 
+        /// <summary>竞技玩法：上阵/下阵改本次登录的阵容（初值取各自查询动作的条目），查询回复该阵容；
+        /// kofReLoad、getHuSongJL 按本次登录第 n 次调用取条目的 "n" 分项（"*" 为其余），开始匹配时 kofReLoad 从头计数</summary>
+        JsonObject Pvp(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            string p = Decrypt(form["p"], key) ?? "", mid = Decrypt(form["mid"] ?? form["userMid"], key) ?? "";
+            JsonObject r = Entry(name);
+            JsonNode Keep(string k, string from, Func<JsonNode, JsonNode> part) => a.Pvp[k] ??= part(Entry(from)).DeepClone();
+            switch (name)
+            {
+                case "defendBattle": case "downBattle":
+                    JsonObject d = (JsonObject)Keep("defend", "getDefend", e => e["monArrs"][0]);
+                    foreach (string k in d.Select(x => x.Key).ToList()) if (d[k].ToString() == mid) d[k] = "0";
+                    d["p" + p] = name == "defendBattle" ? mid : "0";
+                    r["monArrs"] = new JsonArray(d.DeepClone());
+                    break;
+                case "getDefend": r["monArrs"] = new JsonArray(Keep("defend", name, e => e["monArrs"][0]).DeepClone()); break;
+                case "upPaiweMons": case "getPaiWeiUpInfo":
+                    JsonObject pw = (JsonObject)Keep("paiwei", "getPaiWeiUpInfo", e => new JsonObject { ["p1"] = e["p1"].DeepClone(), ["p2"] = e["p2"].DeepClone() });
+                    if (name == "upPaiweMons") pw["p" + p] = mid;
+                    r["p1"] = pw["p1"].DeepClone();
+                    r["p2"] = pw["p2"].DeepClone();
+                    break;
+                case "topMonsterForDanTiao": a.Pvp["dantiao"] = mid; break;
+                case "kofBattle": case "getKofInfo": case "startKoftMatch":
+                    JsonArray kof = (JsonArray)Keep("kof", "getKofInfo", e => e["playerMonids"]);
+                    if (name == "kofBattle") kof[int.Parse(p) - 1] = mid;
+                    if (name == "startKoftMatch") a.Pvp.Remove("n:kofReLoad");
+                    if (name != "kofBattle") r["playerMonids"] = kof.DeepClone();
+                    break;
+                case "getJinJiChangInfo": case "jinJiChangPk": case "getDanTiaoZhiWangInfo": case "danTiaoPk":
+                    // 竞技场、单挑的每日挑战次数（查询条目的 pkCount / pkCt）减去本次登录已挑战的次数，用完后不能挑战；单挑每次获胜加一胜点
+                    string info = name == "jinJiChangPk" ? "getJinJiChangInfo" : name == "danTiaoPk" ? "getDanTiaoZhiWangInfo" : name;
+                    JsonObject e0 = Entry(info);
+                    string count = e0.ContainsKey("pkCount") ? "pkCount" : "pkCt";
+                    int used = (int?)a.Pvp[info] ?? 0, left = int.Parse(e0[count].ToString()) - used;
+                    if (name != info && left <= 0) return Result("0", "今日挑战次数已用完");
+                    if (name != info) a.Pvp[info] = ++used;
+                    r[name == "danTiaoPk" ? "pkct" : count] = (name == info ? left : left - 1).ToString();
+                    if (e0.ContainsKey("shenliCt")) r["shenliCt"] = (int.Parse(e0["shenliCt"].ToString()) + used).ToString();
+                    if (name == "getDanTiaoZhiWangInfo") r["mid"] = Keep("dantiao", name, e => e["mid"]).DeepClone();
+                    break;
+                case "shiWuLianPk":
+                    // 名望（登录数据）达到当前段位所需（swlList）才能挑战，胜利后升一段；1、3、10、19 段升段时上阵数加一
+                    JsonObject me = Entry("xingLogin2");
+                    int lv = (int?)a.Pvp["swl"] ?? (a.MaoXian > 0 ? 1 : int.Parse(me["level"].ToString()));
+                    int need = int.Parse(me["swlList"].AsArray().First(x => x["lv"].ToString() == lv.ToString())["needExp"].ToString());
+                    if (int.Parse(me["mingWang"].ToString()) < need) return Result("3", "名望不足" + need + "，无法挑战食物链" + (lv + 1) + "段");
+                    a.Pvp["swl"] = lv + 1;
+                    r["shiwuLevel"] = (lv + 1).ToString();
+                    r["addPkCount"] = new[] { 1, 3, 10, 19 }.Contains(lv) ? (Array.IndexOf(new[] { 1, 3, 10, 19 }, lv) + 2).ToString() : "0";
+                    break;
+                default:
+                    int n = (int?)a.Pvp["n:" + name] ?? 0;
+                    a.Pvp["n:" + name] = ++n;
+                    r = (r[n.ToString()] ?? r["*"]).DeepClone().AsObject();
+                    break;
+            }
+            return r;
+        }
+
         /// <summary>商店购买：按物品 id 取回复；单价×数量超过余额时拒绝，成功时扣除余额并累加物品数量</summary>
         JsonObject Buy(string cookie, System.Collections.Specialized.NameValueCollection form, string name, bool zuan)
         {
@@ -507,6 +599,33 @@ namespace GameServer
             return r;
         }
 
+        /// <summary>福利（本次登录）：午餐领一次；免费许愿后再许愿扣20钻石，领取愿望后重来；签到列表标出领过的天；开服活动图片地址指向本服务</summary>
+        JsonObject Welfare(string cookie, string name)
+        {
+            Account a = Session(cookie, out _);
+            if (a == null) return Result("0", "请重新登录");
+            bool wished = a.Bought.ContainsKey("wish");
+            JsonObject r = Entry(name);
+            switch (name)
+            {
+                case "getLunchInfoUrl": r["canEat"] = a.Bought.ContainsKey("getLunch") ? "0" : "1"; break;
+                case "getLunch": if (a.Bought.ContainsKey(name)) return Result("0", "你这个点已经领取过体力了噢！"); a.Bought[name] = 1; break;
+                case "getWishInfoUrl": if (!wished) return Result("2", "可以免费许愿"); break;
+                case "getWishImgsUrl": r["zuanshi"] = wished ? "-20" : "+0"; a.Bought["wish"] = 1; break;
+                case "getWishPrize": if (!wished) return Result("0", "你还没有许愿"); a.Bought.Remove("wish"); break;
+                case "getQianDaoList": if (a.Bought.ContainsKey("getQianDaoJiangLi")) r["data"]["userData"]["isLq"] = "1"; break;
+                case "getKaiFuQianDaoList":
+                    foreach (string k in a.Bought.Keys.Where(k => k.StartsWith("getKaiFuQianDaoJiangLi")))
+                        r["data"]["userData"]["qDay" + k.Substring("getKaiFuQianDaoJiangLi".Length)] = "1";
+                    break;
+                case "getKaiFuAllInfo":
+                    foreach (JsonNode d in r["data"].AsArray())
+                        if (d["url"] != null && d["url"].ToString() != "-1") d["url"] = BaseUrl + d["url"];
+                    break;
+            }
+            return r;
+        }
+
         /// <summary>只能成一次的请求：按字段值取条目的分项（没有字段时为整个条目），本次登录成过的再来时拒绝</summary>
         JsonObject Once(string cookie, string name, string encValue, string msg, string missing = "没有该项")
         {
@@ -518,6 +637,26 @@ namespace GameServer
             if (r == null) return Result("0", missing);
             if (a.Bought.ContainsKey(name + value)) return Result("0", msg);
             if (r["state"]?.ToString() != "0") a.Bought[name + value] = 1;
+            return r;
+        }
+
+        /// <summary>考古：挖一格或重置用掉一张藏宝图（登录数据里的 351），用完后回复条目 "none"；剩余张数写入 BTcount / ct</summary>
+        JsonObject DaoMu(string cookie, string name)
+        {
+            Account a = Session(cookie, out _);
+            if (a == null) return Result("0", "请重新登录");
+            a.Bought.TryGetValue("baoTu", out int used);
+            int left = int.Parse(Owned("userWupin", "351")?["count"]?.ToString() ?? "0") - used;
+            JsonObject r = Entry(name);
+            if (name == "getDaoMuData")
+            {
+                r["BTcount"] = left.ToString();
+                return r;
+            }
+            if (left < 1) return (JsonObject)r["none"].DeepClone();
+            a.Bought["baoTu"] = used + 1;
+            r = (JsonObject)r["ok"].DeepClone();
+            r["ct"] = (left - 1).ToString();
             return r;
         }
 

@@ -36,7 +36,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Load(path): a TextAsset where a file ResourcesDir/path.ext exists; a prefab asset where ResourcesDir/path.prefab
-    /// exists (a text file naming the root's component types, one a line, or "child/path Type" for a child's, with "field=value" words for serialized values and "tag=T"); otherwise a blank placeholder.
+    /// exists (a text file naming the root's component types, one a line, or "child/path Type" for a child's, with "field=value" words for serialized values, "field=N" for an array's length, and "tag=T"); otherwise a blank placeholder.
     /// Assets are cached per path and live outside the scene until Instantiate copies them in.
     /// </summary>
     public static class Resources
@@ -80,7 +80,8 @@ namespace UnityEngine
                 foreach (var line in File.ReadAllLines(file))
                 {
                     // "[child/path] Type [field=value …]": a script on the root or on an active child, with its serialized values
-                    // (a value "@child/path" links the prefab's own object there, as a field of a prefab points into it)
+                    // (a value "@child/path" links the prefab's own object there, as a field of a prefab points into it;
+                    // "res:Path" links the prefab asset at that Resources path, as a field points at another prefab)
                     var words = new List<string>(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                     var values = words.FindAll(w => w.Contains('='));
                     words.RemoveAll(w => w.Contains('='));
@@ -95,7 +96,26 @@ namespace UnityEngine
                         if (v.StartsWith("tag=")) { at.go.tag = v.Substring(4); continue; }
                         var f = t.GetField(v.Split('=')[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                         string x = v.Substring(v.IndexOf('=') + 1);
-                        if (x.StartsWith("@")) { var to = go.tr.Find(x.Substring(1)); f.SetValue(c, f.FieldType == typeof(GameObject) ? to.go : (object)to.go.GetOrAdd(f.FieldType)); continue; }
+                        if (f.FieldType.IsArray && int.TryParse(x, out int n))
+                        {
+                            // "field=N": an array field holding N elements (blank ones past the first)
+                            f.SetValue(c, BlankScene.Resize((Array)f.GetValue(c), f.FieldType, f.Name, at.go, n));
+                            continue;
+                        }
+                        if (x.StartsWith("@") && x.Contains(','))
+                        {
+                            // "@a,@b,…": a List<> field holding the prefab's own objects in that order
+                            var list = (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+                            foreach (var p in x.Split(',')) list.Add(go.tr.Find(p.Substring(1)).go.GetOrAdd(f.FieldType.GetGenericArguments()[0]));
+                            f.SetValue(c, list);
+                            continue;
+                        }
+                        if (x.StartsWith("@") || x.StartsWith("res:"))
+                        {
+                            var to = x[0] == '@' ? go.tr.Find(x.Substring(1)).go : (GameObject)Load(x.Substring(4), typeof(GameObject));
+                            f.SetValue(c, f.FieldType == typeof(GameObject) ? to : (object)to.GetOrAdd(f.FieldType));
+                            continue;
+                        }
                         f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, x) : Convert.ChangeType(x, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }

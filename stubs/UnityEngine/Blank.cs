@@ -35,6 +35,14 @@ namespace UnityEngine
 
         static bool EngineObject(Type t) => typeof(Object).IsAssignableFrom(t) && t.Assembly == engine && !t.IsAbstract;
 
+        // a prefab's array that holds more (or fewer) than the blank 10: the first elements kept, blanks added up to n
+        internal static Array Resize(Array a, Type ft, string name, GameObject owner, int n)
+        {
+            var r = Array.CreateInstance(ft.GetElementType(), n);
+            for (int i = 0; i < n; i++) r.SetValue(a != null && i < a.Length ? a.GetValue(i) : Make(ft.GetElementType(), name + "_" + i, owner, new HashSet<object>()), i);
+            return r;
+        }
+
         static object Make(Type ft, string name, GameObject owner, HashSet<object> held)
         {
             if (ft == typeof(string)) return "";

@@ -11,7 +11,10 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour, ICanvasElement
     {
         public virtual Color color { get; set; } = Color.white;
-        public virtual Material material { get; set; }
+        static readonly Material defaultMaterial = new Material { name = "Default UI Material" };
+        Material _material;
+        // as in Unity: with no material set, the shared default UI material
+        public virtual Material material { get => _material != null ? _material : defaultMaterial; set => _material = value; }
         public RectTransform rectTransform => GetComponent<RectTransform>();
         public virtual void SetNativeSize() { }
     }
