@@ -56,7 +56,9 @@ public static partial class GameHost
         UIUtilManager um = new GameObject("MainCameraUM").AddComponent<UIUtilManager>();
         new GameObject("InitJhData").AddComponent<InitJhData>();
         new GameObject("AndroidCallBack").AddComponent<JHAndroidCallBack>();
-        Transform window = new GameObject("Window").transform;
+        // the canvas: the mini-games read the screen's size from it
+        RectTransform window = new GameObject("Window").AddComponent<RectTransform>();
+        window.sizeDelta = new Vector2(1334, 750);
         // the battle view that UM.PC got sits at Window/PK, its animation part active
         GameObject pk = um.PC.gameObject;
         pk.name = "PK";

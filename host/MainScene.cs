@@ -2,6 +2,7 @@
 // blank scene can't give (rows that a script counts, objects that must be there before a script
 // wakes). Each block names the code that needs it.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,6 +10,39 @@ public static partial class GameHost
 {
     static void BuildScreens(Transform window)
     {
+        // CanMonsterInfo.Awake makes one skill slot per child of sksParent (ten in the scene) and the panel
+        // stays up with its mInfo shut; MonsterSelect's point labels are its huiGenTxts; TalentSystem shows
+        // one ItemModel row a talent (NewPlayerGuide finds bg/Viewport/Content/AttackTal); the warehouse's
+        // creature view has ten skill slots (StoreDialog.skillDesDowns); the forge takes five equipment and
+        // two genes (ZhuZao.addZBButtons, addJYButtons)
+        {
+            Transform dlg = window.Find("dialog");
+            CanMonsterInfo info = AppGlobal.UM.canMonsterInfo;
+            for (int i = 0; i < 10; i++) Child(info.sksParent, i.ToString(), typeof(PKCanMoInfoDown));
+            info.mInfo.SetActive(false);
+            info.gameObject.SetActive(true);
+            MonsterSelect ms = Make(dlg, "Monsters", typeof(MonsterSelect)).GetComponent<MonsterSelect>();
+            ms.huiGenTxts = new[] { ms.hgLiLiang, ms.hgMinJie, ms.ghMoLi };
+            TalentSystem ts = Make(dlg, "TalentSystem", typeof(TalentSystem)).GetComponent<TalentSystem>();
+            ts.itemParent = Child(Child(Child(ts.transform, "bg").transform, "Viewport").transform, "Content").transform;
+            foreach (var t in new[] { ("AttackTal", "attack", "攻击"), ("DefenseTal", "defense", "防御"), ("LifeTal", "life", "生命") })
+            {
+                ItemModel row = Child(ts.itemParent, t.Item1, typeof(ItemModel)).GetComponent<ItemModel>();
+                row.itemFd = t.Item2;
+                row.itemName = t.Item3;
+            }
+            StoreDialog sd = Make(dlg, "storeHouse", typeof(StoreHouse)).GetComponent<StoreHouse>().sDialog;
+            for (int i = 0; i < 10; i++)
+            {
+                GameObject slot = Child(sd.transform, "skill" + i, typeof(PKCanMoInfoDown));
+                Child(slot.transform, "Image", typeof(Image));
+                sd.skillDesDowns.Add(slot.GetComponent<PKCanMoInfoDown>());
+            }
+            ZhuZao zz = Make(dlg, "zhuzao", typeof(ZhuZao)).GetComponent<ZhuZao>();
+            zz.wpItem = Make(zz.transform, "wpItem", typeof(WuPinGmselect)).GetComponent<WuPinGmselect>();   // its own row template
+            zz.addZBButtons = zz.addZBButtons.Take(5).ToArray();
+            zz.addJYButtons = zz.addJYButtons.Take(2).ToArray();
+        }
         // One friends panel at Window/firents for HttpGetMsg.FC, AddFriend.FC, ChatSelectMos and the friends
         // button; AddFriend fills its four recommendation slots (tJFriends); ChatGetMessage.leftClick picks
         // the channel by its five tabs (btns: all, world, tribe, team, system); FriendInvitation.Awake wires
@@ -81,7 +115,7 @@ public static partial class GameHost
             MapControl mc = maps.AddComponent<MapControl>();
             mc.currentLevParPre.transform.SetParent(window, false);
             mc.exoticImage.SetParent(window, false);
-            Link<Adventure>("maps", maps);
+            av.maps = maps;
             GameObject buZhens = Make(window.Find("dialog"), "buZhens");
             Transform bg = Child(buZhens.transform, "bg").transform;
             GameObject left = Child(bg, "leftSelect");
@@ -103,11 +137,30 @@ public static partial class GameHost
                 d.pkPostion = pos;
             }
             NewPlayerGuide guide = AppGlobal.UM.newPlayerGuide;
-            UnityEngine.Object.Destroy(guide.AV.gameObject);
+            GameObject blankAv = guide.AV.gameObject;
             guide.AV = av;
+            UnityEngine.Object.Destroy(blankAv);
             Link<NewPlayerGuide>("buZhenGm", buZhens);
             Link<NewPlayerGuide>("buzhenGm", buZhens);
             guide.gameObject.SetActive(true);
+        }
+        // JiangLi (the battle's reward panel PKControl.JL): each setter shows its line's row (the text's parent), and
+        // PaiWei, DanTiao and KofFifger hide the item row (wpImg's parent, with wpTxt) for a reward without an item
+        {
+            JiangLi jl = AppGlobal.UM.PC.JL;
+            Transform wp = Child(jl.transform, "wp").transform;
+            jl.wpImg.transform.SetParent(wp, false);
+            jl.wpTxt.transform.SetParent(wp, false);
+            foreach (Text t in new[] { jl.expTxt, jl.jinbiTxt, jl.mingWangTxt }) t.transform.SetParent(Child(jl.transform, t.name.Replace("Txt", "")).transform, false);
+        }
+        // PaiWei.initP fills its two ranked slots pa1 / pa2, panels shown on the ranked screen Window/dialog/paiwei
+        {
+            GameObject paiwei = Make(window.Find("dialog"), "paiwei");
+            PaiWeiModel pa1 = Child(paiwei.transform, "pa1", typeof(PaiWeiModel)).GetComponent<PaiWeiModel>();
+            PaiWeiModel pa2 = Child(paiwei.transform, "pa2", typeof(PaiWeiModel)).GetComponent<PaiWeiModel>();
+            PaiWei pw = paiwei.AddComponent<PaiWei>();
+            pw.pa1 = pa1;
+            pw.pa2 = pa2;
         }
     }
 

@@ -1,5 +1,4 @@
 // Issue 6: adventure maps and stages, the battle replay, capture, formation and the beginner guide.
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,75 +6,6 @@ using Xunit;
 
 public class AdventureBattleTests
 {
-    // What the scene holds for these screens and the blank scene cannot (/work/notes/battle.needs):
-    // the live guide, the adventure's map pages (10 stage buttons, 3 stars each) and the world map's area buttons.
-    static string Scene()
-    {
-        string o = Play.Run("open MainCameraUM/newPlayerGuide");
-        Transform window = GameObject.Find("Window").transform;
-        foreach (Transform t in window) if (t.name == "Adventure") return o;
-        GameObject adv = Child(window, "Adventure", false);
-        List<GameObject> pages = new List<GameObject>();
-        foreach (string p in new[] { "luosende", "baiYangGu", "daLaRan", "bianYuan", "heiSe", "hanYu", "chengHai" })
-        {
-            GameObject page = Child(adv.transform, p, false);
-            for (int i = 1; i <= 10; i++)
-            {
-                GameObject bt = Child(page.transform, i.ToString(), true);
-                bt.AddComponent<Button>();
-                Transform grade = Child(bt.transform, "Grade", true).transform;
-                for (int s = 1; s <= 3; s++) Child(grade, "star" + s, true).AddComponent<Image>();
-            }
-            Child(page.transform, "AllStart", true).AddComponent<Text>();
-            pages.Add(page);
-        }
-        Adventure av = adv.AddComponent<Adventure>();
-        av.levelList = pages;
-        Transform icons = Child(av.getRewardItem.transform, "RewardImagePanel", true).transform;
-        for (int i = 1; i <= 4; i++) Child(icons, i.ToString(), true).AddComponent<Image>();
-        adv.AddComponent<MaoXianControl>().lv = pages.ConvertAll(p => p.transform).ToArray();
-        GameObject maps = Child(window, "maps", false);
-        foreach (string a in new[] { "bg", "luoSenDe", "baiYangGu", "daLaRan", "bianYuan", "heiSe", "hanYu", "chengHai", "close" })
-            Child(maps.transform, a, true).AddComponent<Button>();
-        MapControl mc = maps.AddComponent<MapControl>();
-        mc.currentLevParPre.transform.SetParent(window, false);//MapControl counts its children as the areas
-        mc.exoticImage.SetParent(window, false);
-        av.maps = maps;
-        adv.SetActive(true);
-        // the formation screen: 8 creature slots "0", "0 (1)"… whose first child (named by its index) is dragged,
-        // and 9 positions "1".."9" to drop on
-        Transform dialog = null;
-        foreach (Transform t in window) if (t.name == "dialog") dialog = t;
-        Transform bg = Child(Child(dialog, "buZhens", false).transform, "bg", true).transform;
-        GameObject left = Child(bg, "leftSelect", true);
-        Transform gw = Child(left.transform, "selectMonsters", true).transform;
-        for (int i = 0; i < 8; i++)
-        {
-            Transform slot = Child(gw, i == 0 ? "0" : "0 (" + i + ")", true).transform;
-            Child(slot, i.ToString(), true).AddComponent<BuZhenDragMe>().gameObject.AddComponent<Button>();
-            Child(slot, "bg", true);
-            Child(slot, "isChuZhan", false);
-        }
-        BuZhenSelectMonster sel = left.AddComponent<BuZhenSelectMonster>();
-        sel.parentGw = gw;
-        PkPostion pos = Child(bg, "pkPostion", true).AddComponent<PkPostion>();
-        for (int i = 1; i <= 9; i++)
-        {
-            BuZhenDropMe d = Child(pos.postionParent, i.ToString(), true).AddComponent<BuZhenDropMe>();
-            d.buZhenSelectMonster = sel;
-            d.pkPostion = pos;
-        }
-        return o;
-    }
-
-    static GameObject Child(Transform parent, string name, bool active)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.SetActive(active);
-        return go;
-    }
-
     // a drag from the creature slot to a position, as the event system delivers it
     static string Drag(int slot, int position)
     {
@@ -108,7 +38,6 @@ public class AdventureBattleTests
     public void MapStarRewardsAreCountedAndClaimedForTheOpenedMap()
     {
         Play.Login();
-        Scene();
         Assert.Contains("消息: 通关达拉然后开启", Play.Run("call Adventure.openLevel 4"));
         string o = Play.Run("call Adventure.openLevel 3", "press Window/Adventure/RewardBt");
         Assert.Contains("\"mapId\":\"3\"", o);
@@ -125,7 +54,6 @@ public class AdventureBattleTests
     public void FirstClearOfTheNewestStageGivesStarsRewardAndTheNextStage()
     {
         Play.Login();
-        Scene();
         Play.Run("call Adventure.openLevel 3");
         Assert.Contains("消息: 年轻人，您前面关卡还未通过考验噢。", Play.Run("press Window/Adventure/daLaRan/7"));
         Play.Run("press Window/Adventure/daLaRan/6");
@@ -137,7 +65,7 @@ public class AdventureBattleTests
             skill |= GameHost.Live(typeof(SKillName)) != null;
         }
         Assert.True(number && skill);
-        Assert.Equal("灵魂锁链×1", Text("Window/PK/JL/wpTxt"));
+        Assert.Equal("灵魂锁链×1", Text("Window/PK/JL/wp/wpTxt"));
         MoveControl mc = AppGlobal.UM.PC.MC;
         Assert.Equal(0, mc.rightXueTiaos[4].value);     // 熔岩魔像 fell
         Assert.Equal(170, mc.leftXueTiaos[1].value);    // 疾风狼 after the burn's poison tick
@@ -153,15 +81,14 @@ public class AdventureBattleTests
     public void StageGatesStaminaEnvoyAndStoryTalk()
     {
         Play.Login();
-        Scene();
-        string o = Play.Run("call Adventure.openLevel 3", "press Window/Adventure/daLaRan/3");
+        string o = Play.Run("open Window/maps", "call Adventure.openLevel 3", "press Window/Adventure/daLaRan/3");
         Assert.Contains("消息: 体力不足，请补充体力", o);
         Assert.Equal("体力药水", Text("MainCameraUM/diamondExchangeUICtrl/exchangeImgName"));
         string list = "Window/Adventure/ChoiceYiYu/Bg/scrollRect/content/shiZheItem(Clone)";
         o = Play.Run("press Window/Adventure/daLaRan/4", "press " + list + "#1/GetBt", "press " + list + "/GetBt", "frames 1000");
         Assert.Contains("消息: 该使者正在与其他冒险者战斗，请选择其他使者", o);
         Assert.Contains("消息: 异域挑战者接受了你单挑的申请", o);
-        Assert.Equal("经验+800", Text("Window/PK/JL/expTxt"));
+        Assert.Equal("经验+800", Text("Window/PK/JL/exp/expTxt"));
         Assert.Contains("/getYiYuPos: ", Play.Run("call PKControl.ClosePk true"));
 
         AppGlobal.UM.level.text = "10";   // a low rank at the newest stage above 14 is warned
@@ -180,7 +107,6 @@ public class AdventureBattleTests
     public void WorldMapMarksTheCurrentAreaAndTheEnvoy()
     {
         Play.Login();
-        Scene();
         string o = Play.Run("open Window/maps");
         Assert.Contains("MaoX=3", o);
         Assert.Equal("daLaRan", GameObject.Find("Window/maps/daLaRan/currentLevParPre(Clone)").transform.parent.name);
@@ -191,7 +117,6 @@ public class AdventureBattleTests
     public void StageGuidesAreReadLikedAndWrittenOnlyForClearedStages()
     {
         Play.Login();
-        Scene();
         string o = Play.Run("call Adventure.openLevel 3", "press Window/Adventure/daLaRan/5", "call PKControl.openGongLv", "show Window/PK/pkView");
         const string gl = "Window/PK/pkView/maoXianGongLv(Clone)/";
         Assert.Contains("maoXianItem(Clone)#2/Text = 岩之守望", o);   // d1 and d2, the guide in both once
@@ -215,7 +140,6 @@ public class AdventureBattleTests
     public void BattleIsInspectedSkippedAndReplayed()
     {
         Play.Login();
-        Scene();
         Play.Run("call Adventure.openLevel 3", "press Window/Adventure/daLaRan/2", "frames 150");
         Assert.True(GameHost.Lookup("Window/PK/skipGm").activeSelf);   // a cleared stage can be skipped
         Play.Run("call PKControl.canMonInfoClick 13", "call Window/PK/moInfoGm/skills/1:PKCanMoInfoDown.OnPointerDown 0,0");
@@ -242,7 +166,6 @@ public class AdventureBattleTests
     public void CaptureEscapesWithoutTheChainAndSucceedsWithIt()
     {
         Play.Login();
-        Scene();
         Play.Run("call Adventure.openLevel 3", "press Window/Adventure/daLaRan/6", "frames 1500");
         Assert.Contains("对话框: 是否使用一个灵魂锁链(提升捕捉成功率) [使用/不使用]", Play.Run("call BuZhuo.buzhuo"));
         string o = Play.Run("press MainCameraUM/dialogisOK/cancelBt", "frames 400");
@@ -258,7 +181,6 @@ public class AdventureBattleTests
     public void FormationIsArrangedByDragAndDrop()
     {
         Play.Login();
-        Scene();
         string o = Play.Run("open Window/dialog/buZhens", "call BuZhenSelectMonster.showMonsterInfo 3");
         Assert.Equal("治愈之光 潮汐 ", Text("Window/dialog/buZhens/bg/leftSelect/skills"));
         Assert.Equal("1/1", Text("Window/dialog/buZhens/bg/leftSelect/pageTxt"));
@@ -290,7 +212,6 @@ public class AdventureBattleTests
         Play.Run(tap[0], tap[0], tap[0], tap[0], "frames 2000", tap[0], tap[0], tap[0], "frames 500", "call PKControl.ClosePk true", "frames 200",
             "call FirstAnimOne.SkipStartAni", "call FirstLogin.selectMon 1", "type Window/login/selectRole/nickNameTxt 新" + name.Substring(6), "call FirstLogin.submitNickName");
         Assert.Equal(1, AppGlobal.UM.maoxianLevel);
-        Scene();
         string o = Play.Run("call Adventure.openLevel 1", "press Window/Adventure/luosende/2", "press Window/Adventure/luosende/1", "show MainCameraUM/TK");
         Assert.Contains("消息: 年轻人，您前面关卡还未通过考验噢。", o);
         Assert.Contains("leftModel/content = ！！！这里是？", o);   // the stage's story first

@@ -65,8 +65,7 @@ public class CreaturesItemsTests
     public void CreatureDetailsShowAndAnUnknownOneCloses()
     {
         Play.Login();
-        Play.Run("call MainCameraUM/canMonsterInfo/sksParent:Transform.GetChild 9", "open MainCameraUM/canMonsterInfo",
-            "call CanMonsterInfo.getMonsterInfo 201");
+        Play.Run("call CanMonsterInfo.getMonsterInfo 201");
         Assert.Equal("性格:勇敢", Text("MainCameraUM/canMonsterInfo/xinggeTxt"));
         Assert.Contains("消息: 没有该项", Play.Run("call CanMonsterInfo.getMonsterInfo 999"));
         Assert.False(GameHost.Lookup("MainCameraUM/canMonsterInfo/mInfo").activeSelf);
@@ -97,7 +96,6 @@ public class CreaturesItemsTests
         Play.Login();
         Play.Run("open " + Mon + " MonsterSelect", "press " + Mon + "monsItemParent/monsterItem(Clone)#3");
         MonsterSelect ms = (MonsterSelect)GameHost.Live(typeof(MonsterSelect));
-        ms.huiGenTxts = new[] { ms.hgLiLiang, ms.hgMinJie, ms.ghMoLi };   // the scene's three labels
         Assert.Contains("消息: 您还未分配属性", Play.Run("call MonsterSelect.showHuiGenDia", "call MonsterSelect.feiPeiClick"));
         Play.Run("call MonsterSelect.huigenClickAdd 0", "call MonsterSelect.tuiJianHuiGen");
         Assert.Equal("魔力:3", ms.ghMoLi.text);
@@ -177,14 +175,7 @@ public class CreaturesItemsTests
         Play.Login();
         Play.Run("open Window/dialog/TalentSystem TalentSystem");
         TalentSystem ts = (TalentSystem)GameHost.Live(typeof(TalentSystem));
-        ItemModel row = ts.itemParent.childCount > 0 ? ts.itemParent.GetChild(0).GetComponent<ItemModel>() : null;
-        if (row == null)
-        {
-            row = new GameObject("AttackTal").AddComponent<ItemModel>();   // the scene's row
-            row.transform.SetParent(ts.itemParent, false);
-            row.itemFd = "attack";
-            row.itemName = "攻击";
-        }
+        ItemModel row = ts.itemParent.GetChild(0).GetComponent<ItemModel>();
         ts.gameObject.SetActive(false);
         Play.Run("open Window/dialog/TalentSystem TalentSystem");
         Assert.Equal("攻击+6", row.desTxt.text);

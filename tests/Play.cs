@@ -23,6 +23,7 @@ public static class Play
                 return;
             }
             EngineHost.Reset();
+            AppGlobal.duiWuType = string.Empty;   // as a new process has it
             SceneManager.LoadScene("loading");
             GameHost.Settle();
         });

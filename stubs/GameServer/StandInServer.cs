@@ -31,8 +31,21 @@ namespace GameServer
             public JsonArray[] Store;                                                // 仓库（本次登录）：物品、生物
             public Dictionary<string, int> Held = new Dictionary<string, int>();     // 存取过的用户物品 id -> 背包里的数量
             public int WpPages, SwPages;                                             // 已解锁的仓库页数
+            public JsonObject Pairing;                                               // 生物训练：发布或训练中的生物（本次登录的最后一次回复）
             public int MaoXian;                                                      // 新注册玩家的冒险关卡（从第1关开始）；0：用 xingLogin2 的数据
             public JsonObject Pvp = new JsonObject();                                // 竞技玩法（本次登录）：防守阵容、排位/单挑/3v3 的出战生物、轮询次数
+            public TeamRoom Room;                                                    // 所在的组队房间（部落之争 / 魔兽 / 通灵，本次登录）
+            public string BlId = "0";                                                // 所在部落（本次登录）：createBl 建立，exitBuLuo 退出
+        }
+
+        class TeamRoom
+        {
+            public string Kind, Id, Leader;   // 玩法 bl / jt / tl，房间号，队长昵称
+            public bool Lead, Map, Fight;     // 自己是队长，队伍在地图上，队长选定了对手
+            public int Polls, Fights;         // 进房后的轮询次数，已打的战斗数
+            public JsonArray Mons;            // 各位置上的生物（客户端 monArrs 的格式）
+            public JsonNode Zf;               // 使用中的阵法 zfInfo
+            public JsonObject Counts = new JsonObject();   // 上一场战斗后的次数、积分、资源（之后的轮询照此回复）
         }
 
         // FirstLogin 的五个初始生物（selectId 0..4）对应的头像 id
@@ -186,15 +199,26 @@ namespace GameServer
                 case "getDefend": case "defendBattle": case "downBattle": case "getPaiWeiUpInfo": case "upPaiweMons":
                 case "getDanTiaoZhiWangInfo": case "topMonsterForDanTiao": case "getKofInfo": case "kofBattle":
                 case "startKoftMatch": case "kofReLoad": case "getHuSongJL": case "shiWuLianPk":
-                case "getJinJiChangInfo": case "jinJiChangPk": case "danTiaoPk": reply = Pvp(cookie, form, name); break;
-                case "huSong": reply = Pick(cookie, name, form["level"]); break;
-                case "qiangDuoHuSong": reply = Pick(cookie, name, form["quid"]); break;
-                case "useZhenFa": reply = Pick(cookie, name, form["zfId"]); break;
-                case "lqHuoYueSinger": reply = Once(cookie, name, form["typeId"], "该任务奖励已领取"); break;
-                case "daTiMu": reply = Pick(cookie, name, form["tid"]); break;
+                case "huSong": case "getHuSongList": case "qiangDuoHuSong": case "LqDuanWeiJl":
+                case "getJinJiChangInfo": case "jinJiChangPk": case "danTiaoPk": case "paiWeiPk": reply = Pvp(cookie, form, name); break;
+                case "useZhenFa": reply = Pick(cookie, name, form["zfId"]); if (Session(cookie, out _)?.Room != null && reply["zfInfo"] != null) Session(cookie, out _).Room.Zf = reply["zfInfo"].DeepClone(); break;
+                case "blCreateFactionRoom": case "blinRoom": case "blBattle": case "blTRRoom": case "blReady": case "blOpenMap": case "blCloseMap": case "goBlPK": case "blExitRoom": case "blReLoad":
+                case "createJTRoom": case "jtinRoom": case "jtBattle": case "jtTRRoom": case "jtReady": case "jtOpenMap": case "jtCloseMap": case "goJTPK": case "jtExitRoom": case "jtReLoad":
+                case "createTLRoom": case "inTLRoom": case "tlBattle": case "tlTRRoom": case "tlReady": case "tlPk": case "exitTLRoom": case "tlReLoad": reply = Room(cookie, form, name); break;
+                case "lqHuoYueSinger": reply = Earn(cookie, Once(cookie, name, form["typeId"], "该任务奖励已领取"), "adJb"); break;
+                case "daTiMu": reply = Earn(cookie, Pick(cookie, name, form["tid"]), "jinbi"); break;
                 case "getDaoMuData": case "DaoMuing": case "reloadDaoMu": reply = DaoMu(cookie, name); break;
-                case "hangUpJPCW": reply = Pick(cookie, name, form["MonId"]); break;
-                case "lQSW": reply = Pick(cookie, name, form["zuanShi"]); break;
+                case "hangUpJPCW": reply = Pairing(cookie, name, Pick(cookie, name, form["MonId"])); break;
+                case "selectJiaoPeiInfo": case "QQJp": case "getBackSW": reply = Pairing(cookie, name, Entry(name)); break;
+                case "lQSW": reply = Pairing(cookie, name, Earn(cookie, Pick(cookie, name, form["zuanShi"]), "cost", true)); break;
+                case "createBl": case "exitBuLuo": case "tiChuBuLuo": case "optShenQing": case "clearAllSq": case "zengSongTCY": case "getBuLuoBossInfo":
+                case "buLuoChengYuan": case "hGChengYuan": case "buLuoShenQing": case "getBlCkInfo": reply = Tribe(cookie, form, name); break;
+                case "renMingBuLuo": case "buyGoods": reply = Pick(cookie, name, form["type"]); break;
+                case "jianShe": reply = Pick(cookie, name, form["jianSheType"]); break;
+                case "blQiangDuo": reply = Pick(cookie, name, form["tuid"]); break;
+                case "shenQingBuLuo": reply = Pick(cookie, name, form["blId"]); break;
+                case "lqblgz": reply = Once(cookie, name, null, "今日工资已领取"); break;
+                case "pkBlBoss": reply = Once(cookie, name, null, "今日挑战次数已用完"); break;
                 default: reply = Entry(name); break;
             }
             Balance(cookie, reply);
@@ -301,7 +325,10 @@ namespace GameServer
             a.Bound.Clear();
             a.Mons.Clear();
             a.Held.Clear();
+            a.Pairing = null;
             a.Pvp.Clear();
+            a.Room = null;
+            a.BlId = p["blId"]?.ToString() ?? "0";
             a.Store = new[] { Entry("wupinCK")["result"]?.DeepClone() as JsonArray ?? new JsonArray(), Entry("monCK")["result"]?.DeepClone() as JsonArray ?? new JsonArray() };
             a.WpPages = a.SwPages = 1;
             return p;
@@ -360,6 +387,7 @@ namespace GameServer
                 {
                     u["zuanshi"] = a.ZuanShi.ToString();
                     u["jinbi"] = a.JinBi.ToString();
+                    u["blId"] = a.BlId;
                 }
             }
             JsonArray msgs = r["msgs"] as JsonArray;
@@ -414,6 +442,97 @@ namespace GameServer
             return r;
         }
 
+        /// <summary>组队房间（部落之争 bl、魔兽 jt、通灵 tl）：建房或进房（条目按房间号 / 难度分项）后记下房间的成员；
+        /// 上阵、踢人、准备改成员，队长巡逻时队伍在地图上；轮询按进房后第 n 次取条目的 "n" 分项（"*" 为其余），
+        /// 分项的 join 是这时进房的队员；队长选定对手后的下一次轮询开战（条目 pk 的第 k 场）</summary>
+        JsonObject Room(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            string kind = name.StartsWith("bl") || name == "goBlPK" ? "bl" : name.ToLower().Contains("jt") ? "jt" : "tl";
+            string pos = kind == "tl" ? "pkPostion" : "pkPosition", me = a.Id.ToString();
+            string Field(string f) => Decrypt(form[f], key) ?? "";
+            JsonObject r = Entry(name);
+            TeamRoom s = a.Room;
+            bool join = name.EndsWith("inRoom") || name == "inTLRoom";
+            if (join || name.Contains("reate"))
+            {
+                r = join ? Pick(cookie, name, form["roomId"]) : kind == "tl" ? Pick(cookie, name, form["nandu"]) : r;
+                if (r["state"]?.ToString() != "1" && r.ContainsKey("state")) return r;
+                a.Room = new TeamRoom { Kind = kind, Id = join ? Field("roomId") : r["roomId"].ToString(), Lead = !join, Map = join && kind != "tl",
+                    Leader = join ? r["nickName"].ToString() : a.NickName, Mons = r["monArrs"] as JsonArray ?? new JsonArray() };
+                r["nickName"] = a.Room.Leader;
+                r["monArrs"] = a.Room.Mons.DeepClone();
+                return r;
+            }
+            if (s == null || s.Kind != kind) return Result("0", "你不在房间中");
+            JsonNode mine = s.Mons.FirstOrDefault(m => m["uid"].ToString() == me);
+            if (name.EndsWith("Battle"))
+            {
+                JsonObject mon = Owned("mos", Field("mid"));
+                if (mon == null) return Result("0", "该生物不存在");
+                if (s.Mons.Any(m => m != mine && m[pos].ToString() == Field("p"))) return Result("0", "该位置已有队员");
+                s.Mons.Remove(mine);
+                s.Mons.Add(new JsonObject { [pos] = Field("p"), [kind == "tl" ? "sourceMid" : "imageId"] = mon["mid"].ToString(), ["isReady"] = "0", ["uid"] = me,
+                    ["isBY"] = mon["isBY"].ToString(), ["byColor"] = mon["byColor"].ToString(), ["lv"] = Entry("xingLogin2")["level"].ToString(), ["nickName"] = a.NickName });
+            }
+            else if (name.EndsWith("TRRoom"))
+            {
+                if (!s.Lead || !s.Mons.Remove(s.Mons.FirstOrDefault(m => m != mine && m[pos].ToString() == Field("p"))))
+                    r = Result("0", s.Lead ? "该位置没有队员" : "你不是队长,无法进行该操作!");   // 踢人的回复总带 monArrs
+            }
+            else if (name.EndsWith("Ready"))
+            {
+                if (mine == null) return Result("0", "请先选择出战生物");
+                bool on = mine["isReady"].ToString() == "0";
+                mine["isReady"] = on ? "1" : "0";
+                r = Result(on ? "1" : "2", on ? "准备成功" : "已取消准备");
+            }
+            else if (name.EndsWith("OpenMap"))
+            {
+                if (!s.Lead) return Result("0", "只有队长才能开始巡逻");
+                s.Map = true;
+            }
+            else if (name.EndsWith("CloseMap"))
+            {
+                if (!s.Lead) { a.Room = null; return Result("2", "你已退出队伍"); }
+                s.Map = false;
+            }
+            else if (name.StartsWith("go") || name == "tlPk")
+            {
+                if (!s.Lead) return Result("0", "你不是队长,无法进行该操作!");
+                if (kind == "tl" && s.Mons.Any(m => m["isReady"].ToString() != "1")) return Result("0", "还有队员没有准备");
+                s.Fight = r["state"]?.ToString() != "2";
+                s.Map = false;
+            }
+            else if (name.Contains("xit"))
+            {
+                a.Room = null;
+                return r;
+            }
+            else
+            {
+                s.Polls++;
+                JsonArray pk = r["pk"] as JsonArray;
+                r = (s.Fight ? pk[Math.Min(s.Fights++, pk.Count - 1)] : r[s.Polls.ToString()] ?? r["*"]).DeepClone().AsObject();
+                s.Fight = false;
+                foreach (JsonNode m in r["join"] as JsonArray ?? new JsonArray())
+                    if (!s.Mons.Any(x => x[pos].ToString() == m[pos].ToString())) s.Mons.Add(m.DeepClone());
+                r.Remove("join");
+                foreach (string f in new[] { "pkCount", "jlCount", "jf", "ziyuan" })
+                    if (r[f] != null && r["state"].ToString() == "3") s.Counts[f] = r[f].ToString();
+                    else if (r[f] != null && s.Counts[f] != null) r[f] = s.Counts[f].ToString();
+                if (r["result"]?[me] is JsonObject u && u["usJinBi"] != null) u["usJinBi"] = (a.JinBi += int.Parse((u["jinbi"] ?? u["jbJiangLi"]).ToString())).ToString();
+                if (s.Map && r["state"].ToString() != "3") { r["state"] = "2"; r["inMap"] = "1"; r["isReady"] = "1"; }
+                r["nickName"] = s.Leader;
+                if (s.Zf != null) r["zfInfo"] = s.Zf.DeepClone();
+                if (s.Zf?[0]?["zName"] != null && r["result"] is JsonObject res) res["zhenFa1"] = s.Zf[0]["zName"].ToString();
+            }
+            r["monArrs"] = s.Mons.DeepClone();
+            return r;
+        }
+
         /// <summary>按请求字段的值取回复：replies.json 中该动作的条目以字段值为键分项（"*" 为其余的值）</summary>
         JsonObject Pick(string cookie, string name, string encValue)
         {
@@ -442,11 +561,16 @@ namespace GameServer
                     r["monArrs"] = new JsonArray(d.DeepClone());
                     break;
                 case "getDefend": r["monArrs"] = new JsonArray(Keep("defend", name, e => e["monArrs"][0]).DeepClone()); break;
-                case "upPaiweMons": case "getPaiWeiUpInfo":
-                    JsonObject pw = (JsonObject)Keep("paiwei", "getPaiWeiUpInfo", e => new JsonObject { ["p1"] = e["p1"].DeepClone(), ["p2"] = e["p2"].DeepClone() });
+                case "upPaiweMons": case "getPaiWeiUpInfo": case "paiWeiPk":
+                    // 排位：两只出战生物；每赢一场（条目 paiWeiPk 的 shengli）胜场和段位加一
+                    JsonObject pw = (JsonObject)Keep("paiwei", "getPaiWeiUpInfo", e => new JsonObject { ["p1"] = e["p1"].DeepClone(), ["p2"] = e["p2"].DeepClone(), ["win"] = 0 });
                     if (name == "upPaiweMons") pw["p" + p] = mid;
+                    if (name == "paiWeiPk" && r["shengli"]?.ToString() == "1") pw["win"] = (int)pw["win"] + 1;
+                    if (name == "paiWeiPk") break;
                     r["p1"] = pw["p1"].DeepClone();
                     r["p2"] = pw["p2"].DeepClone();
+                    foreach (string k in new[] { "duanwei", "sheng" }) if (r.ContainsKey(k)) r[k] = (int.Parse(r[k].ToString()) + (int)pw["win"]).ToString();
+                    if (r.ContainsKey("maxduanwei")) r["maxduanwei"] = Math.Max(int.Parse(r["maxduanwei"].ToString()), int.Parse(r["duanwei"].ToString())).ToString();
                     break;
                 case "topMonsterForDanTiao": a.Pvp["dantiao"] = mid; break;
                 case "kofBattle": case "getKofInfo": case "startKoftMatch":
@@ -477,12 +601,29 @@ namespace GameServer
                     r["shiwuLevel"] = (lv + 1).ToString();
                     r["addPkCount"] = new[] { 1, 3, 10, 19 }.Contains(lv) ? (Array.IndexOf(new[] { 1, 3, 10, 19 }, lv) + 2).ToString() : "0";
                     break;
+                case "huSong": case "qiangDuoHuSong":
+                    // 护送（按 level 分项）开始后列表显示本人在护送、领奖回复护送中（条目的 running 分项）；抢夺按 quid 分项
+                    r = (r[Decrypt(form[name == "huSong" ? "level" : "quid"], key) ?? ""] ?? r["*"]).DeepClone().AsObject();
+                    if (name == "huSong" && r["state"]?.ToString() != "0") a.Pvp["hs"] = "1";
+                    break;
+                case "getHuSongList":
+                    if (a.Pvp["hs"] != null) { r["ishusong"] = a.Pvp["hs"].DeepClone(); r["tm"] = "0"; }
+                    break;
+                case "LqDuanWeiJl":
+                    r = Once(cookie, name, null, "本段位奖励已领取");
+                    if (r["state"]?.ToString() != "0" && r["type"]?.ToString() == "钻石") a.ZuanShi += int.Parse(r["num"].ToString());
+                    break;
                 default:
+                    if (name == "getHuSongJL" && a.Pvp["hs"]?.ToString() == "1") { r = r["running"].DeepClone().AsObject(); break; }
                     int n = (int?)a.Pvp["n:" + name] ?? 0;
                     a.Pvp["n:" + name] = ++n;
                     r = (r[n.ToString()] ?? r["*"]).DeepClone().AsObject();
+                    if (name == "getHuSongJL" && r["state"]?.ToString() == "1") a.Pvp["hs"] = "0";
                     break;
             }
+            // 奖励的金币：usJinBi / god 为 "+N" 时加到余额，回复加后的余额
+            foreach (string f in new[] { "usJinBi", "god" })
+                if (r[f]?.ToString() is string g && g.StartsWith("+")) r[f] = (a.JinBi += int.Parse(g)).ToString();
             return r;
         }
 
@@ -637,6 +778,57 @@ namespace GameServer
             if (r == null) return Result("0", missing);
             if (a.Bought.ContainsKey(name + value)) return Result("0", msg);
             if (r["state"]?.ToString() != "0") a.Bought[name + value] = 1;
+            return r;
+        }
+
+        /// <summary>部落（本次登录）：建立、退出改所在部落；踢出的成员、处理过或清空的申请、赠出的仓库物品不再列出；boss 的情况按本次登录挑战过的次数（0/1）取分项</summary>
+        JsonObject Tribe(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
+        {
+            string key;
+            Account a = Session(cookie, out key);
+            if (a == null) return Result("0", "请重新登录");
+            string F(string f) => Decrypt(form[f], key) ?? "";
+            JsonArray Left(JsonObject e, string list, string mark, string field) =>
+                new JsonArray((e[list] as JsonArray ?? new JsonArray()).Where(x => !a.Bought.ContainsKey(mark + x[field]) && !a.Bought.ContainsKey(mark + "*")).Select(x => x.DeepClone()).ToArray());
+            JsonObject r = Entry(name);
+            switch (name)
+            {
+                case "createBl": if (r["state"]?.ToString() != "0") a.BlId = r["blId"].ToString(); break;
+                case "exitBuLuo": a.BlId = "0"; break;
+                case "tiChuBuLuo": a.Bought["tiChu" + F("tiChuUid")] = 1; break;
+                case "optShenQing": a.Bought["sq" + F("sqUid")] = 1; break;
+                case "clearAllSq": a.Bought["sq*"] = 1; break;
+                case "zengSongTCY": a.Bought["ck" + F("ckid")] = 1; r["result"] = Left(Entry("getBlCkInfo"), "result", "ck", "ckid"); break;
+                case "getBuLuoBossInfo": r = (JsonObject)r[a.Bought.ContainsKey("pkBlBoss") ? "1" : "0"].DeepClone(); break;
+                case "buLuoShenQing": r["data"] = Left(r, "data", "sq", "uid"); break;
+                case "getBlCkInfo": r["result"] = Left(r, "result", "ck", "ckid"); break;
+                default: r["data"] = Left(r, "data", "tiChu", "uid"); break;
+            }
+            return r;
+        }
+
+        /// <summary>奖励的金币（回复里的加数）记入余额，或花费的钻石从余额扣除，消息轮询报的余额随之改变</summary>
+        JsonObject Earn(string cookie, JsonObject r, string field, bool diamonds = false)
+        {
+            Account a = Session(cookie, out _);
+            if (a != null && r["state"]?.ToString() != "0" && int.TryParse(r[field]?.ToString(), out int v))
+            {
+                if (diamonds) a.ZuanShi -= v; else a.JinBi += v;
+            }
+            return r;
+        }
+
+        /// <summary>生物训练：发布、训练、取回、领取的回复里的 playerData / second 记下，查询时回复记下的</summary>
+        JsonObject Pairing(string cookie, string name, JsonObject r)
+        {
+            Account a = Session(cookie, out _);
+            if (a == null || !(r["playerData"] is JsonArray)) return r;
+            if (name != "selectJiaoPeiInfo") a.Pairing = (JsonObject)r.DeepClone();
+            else if (a.Pairing != null)
+            {
+                r["playerData"] = a.Pairing["playerData"].DeepClone();
+                r["second"] = a.Pairing["second"]?.DeepClone() ?? "0";
+            }
             return r;
         }
 

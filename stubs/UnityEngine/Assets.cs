@@ -36,7 +36,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Load(path): a TextAsset where a file ResourcesDir/path.ext exists; a prefab asset where ResourcesDir/path.prefab
-    /// exists (a text file naming the root's component types, one a line, or "child/path Type" for a child's, with "field=value" words for serialized values, "field=N" for an array's length, and "tag=T"); otherwise a blank placeholder.
+    /// exists (a text file naming the root's component types, one a line, or "child/path Type" for a child's, with "field=value" words for serialized values, "field=N" for an array's length, "tag=T" and "active=false"); otherwise a blank placeholder.
     /// Assets are cached per path and live outside the scene until Instantiate copies them in.
     /// </summary>
     public static class Resources
@@ -94,6 +94,7 @@ namespace UnityEngine
                     foreach (var v in values)
                     {
                         if (v.StartsWith("tag=")) { at.go.tag = v.Substring(4); continue; }
+                        if (v == "active=false") { at.go.activeSelfRaw = false; continue; }   // a child the prefab keeps hidden until code shows it
                         var f = t.GetField(v.Split('=')[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                         string x = v.Substring(v.IndexOf('=') + 1);
                         if (f.FieldType.IsArray && int.TryParse(x, out int n))

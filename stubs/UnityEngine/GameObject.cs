@@ -97,7 +97,14 @@ namespace UnityEngine
             return c;
         }
 
-        public T GetComponent<T>() => GetOrAdd(typeof(T)) is T c ? c : default;
+        // a game script that a parent carries is not added here: the scene holds it up there (code such as FindInParents looks on)
+        public T GetComponent<T>() => (Get(typeof(T)) ?? (typeof(T).Assembly != typeof(GameObject).Assembly && InParents(typeof(T)) ? null : GetOrAdd(typeof(T)))) is T c ? c : default;
+
+        bool InParents(Type t)
+        {
+            for (var p = tr._parent; p != null; p = p._parent) if (p.go.Get(t) != null) return true;
+            return false;
+        }
 
         public T GetComponentInChildren<T>()
         {
