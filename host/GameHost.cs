@@ -154,6 +154,7 @@ public static partial class GameHost
             switch (w[0])
             {
                 case "press": Press(rest); break;
+                case "drag": Drag(rest); break;
                 case "call": Call(rest); break;
                 case "type": TypeText(rest); break;
                 case "open": Open(rest); break;
@@ -161,7 +162,7 @@ public static partial class GameHost
                 case "tree": Tree(Lookup(rest), rest, 0); return;
                 case "frames": for (int i = int.Parse(rest); i > 0; i--) EngineHost.RunFrame(); break;
                 case "quit": Quitting = true; return;
-                default: Console.WriteLine("commands: press PATH | call [PATH:]Type.method args | type PATH TEXT | open PATH [Type] | show PATH | tree PATH | frames N | quit"); return;
+                default: Console.WriteLine("commands: press PATH | drag FROM TO | call [PATH:]Type.method args | type PATH TEXT | open PATH [Type] | show PATH | tree PATH | frames N | quit"); return;
             }
         }
         catch (Exception e)
@@ -179,6 +180,18 @@ public static partial class GameHost
         if (b != null) b.onClick.Invoke();
         else if (t != null) t.isOn = !t.isOn;
         else Console.WriteLine("host: no button at " + path);
+    }
+
+    // drags the object at FROM onto the object at TO, as a finger would: begin, drag, drop, end
+    static void Drag(string rest)
+    {
+        string[] w = rest.Split(' ');
+        GameObject from = Lookup(w[0]), to = Lookup(w[1]);
+        var e = new PointerEventData { pointerDrag = from, pointerEnter = to };
+        foreach (var h in EngineHost.ComponentsOf(from).OfType<IBeginDragHandler>().ToList()) h.OnBeginDrag(e);
+        foreach (var h in EngineHost.ComponentsOf(from).OfType<IDragHandler>().ToList()) h.OnDrag(e);
+        foreach (var h in EngineHost.ComponentsOf(to).OfType<IDropHandler>().ToList()) h.OnDrop(e);
+        foreach (var h in EngineHost.ComponentsOf(from).OfType<IEndDragHandler>().ToList()) h.OnEndDrag(e);
     }
 
     static void TypeText(string rest)

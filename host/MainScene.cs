@@ -162,6 +162,10 @@ public static partial class GameHost
             pw.pa1 = pa1;
             pw.pa2 = pa2;
         }
+        // HuoYue.goTask opens the screens of its tasks
+        Link<HuoYue>("firendGm", Lookup("Window/firents"));
+        Link<HuoYue>("paiWeiGm", Lookup("Window/dialog/paiwei"));
+        Link<HuoYue>("MapGm", Lookup("Window/maps"));
     }
 
     // an active child carrying the given components

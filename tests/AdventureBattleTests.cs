@@ -9,16 +9,7 @@ public class AdventureBattleTests
     // a drag from the creature slot to a position, as the event system delivers it
     static string Drag(int slot, int position)
     {
-        GameObject icon = GameHost.Lookup("Window/dialog/buZhens/bg/leftSelect/selectMonsters/#" + slot + "/#0");
-        var e = new UnityEngine.EventSystems.PointerEventData { pointerDrag = icon, position = new Vector2(10, 20) };
-        BuZhenDragMe drag = icon.GetComponent<BuZhenDragMe>();
-        return Capture(() =>
-        {
-            drag.OnBeginDrag(e);
-            drag.OnDrag(e);
-            GameHost.Lookup("Window/dialog/buZhens/bg/pkPostion/postionParent/" + position).GetComponent<BuZhenDropMe>().OnDrop(e);
-            drag.OnEndDrag(e);
-        }) + Play.Run("frames 1");
+        return Play.Run("drag Window/dialog/buZhens/bg/leftSelect/selectMonsters/#" + slot + "/#0 Window/dialog/buZhens/bg/pkPostion/postionParent/" + position, "frames 1");
     }
 
     static string Capture(System.Action a)

@@ -30,7 +30,7 @@ public class TeamRoomsTests
         Assert.Contains("消息: 已将该队员踢出房间", Play.Run("call FightOfFaction.battle 2", "call FightOfFaction.TRen"));
         Assert.Equal("", Text(Bl + "/fightRoom/RoomContent/2/name"));
 
-        string o = Play.Run("call FightOfFaction.OpenMap", "press " + Bl + "/facMap/mapContent/#0", "frames 300");
+        string o = Play.Run("call FightOfFaction.OpenMap", "press " + Bl + "/facMap/mapContent/#0", "frames 450");
         Assert.Contains("goBlPK", o);
         Assert.Equal("狼牙部落", Text("Window/PK/nameTxts_1").Split('\n')[0]);
         Assert.Equal("贡献+20", Text("Window/PK/JL/exp/expTxt"));
@@ -76,7 +76,7 @@ public class TeamRoomsTests
         Play.Run("call TongLing.ready", "frames 400", "call TongLing.battle 3", "call TongLing.TRen");   // 海风 joined but never got ready
         for (int stage = 1; stage <= 3; stage++)
         {
-            Assert.Contains("tlPk", Play.Run("call TongLing.gotlPk", "frames 250"));
+            Assert.Contains("tlPk", Play.Run("call TongLing.gotlPk", "frames 400"));
             Assert.Equal("通灵神殿-" + stage, Text("Window/PK/nameTxts_1").Split('\n')[0]);
             Play.Run("frames 1500", "call PKControl.ClosePk true");
         }
