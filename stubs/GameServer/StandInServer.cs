@@ -40,7 +40,7 @@ namespace GameServer
 
         class TeamRoom
         {
-            public string Kind, Id, Leader;   // 玩法 bl / jt / tl，房间号，队长昵称
+            public string Kind, Leader;       // 玩法 bl / jt / tl，队长昵称
             public bool Lead, Map, Fight;     // 自己是队长，队伍在地图上，队长选定了对手
             public int Polls, Fights;         // 进房后的轮询次数，已打的战斗数
             public JsonArray Mons;            // 各位置上的生物（客户端 monArrs 的格式）
@@ -460,7 +460,7 @@ namespace GameServer
             {
                 r = join ? Pick(cookie, name, form["roomId"]) : kind == "tl" ? Pick(cookie, name, form["nandu"]) : r;
                 if (r["state"]?.ToString() != "1" && r.ContainsKey("state")) return r;
-                a.Room = new TeamRoom { Kind = kind, Id = join ? Field("roomId") : r["roomId"].ToString(), Lead = !join, Map = join && kind != "tl",
+                a.Room = new TeamRoom { Kind = kind, Lead = !join, Map = join && kind != "tl",
                     Leader = join ? r["nickName"].ToString() : a.NickName, Mons = r["monArrs"] as JsonArray ?? new JsonArray() };
                 r["nickName"] = a.Room.Leader;
                 r["monArrs"] = a.Room.Mons.DeepClone();
