@@ -128,6 +128,21 @@ public class PvpTests
     }
 
     [Fact]
+    public void FoodChainWinRaisesTheRankAndReportsIt()
+    {
+        Play.Start();
+        Play.Run("press Window/selectServer/selectRect/#0", "open Window/register", "type Window/register/uname chain01", "type Window/register/pwd1 secret01",
+            "type Window/register/pwd2 secret01", "call Register.submit", "type Window/login/uname chain01", "type Window/login/pwd secret01", "call Login.LoginGo",
+            "frames 200", "call Talk.nextTk", "call Talk.nextTk", "call Talk.nextTk", "call Talk.nextTk", "frames 2000",   // the opening's battle
+            "call Talk.nextTk", "call Talk.nextTk", "call Talk.nextTk", "frames 500", "call PKControl.ClosePk true", "call FirstAnimOne.SkipStartAni", "type Window/login/selectRole/nickNameTxt 链上人", "call FirstLogin.submitNickName");
+        AppGlobal.UM.maoxianLevel = 3;   // stages 1 and 2 cleared, as the beginner guide plays them
+        string o = Play.Run("open Window/dialog/shiWuLian ShiWuLian", "call ShiWuLian.tiaoZhan", "frames 1500", "call PKControl.ClosePk true", "frames 50");
+        Assert.Contains("doSetDataJHD:", o.Substring(o.IndexOf("/shiWuLianPk: ")));   // the rank-up's SDK report
+        Assert.Contains("对话框: 恭喜你，成功达到食物链:2 ", o);
+        Assert.StartsWith("当前食物链:<color=yellow>2</color>段", Text("Window/dialog/shiWuLian/currentShiwuLeve"));
+    }
+
+    [Fact]
     public void CrossServerThreeVsThreeChecksPlacesMatchesAndPlaysTheRounds()
     {
         Play.Login();
