@@ -104,7 +104,7 @@ public static partial class GameHost
         go.transform.SetParent(parent, false);
         if (script != null)
         {
-            typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(script).Invoke(go, null);
+            go.AddComponent(script);
         }
         return go;
     }
@@ -206,7 +206,7 @@ public static partial class GameHost
         GameObject go = GameObject.Find(w[0]);
         if (w.Length > 1)
         {
-            typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(FindType(w[1])).Invoke(go, null);
+            go.GetComponent(FindType(w[1]));
         }
         for (Transform t = go.transform; t != null; t = t.parent)
         {
@@ -257,7 +257,7 @@ public static partial class GameHost
         if (a.StartsWith("@"))
         {
             GameObject go = Lookup(a.Substring(1));
-            return t == typeof(GameObject) ? go : typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(t).Invoke(go, null);
+            return t == typeof(GameObject) ? go : go.GetComponent(t);
         }
         if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(PointerEventData))
         {

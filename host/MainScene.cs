@@ -174,7 +174,7 @@ public static partial class GameHost
         GameObject go = Make(parent, name);
         foreach (System.Type t in scripts)
         {
-            typeof(GameObject).GetMethod("AddComponent", System.Type.EmptyTypes).MakeGenericMethod(t).Invoke(go, null);
+            go.AddComponent(t);
         }
         go.SetActive(true);
         return go;

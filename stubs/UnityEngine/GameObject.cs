@@ -51,7 +51,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        internal Component AddComponent(Type t)
+        public Component AddComponent(Type t)
         {
             if (typeof(Transform).IsAssignableFrom(t))
             {
@@ -98,7 +98,9 @@ namespace UnityEngine
         }
 
         // a game script that a parent carries is not added here: the scene holds it up there (code such as FindInParents looks on)
-        public T GetComponent<T>() => (Get(typeof(T)) ?? (typeof(T).Assembly != typeof(GameObject).Assembly && InParents(typeof(T)) ? null : GetOrAdd(typeof(T)))) is T c ? c : default;
+        public Component GetComponent(Type t) => Get(t) ?? (t.Assembly != typeof(GameObject).Assembly && InParents(t) ? null : GetOrAdd(t));
+
+        public T GetComponent<T>() => GetComponent(typeof(T)) is T c ? c : default;
 
         bool InParents(Type t)
         {
