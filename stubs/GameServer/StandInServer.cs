@@ -1,6 +1,8 @@
 // Stand-in for the game's servers (main server, game server, channel sign-in check).
-// It is not the real server: it answers each action by name from replies.json and keeps
-// only the little state the login jobs need (accounts, sessions, nicknames) in memory.
+// It is not the real server: it answers each action by name from replies.json and keeps in
+// memory only the little state that the jobs' own checks need: accounts, sessions and nicknames,
+// and for one login the gold and diamonds, one-time claims and the changes a job makes (creatures,
+// warehouse, tribe, line-ups, team rooms).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -201,7 +203,11 @@ namespace GameServer
                 case "startKoftMatch": case "kofReLoad": case "getHuSongJL": case "shiWuLianPk":
                 case "huSong": case "getHuSongList": case "qiangDuoHuSong": case "LqDuanWeiJl":
                 case "getJinJiChangInfo": case "jinJiChangPk": case "danTiaoPk": case "paiWeiPk": reply = Pvp(cookie, form, name); break;
-                case "useZhenFa": reply = Pick(cookie, name, form["zfId"]); if (Session(cookie, out _)?.Room != null && reply["zfInfo"] != null) Session(cookie, out _).Room.Zf = reply["zfInfo"].DeepClone(); break;
+                case "useZhenFa":
+                    reply = Pick(cookie, name, form["zfId"]);
+                    TeamRoom room = Session(cookie, out _)?.Room;
+                    if (room != null && reply["zfInfo"] != null) room.Zf = reply["zfInfo"].DeepClone();
+                    break;
                 case "blCreateFactionRoom": case "blinRoom": case "blBattle": case "blTRRoom": case "blReady": case "blOpenMap": case "blCloseMap": case "goBlPK": case "blExitRoom": case "blReLoad":
                 case "createJTRoom": case "jtinRoom": case "jtBattle": case "jtTRRoom": case "jtReady": case "jtOpenMap": case "jtCloseMap": case "goJTPK": case "jtExitRoom": case "jtReLoad":
                 case "createTLRoom": case "inTLRoom": case "tlBattle": case "tlTRRoom": case "tlReady": case "tlPk": case "exitTLRoom": case "tlReLoad": reply = Room(cookie, form, name); break;
@@ -621,9 +627,6 @@ namespace GameServer
                     if (name == "getHuSongJL" && r["state"]?.ToString() == "1") a.Pvp["hs"] = "0";
                     break;
             }
-            // 奖励的金币：usJinBi / god 为 "+N" 时加到余额，回复加后的余额
-            foreach (string f in new[] { "usJinBi", "god" })
-                if (r[f]?.ToString() is string g && g.StartsWith("+")) r[f] = (a.JinBi += int.Parse(g)).ToString();
             return r;
         }
 
@@ -946,23 +949,25 @@ namespace GameServer
             return p == null ? 0 : int.Parse(p.ToString());
         }
 
-        /// <summary>回复中以 + 或 - 开头的 jinbi / zuanshi 是余额的变化：记入账号并回复新余额，不够时拒绝</summary>
+        /// <summary>回复中以 + 或 - 开头的金币（jinbi，竞技奖励的 usJinBi / god）、钻石（zuanshi）是余额的变化：
+        /// 记入账号并回复新余额，不够时拒绝</summary>
         void Balance(string cookie, JsonObject r)
         {
             Account a = Session(cookie, out _);
-            foreach (string f in new[] { "jinbi", "zuanshi" })
+            foreach (string f in new[] { "usJinBi", "god", "jinbi", "zuanshi" })
             {
                 string v = r[f]?.ToString();
                 if (a == null || string.IsNullOrEmpty(v) || (v[0] != '+' && v[0] != '-')) continue;
-                int left = (f == "jinbi" ? a.JinBi : a.ZuanShi) + int.Parse(v);
+                bool gold = f != "zuanshi";
+                int left = (gold ? a.JinBi : a.ZuanShi) + int.Parse(v);
                 if (left < 0)
                 {
                     r.Clear();
                     r["state"] = "0";
-                    r["msg"] = f == "jinbi" ? "金币不足" : "钻石不足";
+                    r["msg"] = gold ? "金币不足" : "钻石不足";
                     return;
                 }
-                if (f == "jinbi") a.JinBi = left; else a.ZuanShi = left;
+                if (gold) a.JinBi = left; else a.ZuanShi = left;
                 r[f] = left.ToString();
             }
         }
