@@ -160,7 +160,10 @@ public static partial class GameHost
                 case "open": Open(rest); break;
                 case "show": Show(Lookup(rest), rest); return;
                 case "tree": Tree(Lookup(rest), rest, 0); return;
-                case "frames": for (int i = int.Parse(rest); i > 0; i--) EngineHost.RunFrame(); break;
+                case "frames":
+                    // the clock stands while a request is on its way, as if the server answered at once
+                    for (int i = int.Parse(rest); i > 0; i--) { EngineHost.RunFrame(); EngineHost.WaitForRequests(15000); }
+                    break;
                 case "quit": Quitting = true; return;
                 default: Console.WriteLine("commands: press PATH | drag FROM TO | call [PATH:]Type.method args | type PATH TEXT | open PATH [Type] | show PATH | tree PATH | frames N | quit"); return;
             }
