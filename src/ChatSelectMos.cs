@@ -123,9 +123,7 @@ public class ChatSelectMos : MonoBehaviour {
 		for(int i=0;i<moitemParent.childCount;i++){
 			Destroy(moitemParent.GetChild(i).gameObject);
 		}
-		for(int i=0;i<wpItemParent.childCount;i++){
-			Destroy(wpItemParent.GetChild(i).gameObject);
-		}
+		JhDataInfo.clearAllGm(wpItemParent);
 		if(isShowMon){
 			int am=0;
 			foreach(var v in UserInfoJH.userMonsters.Values){

@@ -27,7 +27,7 @@ public class ComZfChoose : MonoBehaviour
         wf.AddField("mode", JHCodeUtil.Encrypt(mode, AppGlobal.MMKey));
         wf.AddField("roomId", JHCodeUtil.Encrypt(roomId, AppGlobal.MMKey));
         hu.resultHandler += new HtppUtil.ResultEvent(getZhenFa_resultHandler);
-        hu.post(AppGlobal.SERVER_IP + "jhd/index.php/Game/getZhenFaList", wf);
+        hu.post(AppGlobal.SERVER_IP + ServerAction.getZhenFaList, wf);
     }
 
     void getZhenFa_resultHandler(WWW www, JsonData jd)
@@ -69,7 +69,7 @@ public class ComZfChoose : MonoBehaviour
         wf.AddField("roomId", JHCodeUtil.Encrypt(roomId, AppGlobal.MMKey));
         wf.AddField("zfId", JHCodeUtil.Encrypt(zfId, AppGlobal.MMKey));
         hu.resultHandler += new HtppUtil.ResultEvent(useZhenFa_resultHandler);
-        hu.post(AppGlobal.SERVER_IP + "jhd/index.php/Game/useZhenFa", wf);
+        hu.post(AppGlobal.SERVER_IP + ServerAction.useZhenFa, wf);
     }
 
     void useZhenFa_resultHandler(WWW www, JsonData jd)

@@ -73,7 +73,7 @@ public class FirendsControls : MonoBehaviour
         currentFid = fid;
         currentNickName = nickName;
         chatTitle.text = nickName;
-        clearChat();
+        JhDataInfo.clearAllGm(chatContent);
         List<JsonData> content = readContentWithUid(fid);
         HttpGetMsg HGM = GameObject.Find("Window/dialog/getMsg").GetComponent<HttpGetMsg>();
         if (HGM.msgNewList.ContainsKey(fid))
@@ -104,21 +104,13 @@ public class FirendsControls : MonoBehaviour
         currentFid = "-1";
         currentNickName = "系统";
         chatTitle.text = currentNickName;
-        clearChat();
+        JhDataInfo.clearAllGm(chatContent);
         List<string[]> msgs = GameObject.Find("Window/dialog/getMsg").GetComponent<HttpGetMsg>().sysMessages;
         for (int i = 0; i < msgs.Count; i++)
         {
             addSysMesg(i, msgs[i][0], msgs[i][1], msgs[i][2], msgs[i][3]);
         }
         sysTishi.gameObject.SetActive(false);
-    }
-
-    void clearChat()
-    {
-        for (int i = 0; i < chatContent.childCount; i++)
-        {
-            Destroy(chatContent.GetChild(i).gameObject);
-        }
     }
 
     public void addMeg(string uid, string nickName, string content, string headGid, string createTime)

@@ -15,10 +15,9 @@ public class MEnemyCtrl : MonoBehaviour
         speed += (bossTimes - 1) * 0.5f;
     }
 
-    //与MonsterGameCtrl相同的格子坐标，每格50
     public void setLocalPosByRowAndCol(int row, int col)
     {
-        transform.localPosition = new Vector3(50 * col + 25, 750 - (1 + row) * 50 + 25, 0);
+        transform.localPosition = MonsterGameCtrl.getLocalPosByRowAndCol(row, col);
     }
 
     public void setRandomDir()

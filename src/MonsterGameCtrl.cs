@@ -215,7 +215,7 @@ public class MonsterGameCtrl : MonoBehaviour
 
 	}
 
-	Vector3 getLocalPosByRowAndCol (int row, int col)
+	public static Vector3 getLocalPosByRowAndCol (int row, int col)
 	{
 		// Grid cells are 50 units; row 0 is at the top of a 750-high area. Example: row 0, col 0
 		// gives (25, 725).

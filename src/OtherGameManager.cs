@@ -8,12 +8,12 @@ public class OtherGameManager : MonoBehaviour
 {
     public delegate void needCloseFun();
 
-    bool isRiskGame;//本局是否从小游戏大挑战进入
+    RiskGame riskGame;//本局从小游戏大挑战进入时为该挑战
     needCloseFun closeFun;
 
     GameObject openGame(string path)
     {
-        isRiskGame = FindObjectOfType<RiskGame>() != null;
+        riskGame = FindObjectOfType<RiskGame>();
         GameObject obj = Resources.Load(path) as GameObject;
         GameObject en = (GameObject)Instantiate(obj);
         en.transform.SetParent(GameObject.Find("Window/dialog").transform, false);
@@ -70,10 +70,11 @@ public class OtherGameManager : MonoBehaviour
     /// </summary>
     public void uploadScorce(string score, string gameType, needCloseFun onClosed)
     {
-        if (isRiskGame)
+        RiskGame risk = riskGame;
+        riskGame = null;
+        if (risk != null)
         {
-            isRiskGame = false;
-            FindObjectOfType<RiskGame>().tjScore(score, gameType, onClosed);
+            risk.tjScore(score, gameType, onClosed);
             return;
         }
         closeFun = onClosed;

@@ -109,6 +109,7 @@ public static class ServerAction
     public const string getYiYuPos = "jhd/index.php/Game/getYiYuPos";
     public const string getYXInfo = "jhd/index.php/Game/getYXInfo";
     public const string getZBTJ = "jhd/index.php/Game/getZBTJ";
+    public const string getZhenFaList = "jhd/index.php/Game/getZhenFaList";
     public const string getZhuangBeiInfo = "jhd/index.php/Game/getZhuangBeiInfo";
     public const string goBlPK = "jhd/index.php/Game/goBlPK";
     public const string goJTPK = "jhd/index.php/Game/goJTPK";
@@ -187,6 +188,7 @@ public static class ServerAction
     public const string upTianFu = "jhd/index.php/Game/upTianFu";
     public const string useCh = "jhd/index.php/Game/useCh";
     public const string useWuPin = "jhd/index.php/Game/useWuPin";
+    public const string useZhenFa = "jhd/index.php/Game/useZhenFa";
     public const string wpCkSj = "jhd/index.php/Game/wpCkSj";
     public const string writeCode = "jhd/index.php/Game/writeCode";
     public const string wupinCK = "jhd/index.php/Game/wupinCK";
