@@ -228,7 +228,6 @@ namespace GameServer
                 default: reply = Entry(name); break;
             }
             Balance(cookie, reply);
-            if (name == "getExchangeUrl" && reply["zuanshi"] != null) { reply["zuanShi"] = reply["zuanshi"].ToString(); reply.Remove("zuanshi"); }   // 限时兑换的回复读 zuanShi
             if (!reply.ContainsKey("state")) reply["state"] = "1";
             Send(ctx.Response, 200, "application/json; charset=utf-8", reply.ToJsonString(JsonOut));
         }
@@ -949,16 +948,16 @@ namespace GameServer
             return p == null ? 0 : int.Parse(p.ToString());
         }
 
-        /// <summary>回复中以 + 或 - 开头的金币（jinbi，竞技奖励的 usJinBi / god）、钻石（zuanshi）是余额的变化：
+        /// <summary>回复中以 + 或 - 开头的金币（jinbi，竞技奖励的 usJinBi / god）、钻石（zuanshi，限时兑换的 zuanShi）是余额的变化：
         /// 记入账号并回复新余额，不够时拒绝</summary>
         void Balance(string cookie, JsonObject r)
         {
             Account a = Session(cookie, out _);
-            foreach (string f in new[] { "usJinBi", "god", "jinbi", "zuanshi" })
+            foreach (string f in new[] { "usJinBi", "god", "jinbi", "zuanshi", "zuanShi" })
             {
                 string v = r[f]?.ToString();
                 if (a == null || string.IsNullOrEmpty(v) || (v[0] != '+' && v[0] != '-')) continue;
-                bool gold = f != "zuanshi";
+                bool gold = !f.StartsWith("zuan");
                 int left = (gold ? a.JinBi : a.ZuanShi) + int.Parse(v);
                 if (left < 0)
                 {
