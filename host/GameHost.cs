@@ -126,10 +126,8 @@ public static partial class GameHost
         int quiet = 0;
         for (int i = 0; i < 20000 && quiet < quietFrames && !Quitting; i++)
         {
-            EngineHost.RunFrame();
-            if (EngineHost.PendingRequests > 0)
+            if (Frame())
             {
-                EngineHost.WaitForRequests(15000);
                 quiet = 0;
             }
             else
@@ -137,6 +135,19 @@ public static partial class GameHost
                 quiet++;
             }
         }
+    }
+
+    // Runs a frame; the clock stands while a request is on its way, as if the server answered at once.
+    // True when a request was pending after the frame.
+    static bool Frame()
+    {
+        EngineHost.RunFrame();
+        if (EngineHost.PendingRequests == 0)
+        {
+            return false;
+        }
+        EngineHost.WaitForRequests(15000);
+        return true;
     }
 
     public static void Run(string line)
@@ -161,8 +172,7 @@ public static partial class GameHost
                 case "show": Show(Lookup(rest), rest); return;
                 case "tree": Tree(Lookup(rest), rest, 0); return;
                 case "frames":
-                    // the clock stands while a request is on its way, as if the server answered at once
-                    for (int i = int.Parse(rest); i > 0; i--) { EngineHost.RunFrame(); EngineHost.WaitForRequests(15000); }
+                    for (int i = int.Parse(rest); i > 0; i--) Frame();
                     break;
                 case "quit": Quitting = true; return;
                 default: Console.WriteLine("commands: press PATH | drag FROM TO | call [PATH:]Type.method args | type PATH TEXT | open PATH [Type] | show PATH | tree PATH | frames N | quit"); return;
@@ -211,13 +221,13 @@ public static partial class GameHost
         {
             go.GetComponent(FindType(w[1]));
         }
+        var stack = new Stack<GameObject>();
         for (Transform t = go.transform; t != null; t = t.parent)
         {
             stack.Push(t.gameObject);
         }
         while (stack.Count > 0) stack.Pop().SetActive(true);
     }
-    static readonly Stack<GameObject> stack = new Stack<GameObject>();
 
     // call [PATH:]Type.method arg…: as a scene button bound to the method would call it
     static void Call(string rest)
@@ -295,28 +305,15 @@ public static partial class GameHost
         return list;
     }
 
+    // a type of the game (UIUtilManager's assembly) or of the engine
     public static Type FindType(string name)
     {
-        return new[] { typeof(UIUtilManager).Assembly, typeof(GameObject).Assembly }
-            .Select(a => a.GetTypes().FirstOrDefault(t => t.Name == name)).FirstOrDefault(t => t != null)
-            ?? throw new ArgumentException("no type " + name);
-    }
-
-    static IEnumerable<GameObject> All(GameObject go)
-    {
-        yield return go;
-        for (int i = 0; i < go.transform.childCount; i++)
-        {
-            foreach (GameObject c in All(go.transform.GetChild(i).gameObject)) yield return c;
-        }
+        _ = typeof(UIUtilManager).Assembly;   // loaded before the engine looks among the loaded assemblies
+        return EngineHost.FindType(name) ?? throw new ArgumentException("no type " + name);
     }
 
     // the live script of a type: an active one first
-    public static Component Live(Type type)
-    {
-        var found = EngineHost.Roots.ToList().SelectMany(All).SelectMany(EngineHost.ComponentsOf).Where(type.IsInstanceOfType).ToList();
-        return found.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
-    }
+    public static Component Live(Type type) => EngineHost.Live(type);
 
     // A path of names from a root; "name#2" is the third child of that name, "#2" the third child.
     public static GameObject Lookup(string path)

@@ -65,7 +65,7 @@ namespace DG.Tweening
         {
             if (cb == null) return;
             try { cb(); }
-            catch (Exception e) { Debug.LogError(e.GetType().FullName + ": " + e.Message + "\n" + e.StackTrace); }
+            catch (Exception e) { EngineHost.LogException(e); }
         }
     }
 
@@ -126,17 +126,13 @@ namespace DG.Tweening
     {
         static readonly List<Tween> active = new List<Tween>();
 
-        static TweenManager() { EngineHost.FrameTick += Tick; }
+        // set up with the first tween: a reset of the engine (its scene) takes the tweens with it
+        static TweenManager() { EngineHost.FrameTick += Tick; EngineHost.OnReset += active.Clear; }
 
         internal static T Add<T>(T t) where T : Tween { active.Add(t); return t; }
 
-        static float lastTime;
-
         static void Tick()
         {
-            // the engine's clock went back: the scene was reset, its tweens went with it
-            if (Time.time < lastTime) active.Clear();
-            lastTime = Time.time;
             float dt = Time.deltaTime;
             foreach (var t in active.ToArray())
             {
@@ -154,7 +150,7 @@ namespace DG.Tweening
                 {
                     // safe mode: a setter that reaches a destroyed object (DOTween.To) kills its tween quietly
                     if (!(e is NullReferenceException))
-                        Debug.LogError(e.GetType().FullName + ": " + e.Message + "\n" + e.StackTrace);
+                        EngineHost.LogException(e);
                     t.killed = true;
                 }
                 if (t.completed && t.autoKill) t.killed = true;

@@ -88,7 +88,8 @@ namespace UnityEngine
                     if (words.Count == 0) continue;
                     Transform at = words.Count < 2 ? go.tr : go.tr.Find(words[0]);
                     for (var p = at; p != go.tr; p = p._parent) p.go.activeSelfRaw = true;
-                    Type t = FindType(words[words.Count - 1]);
+                    Type t = Engine.FindType(words[words.Count - 1]);
+                    if (t != null && !typeof(Component).IsAssignableFrom(t)) t = null;
                     if (t == null) { Debug.LogWarning($"Prefab {file}: no component type {words[words.Count - 1]}"); continue; }
                     Component c = at.go.GetOrAdd(t);
                     foreach (var v in values)
@@ -121,18 +122,6 @@ namespace UnityEngine
                     }
                 }
             return go;
-        }
-
-        static Type FindType(string name)
-        {
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                var t = a.GetType(name);
-                if (t == null)
-                    try { foreach (var x in a.GetTypes()) if (x.Name == name) { t = x; break; } } catch { }
-                if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
-            }
-            return null;
         }
     }
 }

@@ -51,10 +51,8 @@ namespace UnityEngine
             {
                 if (ft.IsAbstract) return null;
                 if (EngineObject(ft)) return GameObject.Blank(name, owner.tr).GetOrAdd(ft);
-                MonoBehaviour live = null;//an active one first, as the scene's own would be
-                foreach (var b in Engine.behaviours)
-                    if (ft.IsInstanceOfType(b) && !b.destroyed && !b.go.IsAsset && !held.Contains(b) && (live == null || b.go.activeInHierarchy && !live.go.activeInHierarchy)) live = b;
-                return live ?? GameObject.Blank(name, owner.tr, false).AddComponent(ft);
+                //an active one first, as the scene's own would be
+                return Engine.Live(ft, held) ?? GameObject.Blank(name, owner.tr, false).AddComponent(ft);
             }
             if (typeof(Object).IsAssignableFrom(ft))
             {
@@ -66,7 +64,7 @@ namespace UnityEngine
             if (ft.IsArray)
             {
                 Type et = ft.GetElementType();
-                var a = Array.CreateInstance(et, EngineObject(et) || et == typeof(GameObject) ? 10 : 0);
+                var a = Array.CreateInstance(et, EngineObject(et) ? 10 : 0);
                 for (int i = 0; i < a.Length; i++) a.SetValue(Make(et, name + "_" + i, owner, held), i);
                 return a;
             }
@@ -75,7 +73,7 @@ namespace UnityEngine
                 // a list of engine objects is serialized as an array is: 10 blank elements
                 Type et = ft.GetGenericArguments()[0];
                 var l = (System.Collections.IList)Activator.CreateInstance(ft);
-                if (EngineObject(et) || et == typeof(GameObject))
+                if (EngineObject(et))
                     for (int i = 0; i < 10; i++) l.Add(Make(et, name + "_" + i, owner, held));
                 return l;
             }

@@ -1,7 +1,6 @@
 // Part of the stand-in for the Unity engine: GameObject (components, activity, Find).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -135,8 +134,8 @@ namespace UnityEngine
             foreach (var c in comps.ToArray())
             {
                 if (!(c is MonoBehaviour mb)) continue;
-                MethodInfo m = Engine.FindMethod(mb.GetType(), methodName, value != null);
-                if (m == null) continue;
+                var m = Engine.FindMethod(mb.GetType(), methodName, value != null);
+                if (m.info == null) continue;
                 found = true;
                 Engine.Call(mb, m, value);
             }

@@ -14,7 +14,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = Engine.FindMethod(GetType(), methodName, value != null);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+            if (m.info == null || !typeof(IEnumerator).IsAssignableFrom(m.info.ReturnType))
             {
                 Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
                 return null;

@@ -78,8 +78,6 @@ namespace UnityEngine
             return go;
         }
 
-        static readonly Type eventBase = typeof(Object).Assembly.GetType("UnityEngine.Events.UnityEventBase");
-
         static void Remap(Component c, Dictionary<object, object> map)
         {
             object Map(object x) => x != null && map.TryGetValue(x, out var n) ? n : x;
@@ -101,7 +99,7 @@ namespace UnityEngine
                         foreach (var x in l) nl.Add(Map(x));
                         f.SetValue(c, nl);
                     }
-                    else if (eventBase != null && eventBase.IsInstanceOfType(v))
+                    else if (v is Events.UnityEventBase)
                         f.SetValue(c, Activator.CreateInstance(v.GetType(), true)); // listeners added at run time are not copied
                 }
         }

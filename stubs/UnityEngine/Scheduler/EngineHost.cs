@@ -22,6 +22,8 @@ namespace UnityEngine
         public static event Action FrameTick;
         /// <summary>Application.Quit calls it.</summary>
         public static Action QuitHandler;
+        /// <summary>Raised at the end of Reset: what lives beside the scene (DOTween's tweens) goes with it.</summary>
+        public static event Action OnReset;
 
         public static int PendingRequests => Volatile.Read(ref Engine.pending);
 
@@ -36,6 +38,15 @@ namespace UnityEngine
         public static IEnumerable<GameObject> Roots => Engine.roots.ToArray();
         public static IEnumerable<Component> ComponentsOf(GameObject go) => go.comps.ToArray();
 
+        /// <summary>The live component of a type in the scene: an active one first; null when there is none.</summary>
+        public static Component Live(Type type) => Engine.Live(type, null);
+
+        /// <summary>A type of the game or the engine (or another assembly built on it) by its short or full name; null when none.</summary>
+        public static Type FindType(string name) => Engine.FindType(name);
+
+        /// <summary>Logs the exception as the engine logs one that a script threw.</summary>
+        public static void LogException(Exception ex) => Engine.LogException(ex);
+
         public static void RunFrame() => Engine.RunFrame(FrameTick);
 
         /// <summary>Destroys the scene and clears timers, coroutines, pending loads, the asset cache and the clock.</summary>
@@ -47,6 +58,7 @@ namespace UnityEngine
             Engine.pendingScene = null;
             Resources.cache.Clear();
             Engine.frame = 0; Engine.time = 0; Time.timeScale = 1;
+            OnReset?.Invoke();
         }
     }
 
@@ -83,7 +95,7 @@ namespace UnityEngine
                 if (inv.owner.destroyed) { inv.cancelled = true; continue; }
                 if (inv.rate > 0) inv.at += inv.rate; else inv.cancelled = true;
                 var m = FindMethod(inv.owner.GetType(), inv.method, false);
-                if (m == null) Debug.LogError($"Trying to Invoke method: {inv.owner.GetType().Name}.{inv.method} couldn't be called.");
+                if (m.info == null) Debug.LogError($"Trying to Invoke method: {inv.owner.GetType().Name}.{inv.method} couldn't be called.");
                 else Call(inv.owner, m, null);
             }
             invokes.RemoveAll(i => i.cancelled);
@@ -93,9 +105,9 @@ namespace UnityEngine
             foreach (var co in coroutines.ToArray())
                 if (Alive(co) && co.wait is WaitForEndOfFrame && co.frame <= frame) Step(co);
             coroutines.RemoveAll(c => c.done);
-            var due = destroys.FindAll(d => d.at <= time + 1e-4f);
-            destroys.RemoveAll(d => d.at <= time + 1e-4f);
-            foreach (var d in due) DestroyNow(d.obj);
+            var due = new List<Object>();
+            destroys.RemoveAll(d => { if (d.at > time + 1e-4f) return false; due.Add(d.obj); return true; });
+            foreach (var obj in due) DestroyNow(obj);
             if (pendingScene != null) LoadScene();
         }
 
@@ -154,13 +166,14 @@ namespace UnityEngine
         internal static void Refresh(MonoBehaviour mb)
         {
             if (mb.destroyed || mb.go == null) return;
-            if (mb.go.activeInHierarchy && !mb.awoken)
+            bool act = mb.go.activeInHierarchy;
+            if (act && !mb.awoken)
             {
                 mb.awoken = true;
                 Message(mb, "Awake");
+                act = mb.go.activeInHierarchy;   // Awake may have deactivated its object: then no OnEnable
             }
-            bool act = mb.go.activeInHierarchy;
-            bool want = act && mb.enabled && !mb.destroyed;
+            bool want = act && mb.enabled;
             if (want != mb.on)
             {
                 mb.on = want;
@@ -228,34 +241,73 @@ namespace UnityEngine
             }
         }
 
-        static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
+        /// <summary>The first component of the type in the scene whose object is active, else the first one; those in held are passed over.</summary>
+        internal static Component Live(Type type, HashSet<object> held)
+        {
+            Component first = null;
+            foreach (var c in SceneComponents())
+            {
+                if (!type.IsInstanceOfType(c) || c is MonoBehaviour mb && mb.destroyed || held != null && held.Contains(c)) continue;
+                if (c.go.activeInHierarchy) return c;
+                first ??= c;
+            }
+            return first;
+        }
 
-        /// <summary>A method of any access level, declared on the type or a base, with 0 parameters (or 1 when an argument is given).</summary>
-        internal static MethodInfo FindMethod(Type type, string name, bool withArg)
+        // types by short and full name, from the engine's assembly and the loaded ones that reference it (the game, DOTween, the host…)
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        static readonly HashSet<Assembly> indexed = new HashSet<Assembly>();
+
+        internal static Type FindType(string name)
+        {
+            if (types.TryGetValue(name, out var t)) return t;
+            // a miss: index the assemblies loaded since (none, mostly), then look again
+            var engine = typeof(Object).Assembly;
+            string engineName = engine.GetName().Name;
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (a.IsDynamic || !indexed.Add(a)) continue;
+                if (a != engine && !a.GetReferencedAssemblies().Any(r => r.Name == engineName)) continue;
+                Type[] all;
+                try { all = a.GetTypes(); } catch (ReflectionTypeLoadException ex) { all = ex.Types.Where(x => x != null).ToArray(); }
+                // the first of a name is kept, but a game's type shadows the engine's type of that name
+                foreach (var x in all)
+                    foreach (var key in new[] { x.FullName, x.Name })
+                        if (key != null && (!types.TryGetValue(key, out var had) || had.Assembly == engine && x.Assembly != engine)) types[key] = x;
+            }
+            return types.TryGetValue(name, out t) ? t : null;
+        }
+
+        static readonly Dictionary<(Type, string, bool), (MethodInfo, int)> methods = new Dictionary<(Type, string, bool), (MethodInfo, int)>();
+
+        /// <summary>A method of any access level, declared on the type or a base, with 0 parameters (or 1 when an argument is given),
+        /// and its number of parameters; info is null when there is none.</summary>
+        internal static (MethodInfo info, int args) FindMethod(Type type, string name, bool withArg)
         {
             if (methods.TryGetValue((type, name, withArg), out var found)) return found;
             MethodInfo best = null;
+            int args = 0;
             for (var t = type; t != null && best == null; t = t.BaseType)
                 foreach (var m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     if (m.Name != name || m.IsGenericMethodDefinition) continue;
                     int n = m.GetParameters().Length;
-                    if (n == (withArg ? 1 : 0)) { best = m; break; }
-                    if (n <= 1 && best == null) best = m;
+                    if (n == (withArg ? 1 : 0)) { best = m; args = n; break; }
+                    if (n <= 1 && best == null) { best = m; args = n; }
                 }
-            return methods[(type, name, withArg)] = best;
+            return methods[(type, name, withArg)] = (best, args);
         }
 
         internal static object Message(MonoBehaviour mb, string name)
         {
             var m = FindMethod(mb.GetType(), name, false);
-            return m == null || m.GetParameters().Length != 0 ? null : Call(mb, m, null);
+            return m.info == null || m.args != 0 ? null : Call(mb, m, null);
         }
 
         /// <summary>Calls the method; an exception is logged and the frame goes on.</summary>
-        internal static object Call(object target, MethodInfo m, object arg)
+        internal static object Call(object target, (MethodInfo info, int args) m, object arg)
         {
-            try { return m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null); }
+            try { return m.info.Invoke(target, m.args == 1 ? new[] { arg } : null); }
             catch (TargetInvocationException ex) { LogException(ex.InnerException ?? ex); }
             catch (Exception ex) { LogException(ex); }
             return null;
