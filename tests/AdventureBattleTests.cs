@@ -1,7 +1,5 @@
 // Issue 6: adventure maps and stages, the battle replay, capture, formation and the beginner guide.
-using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class AdventureBattleTests
@@ -12,17 +10,6 @@ public class AdventureBattleTests
         return Play.Run("drag Window/dialog/buZhens/bg/leftSelect/selectMonsters/#" + slot + "/#0 Window/dialog/buZhens/bg/pkPostion/postionParent/" + position, "frames 1");
     }
 
-    static string Capture(System.Action a)
-    {
-        var w = new StringWriter();
-        TextWriter old = System.Console.Out;
-        System.Console.SetOut(w);
-        try { a(); } finally { System.Console.SetOut(old); }
-        return w.ToString();
-    }
-
-    static string Text(string path) => GameHost.Lookup(path).GetComponent<Text>().text;
-
     const string Row = "Window/Adventure/rewardPanel/GetRewardItem/content/getRewardItem(Clone)";
 
     [Fact]
@@ -32,13 +19,13 @@ public class AdventureBattleTests
         Assert.Contains("消息: 通关达拉然后开启", Play.Run("call Adventure.openLevel 4"));
         string o = Play.Run("call Adventure.openLevel 3", "press Window/Adventure/RewardBt");
         Assert.Contains("\"mapId\":\"3\"", o);
-        Assert.Equal("14", Text("Window/Adventure/daLaRan/AllStart"));
-        Assert.Equal("14", Text("Window/Adventure/rewardPanel/Bg/StarSum"));   // the same map's stars (stages 21-25)
+        Assert.Equal("14", Play.Text("Window/Adventure/daLaRan/AllStart"));
+        Assert.Equal("14", Play.Text("Window/Adventure/rewardPanel/Bg/StarSum"));   // the same map's stars (stages 21-25)
         Assert.Contains("消息: 对不起，你的星级数不足20", Play.Run("press " + Row + "#1/GetBt"));
         o = Play.Run("press " + Row + "/GetBt", "show MainCameraUM/wuPinJLDig");
         Assert.Contains("wpGmItem(Clone)/name = 高级经验书", o);
         Assert.Equal(4, UserInfoJH.userWupinList["305"].count);
-        Assert.Equal("已领取", Text(Row + "/GetBt"));
+        Assert.Equal("已领取", Play.Text(Row + "/GetBt"));
     }
 
     [Fact]
@@ -56,7 +43,7 @@ public class AdventureBattleTests
             skill |= GameHost.Live(typeof(SKillName)) != null;
         }
         Assert.True(number && skill);
-        Assert.Equal("灵魂锁链×1", Text("Window/PK/JL/wp/wpTxt"));
+        Assert.Equal("灵魂锁链×1", Play.Text("Window/PK/JL/wp/wpTxt"));
         MoveControl mc = AppGlobal.UM.PC.MC;
         Assert.Equal(0, mc.rightXueTiaos[4].value);     // 熔岩魔像 fell
         Assert.Equal(170, mc.leftXueTiaos[1].value);    // 疾风狼 after the burn's poison tick
@@ -64,7 +51,7 @@ public class AdventureBattleTests
         Play.Run("call PKControl.ClosePk true");
         Assert.Equal(27, AppGlobal.UM.maoxianLevel);
         Assert.Equal(3, UserInfoJH.userStarInfo["26"]);
-        Assert.Equal("17", Text("Window/Adventure/daLaRan/AllStart"));
+        Assert.Equal("17", Play.Text("Window/Adventure/daLaRan/AllStart"));
         Assert.True(UserInfoJH.userWupinList.ContainsKey("601"));
     }
 
@@ -74,12 +61,12 @@ public class AdventureBattleTests
         Play.Login();
         string o = Play.Run("open Window/maps", "call Adventure.openLevel 3", "press Window/Adventure/daLaRan/3");
         Assert.Contains("消息: 体力不足，请补充体力", o);
-        Assert.Equal("体力药水", Text("MainCameraUM/diamondExchangeUICtrl/exchangeImgName"));
+        Assert.Equal("体力药水", Play.Text("MainCameraUM/diamondExchangeUICtrl/exchangeImgName"));
         string list = "Window/Adventure/ChoiceYiYu/Bg/scrollRect/content/shiZheItem(Clone)";
         o = Play.Run("press Window/Adventure/daLaRan/4", "press " + list + "#1/GetBt", "press " + list + "/GetBt", "frames 1000");
         Assert.Contains("消息: 该使者正在与其他冒险者战斗，请选择其他使者", o);
         Assert.Contains("消息: 异域挑战者接受了你单挑的申请", o);
-        Assert.Equal("经验+800", Text("Window/PK/JL/exp/expTxt"));
+        Assert.Equal("经验+800", Play.Text("Window/PK/JL/exp/expTxt"));
         Assert.Contains("/getYiYuPos: ", Play.Run("call PKControl.ClosePk true"));
 
         AppGlobal.UM.level.text = "10";   // a low rank at the newest stage above 14 is warned
@@ -101,7 +88,7 @@ public class AdventureBattleTests
         string o = Play.Run("open Window/maps");
         Assert.Contains("MaoX=3", o);
         Assert.Equal("daLaRan", GameObject.Find("Window/maps/daLaRan/currentLevParPre(Clone)").transform.parent.name);
-        Assert.Equal("3", ((MapControl)GameHost.Live(typeof(MapControl))).exoticImage.parent.name);   // stage 23
+        Assert.Equal("3", Play.Live<MapControl>().exoticImage.parent.name);   // stage 23
     }
 
     [Fact]
@@ -112,7 +99,7 @@ public class AdventureBattleTests
         const string gl = "Window/PK/pkView/maoXianGongLv(Clone)/";
         Assert.Contains("maoXianItem(Clone)#2/Text = 岩之守望", o);   // d1 and d2, the guide in both once
         Assert.DoesNotContain("maoXianItem(Clone)#3", o);
-        Assert.StartsWith("熔岩魔像怕魔法", Text(gl + "currentTxt"));
+        Assert.StartsWith("熔岩魔像怕魔法", Play.Text(gl + "currentTxt"));
         o = Play.Run("press " + gl + "parentContent/maoXianItem(Clone)#2", "call MaoXianGongLv.doGood");
         Assert.Contains("消息: 点赞成功", o);
         Assert.False(GameHost.Lookup(gl + "goodBt").activeSelf);
@@ -134,23 +121,23 @@ public class AdventureBattleTests
         Play.Run("call Adventure.openLevel 3", "press Window/Adventure/daLaRan/2", "frames 150");
         Assert.True(GameHost.Lookup("Window/PK/skipGm").activeSelf);   // a cleared stage can be skipped
         Play.Run("call PKControl.canMonInfoClick 13", "call Window/PK/moInfoGm/skills/1:PKCanMoInfoDown.OnPointerDown 0,0");
-        Assert.Equal("熔岩魔像 Lv.26", Text("Window/PK/moInfoGm/nameTxt"));
-        Assert.StartsWith("<b><color=#FF9900>龙息</color>", Text("Window/PK/moInfoGm/skills/1/descriptionGm"));
+        Assert.Equal("熔岩魔像 Lv.26", Play.Text("Window/PK/moInfoGm/nameTxt"));
+        Assert.StartsWith("<b><color=#FF9900>龙息</color>", Play.Text("Window/PK/moInfoGm/skills/1/descriptionGm"));
         string o = Play.Run("call PKControl.closeMosInfoGm", "call PKControl.tiaoGuo", "call PKControl.tiaoGuo");
         Assert.Contains("消息: 战斗结算中。", o);
         Assert.False(CheckAccelerate.pkCheck);
         Assert.True(GameHost.Lookup("Window/PK/PkResultDialog").activeSelf);
         Assert.True(GameHost.Lookup("Window/PK/shengjiGm").activeSelf);
         Play.Run("call PKControl.ClosePk false", "frames 100");
-        Assert.Equal("第 1 回合", Text("Window/PK/huiheTxt"));   // watched again
+        Assert.Equal("第 1 回合", Play.Text("Window/PK/huiheTxt"));   // watched again
         Play.Run("frames 1500");
-        Assert.Equal("第 3 回合", Text("Window/PK/huiheTxt"));
+        Assert.Equal("第 3 回合", Play.Text("Window/PK/huiheTxt"));
 
         PKControl pc = AppGlobal.UM.PC;
         pc.currentMaoXianLv = -2;
         Assert.Contains("消息: 该战斗为即时战斗，无法跳过战斗噢！", Play.Run("call PKControl.ClosePk true", "call PKControl.tiaoGuo"));
         Assert.True(CheckAccelerate.pkCheck);
-        Assert.Contains("消息: 数据异常，战斗失败！", Capture(() => pc.startPK(LitJson.JsonMapper.ToObject("{\"notMos\":\"1\"}"), new[] { "a", "b" }, null)));
+        Assert.Contains("消息: 数据异常，战斗失败！", Play.Capture(() => pc.startPK(LitJson.JsonMapper.ToObject("{\"notMos\":\"1\"}"), new[] { "a", "b" }, null)));
     }
 
     [Fact]
@@ -172,16 +159,16 @@ public class AdventureBattleTests
     public void FormationIsArrangedByDragAndDrop()
     {
         Play.Login();
-        string o = Play.Run("open Window/dialog/buZhens", "call BuZhenSelectMonster.showMonsterInfo 3");
-        Assert.Equal("治愈之光 潮汐 ", Text("Window/dialog/buZhens/bg/leftSelect/skills"));
-        Assert.Equal("1/1", Text("Window/dialog/buZhens/bg/leftSelect/pageTxt"));
+        Play.Run("open Window/dialog/buZhens", "call BuZhenSelectMonster.showMonsterInfo 3");
+        Assert.Equal("治愈之光 潮汐 ", Play.Text("Window/dialog/buZhens/bg/leftSelect/skills"));
+        Assert.Equal("1/1", Play.Text("Window/dialog/buZhens/bg/leftSelect/pageTxt"));
         Assert.Contains("消息: 布阵成功", Drag(3, 4) + Drag(0, 5));   // 森林精灵 to 4, then 疾风狼 to 5 where 骷髅战士 stood
         Assert.Equal(4, UserInfoJH.userMonsters["204"].pkPostion);
         Assert.Equal(0, UserInfoJH.userMonsters["202"].pkPostion);
         const string pos = "Window/dialog/buZhens/bg/pkPostion/postionParent/";
-        Assert.Equal("疾风狼(22)", Text(pos + "5/name"));
+        Assert.Equal("疾风狼(22)", Play.Text(pos + "5/name"));
         Assert.False(GameHost.Lookup(pos + "2/head").activeSelf);
-        o = Drag(6, 1);
+        string o = Drag(6, 1);
         Assert.Contains("该位置没有怪物", o);
         Assert.DoesNotContain("addPkPostion", o);
 
@@ -194,28 +181,25 @@ public class AdventureBattleTests
     [Fact]
     public void BeginnerGuideLeadsFromTheFirstStage()
     {
-        string name = "novice" + System.DateTime.Now.Ticks % 100000;
-        string[] tap = { "call Talk.nextTk" };
-        Play.Start();
-        Play.Run("press Window/selectServer/selectRect/#0", "open Window/register", "type Window/register/uname " + name,
-            "type Window/register/pwd1 secret01", "type Window/register/pwd2 secret01", "call Register.submit",
-            "type Window/login/uname " + name, "type Window/login/pwd secret01", "call Login.LoginGo", "frames 200");
-        Play.Run(tap[0], tap[0], tap[0], tap[0], "frames 2000", tap[0], tap[0], tap[0], "frames 500", "call PKControl.ClosePk true", "frames 200",
-            "call FirstAnimOne.SkipStartAni", "call FirstLogin.selectMon 1", "type Window/login/selectRole/nickNameTxt 新" + name.Substring(6), "call FirstLogin.submitNickName");
+        const string tap = "call Talk.nextTk";
+        Play.NewPlayer("novice01");
+        Play.Run("frames 200");
+        Play.Run(tap, tap, tap, tap, "frames 2000", tap, tap, tap, "frames 500", "call PKControl.ClosePk true", "frames 200",
+            "call FirstAnimOne.SkipStartAni", "call FirstLogin.selectMon 1", "type Window/login/selectRole/nickNameTxt 新手01", "call FirstLogin.submitNickName");
         Assert.Equal(1, AppGlobal.UM.maoxianLevel);
         string o = Play.Run("call Adventure.openLevel 1", "press Window/Adventure/luosende/2", "press Window/Adventure/luosende/1", "show MainCameraUM/TK");
         Assert.Contains("消息: 年轻人，您前面关卡还未通过考验噢。", o);
         Assert.Contains("leftModel/content = ！！！这里是？", o);   // the stage's story first
-        Play.Run(tap[0], tap[0], tap[0], "frames 600");
+        Play.Run(tap, tap, tap, "frames 600");
         Assert.False(AppGlobal.UM.PC.isGoPkAnim);   // the guide holds the battle to explain evolution
-        Assert.StartsWith("你的生物每一次行动", Text("MainCameraUM/TK/rightModel/content"));
-        Play.Run(tap[0], tap[0], "frames 1500", "call PKControl.ClosePk true", "frames 50");
+        Assert.StartsWith("你的生物每一次行动", Play.Text("MainCameraUM/TK/rightModel/content"));
+        Play.Run(tap, tap, "frames 1500", "call PKControl.ClosePk true", "frames 50");
         Assert.Equal(2, AppGlobal.UM.maoxianLevel);
         Assert.Equal(10, GameHost.Lookup("Window/Adventure/luosende").transform.childCount);   // stage 2's button is lifted onto the guide's layer
         GameHost.Lookup("MainCameraUM/newPlayerView/2");
         Play.Run("press MainCameraUM/newPlayerView/2", "frames 1500", "call PKControl.ClosePk true", "show MainCameraUM/TK");
         Assert.Equal(3, AppGlobal.UM.maoxianLevel);
-        Assert.StartsWith("你获得了2个细胞", Text("MainCameraUM/TK/rightModel/content"));
-        Assert.Contains("消息: 年轻人，你需要先通过食物链1噢", Play.Run(tap[0], tap[0], tap[0], "press Window/Adventure/luosende/3"));
+        Assert.StartsWith("你获得了2个细胞", Play.Text("MainCameraUM/TK/rightModel/content"));
+        Assert.Contains("消息: 年轻人，你需要先通过食物链1噢", Play.Run(tap, tap, tap, "press Window/Adventure/luosende/3"));
     }
 }

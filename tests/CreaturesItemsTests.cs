@@ -1,14 +1,11 @@
 // Creatures and items (issue 4): each job reached from the start after logging in, with typed host commands.
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class CreaturesItemsTests
 {
     const string Bag = "Window/dialog/backpacks/", Mon = "Window/dialog/Monsters/", Store = "Window/dialog/storeHouse/";
 
-    static string Text(string path) => GameHost.Lookup(path).GetComponent<Text>().text;
-    static int Count(string uWpId) => UserInfoJH.userWupinList.TryGetValue(uWpId, out WupinData w) ? w.count : 0;
 
     [Fact]
     public void UsingAnItemRefusesMoreThanOwned()
@@ -17,10 +14,10 @@ public class CreaturesItemsTests
         string o = Play.Run("open " + Bag + " Backpacks", "call Backpacks.wuPinClick 0", "call Backpacks.dialogOkClick",
             "type " + Bag + "useCtNumTxt 9", "call Backpacks.dialogOkClickOk");
         Assert.Contains("消息: 你没有这么多道具噢！", o);
-        Assert.Equal(5, Count("301"));
+        Assert.Equal(5, Play.Count("301"));
         o = Play.Run("type " + Bag + "useCtNumTxt 3", "call Backpacks.dialogOkClickOk");
         Assert.Contains("消息: 体力已恢复", o);
-        Assert.Equal(2, Count("301"));
+        Assert.Equal(2, Play.Count("301"));
     }
 
     [Fact]
@@ -29,12 +26,12 @@ public class CreaturesItemsTests
         Play.Login();
         Play.Run("open " + Bag + " Backpacks", "call Backpacks.wuPinClick 10", "call Backpacks.dialogOkClick",
             "press " + Bag + "selectMo(Clone)/moitemParent/moItem(Clone)", "frames 300");
-        Assert.Equal("进化成功，领悟了新技能【龙息】", Text("Window/dialog/EnhancedAnim(Clone)/resultTxt"));
+        Assert.Equal("进化成功，领悟了新技能【龙息】", Play.Text("Window/dialog/EnhancedAnim(Clone)/resultTxt"));
         Assert.Equal("0|101|102|107", UserInfoJH.userMonsters["201"].Skills);
         Play.Run("call Backpacks.wuPinClick 10", "call Backpacks.dialogOkClick", "press " + Bag + "selectMo(Clone)/moitemParent/moItem(Clone)#1");
         Assert.False(UserInfoJH.userMonsters.ContainsKey("202"));
-        Assert.Equal("初级细胞", Text("MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/name"));
-        Assert.Equal(4, Count("312"));
+        Assert.Equal("初级细胞", Play.Text("MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/name"));
+        Assert.Equal(4, Play.Count("312"));
     }
 
     [Fact]
@@ -44,9 +41,9 @@ public class CreaturesItemsTests
         string o = Play.Run("open " + Bag + " Backpacks", "call Backpacks.wuPinClick 9", "call Backpacks.chushou",
             "press MainCameraUM/dialogisOK/cancelBt");
         Assert.Contains("对话框: 该物品极其珍贵，确定卖出？", o);
-        Assert.Equal(1, Count("313"));
+        Assert.Equal(1, Play.Count("313"));
         Play.Run("call Backpacks.chushou", "press MainCameraUM/dialogisOK/okBt");
-        Assert.Equal(0, Count("313"));
+        Assert.Equal(0, Play.Count("313"));
         Assert.Equal("26800", AppGlobal.UM.jinBi.text);
     }
 
@@ -58,7 +55,7 @@ public class CreaturesItemsTests
             "show " + Bag + "selectShuLianGm", "call SelectShuLianDu.click 1");
         Assert.Contains("titleTxt = 选择你需要增加熟练度的种族", o);
         Assert.Contains("消息: 种族熟练度+1", o);
-        Assert.Equal(1, Count("308"));
+        Assert.Equal(1, Play.Count("308"));
     }
 
     [Fact]
@@ -66,7 +63,7 @@ public class CreaturesItemsTests
     {
         Play.Login();
         Play.Run("call CanMonsterInfo.getMonsterInfo 201");
-        Assert.Equal("性格:勇敢", Text("MainCameraUM/canMonsterInfo/xinggeTxt"));
+        Assert.Equal("性格:勇敢", Play.Text("MainCameraUM/canMonsterInfo/xinggeTxt"));
         Assert.Contains("消息: 没有该项", Play.Run("call CanMonsterInfo.getMonsterInfo 999"));
         Assert.False(GameHost.Lookup("MainCameraUM/canMonsterInfo/mInfo").activeSelf);
     }
@@ -85,7 +82,7 @@ public class CreaturesItemsTests
         // the server asks for the growth item itself (state 3)
         o = Play.Run("call MonsterSelect.reloadAttClick", "press MainCameraUM/dialogisOK/okBt");
         Assert.Contains("消息: 刷新成长需要【成长之水】", o);
-        o = Play.Run("call DiamondExchangeUICtrl.queDing", "call MonsterSelect.reloadAttClick", "press MainCameraUM/dialogisOK/okBt",
+        Play.Run("call DiamondExchangeUICtrl.queDing", "call MonsterSelect.reloadAttClick", "press MainCameraUM/dialogisOK/okBt",
             "call MonsterSelect.doNewAtt", "press MainCameraUM/dialogisOK/okBt");
         Assert.Equal(1.5f, UserInfoJH.userMonsters["201"].liliangAdd);
     }
@@ -95,7 +92,7 @@ public class CreaturesItemsTests
     {
         Play.Login();
         Play.Run("open " + Mon + " MonsterSelect", "press " + Mon + "monsItemParent/monsterItem(Clone)#3");
-        MonsterSelect ms = (MonsterSelect)GameHost.Live(typeof(MonsterSelect));
+        MonsterSelect ms = Play.Live<MonsterSelect>();
         Assert.Contains("消息: 您还未分配属性", Play.Run("call MonsterSelect.showHuiGenDia", "call MonsterSelect.feiPeiClick"));
         Play.Run("call MonsterSelect.huigenClickAdd 0", "call MonsterSelect.tuiJianHuiGen");
         Assert.Equal("魔力:3", ms.ghMoLi.text);
@@ -113,7 +110,7 @@ public class CreaturesItemsTests
             "call DiamondExchangeUICtrl.queDing", "press " + Mon + "bangDingSkillDg/bg/sks/#1", "press MainCameraUM/dialogisOK/okBt");
         Assert.Contains("消息: 绑定技能需要【技能绑定石】", o);
         Assert.Contains("消息: 绑定成功", o);
-        Assert.Equal(GameHost.Lookup(Mon + "skParent/#2"), ((MonsterSelect)GameHost.Live(typeof(MonsterSelect))).lockGm.transform.parent.gameObject);
+        Assert.Equal(GameHost.Lookup(Mon + "skParent/#2"), Play.Live<MonsterSelect>().lockGm.transform.parent.gameObject);
     }
 
     [Fact]
@@ -121,10 +118,10 @@ public class CreaturesItemsTests
     {
         Play.Login();
         Play.Run("open Window/dialog/handbook HandBook", "call HandBook.getMonTuJian shouzu", "press Window/dialog/handbook/monParent/monItem(Clone)#1");
-        Assert.EndsWith("还未收集该生物，无法显示", Text("Window/dialog/handbook/infoAtt"));
+        Assert.EndsWith("还未收集该生物，无法显示", Play.Text("Window/dialog/handbook/infoAtt"));
         string o = Play.Run("call UIUtilManager.instenceGm dialog/jiYinTiQu", "call Extract.openZbTuJian", "call EquipsHandBook.GetEquipsInfo 3",
             "press Window/dialog/EquipsHandBook(Clone)/Bg/scollView/content/equipItem(Clone)#1", "show Window/zhuangBeiDes");
-        Assert.Equal("A 装备图鉴", Text("Window/dialog/EquipsHandBook(Clone)/Bg/PanelName"));
+        Assert.Equal("A 装备图鉴", Play.Text("Window/dialog/EquipsHandBook(Clone)/Bg/PanelName"));
         Assert.Contains("zhuangBeiDes/nameTxt = 硬皮护甲", o);
     }
 
@@ -133,13 +130,13 @@ public class CreaturesItemsTests
     {
         Play.Login();
         Play.Run("open " + Store + " StoreHouse", "press " + Store + "cangKuParent/#0", "type " + Store + "sDialog/inputNum 2", "call StoreDialog.okClick");
-        Assert.Equal(4, Count("305"));
+        Assert.Equal(4, Play.Count("305"));
         string o = Play.Run("press " + Store + "backPackParent/#0", "type " + Store + "sDialog/inputNum 9", "call StoreDialog.okClick");
         Assert.Contains("消息: 存储数量不能大于拥有数量", o);
         Play.Run("press " + Store + "backPackParent/#0", "type " + Store + "sDialog/inputNum 3", "call StoreDialog.okClick",
             "press " + Store + "cangKuParent/#2");
-        Assert.Equal(2, Count("301"));
-        Assert.Equal("体力药水", Text(Store + "sDialog/wpname"));
+        Assert.Equal(2, Play.Count("301"));
+        Assert.Equal("体力药水", Play.Text(Store + "sDialog/wpname"));
     }
 
     [Fact]
@@ -163,8 +160,8 @@ public class CreaturesItemsTests
         Play.Run("call ZhuZao.addWuPin 0", "press " + Row + "/wpBt", "press " + Row + "#1/wpBt", "press " + Row + "#2/wpBt",
             "press " + Row + "#3/wpBt", "press " + Row + "#4/wpBt", "call ZhuZao.enterClick", "call ZhuZao.goHeCheng", "frames 150");
         Assert.Equal("20800", AppGlobal.UM.jinBi.text);
-        Assert.Equal(0, Count("309") + Count("343") + Count("346"));
-        Assert.StartsWith("<color=yellow><size=28>硬皮护甲【S】", Text(Z + "Synthesis/ShuXing"));
+        Assert.Equal(0, Play.Count("309") + Play.Count("343") + Play.Count("346"));
+        Assert.StartsWith("<color=yellow><size=28>硬皮护甲【S】", Play.Text(Z + "Synthesis/ShuXing"));
         string o = Play.Run("press " + Z + "Synthesis/fuseBt", "call ZhuZao.addWuPin 0", "press " + Row + "/wpBt");
         Assert.Contains("消息: 该基因为商店购买的基因，无法参与合成操作!", o);
     }
@@ -174,7 +171,7 @@ public class CreaturesItemsTests
     {
         Play.Login();
         Play.Run("open Window/dialog/TalentSystem TalentSystem");
-        TalentSystem ts = (TalentSystem)GameHost.Live(typeof(TalentSystem));
+        TalentSystem ts = Play.Live<TalentSystem>();
         ItemModel row = ts.itemParent.GetChild(0).GetComponent<ItemModel>();
         ts.gameObject.SetActive(false);
         Play.Run("open Window/dialog/TalentSystem TalentSystem");
@@ -193,10 +190,10 @@ public class CreaturesItemsTests
         string o = Play.Run("open " + Ch + " UserChenHao", "call UserChenHao.useCh", "press " + Ch + "leftChItemParent/chItem(Clone)#1",
             "call UserChenHao.useCh");
         Assert.Contains("消息: 你正在使用该称号!", o);
-        Assert.Equal("<color=#FFCC47FF>驯兽大师</color>", Text("Window/dialog/userInfo/chenHaoTxt"));
+        Assert.Equal("<color=#FFCC47FF>驯兽大师</color>", Play.Text("Window/dialog/userInfo/chenHaoTxt"));
         Assert.Contains("消息: 你还未获得该称号", Play.Run("press " + Ch + "leftChItemParent/chItem(Clone)#2", "call UserChenHao.useCh"));
         Play.Run("call UserChenHao.cancelCh");
-        Assert.Equal("未使用称号", Text(Ch + "currentChtext"));
+        Assert.Equal("未使用称号", Play.Text(Ch + "currentChtext"));
     }
 
     [Fact]
@@ -204,9 +201,9 @@ public class CreaturesItemsTests
     {
         Play.Login();
         Play.Run("call ZhuangBeiDes.openRealZbInfo 313");
-        Assert.EndsWith("以锋利的爪子撕裂敌人，造成110%物理伤害</color>", Text("MainCameraUM/zhuangBeiDes/desTxt"));
+        Assert.EndsWith("以锋利的爪子撕裂敌人，造成110%物理伤害</color>", Play.Text("MainCameraUM/zhuangBeiDes/desTxt"));
         Assert.Contains("消息: 该物品已不存在", Play.Run("call ZhuangBeiDes.openRealZbInfo 999"));
         Play.Run("call ZhuangBeiDes.openZbInfo 7001");
-        Assert.Equal("进化之石", Text("MainCameraUM/zhuangBeiDes/nameTxt"));
+        Assert.Equal("进化之石", Play.Text("MainCameraUM/zhuangBeiDes/nameTxt"));
     }
 }

@@ -1,6 +1,5 @@
 // Daily play (issue 9): the daily activity, the activities hub, the helper, the quiz, the treasure dig and
 // creature pairing, each reached from the start after logging in.
-using UnityEngine.UI;
 using Xunit;
 
 public class DailyPlayTests
@@ -8,7 +7,6 @@ public class DailyPlayTests
     const string HY = "Window/dialog/huoyue/";
     const string AS = "Window/dialog/assistant(Clone)/";
     const string JP = "Window/dialog/jiaoPei(Clone)/";
-    static string Text(string path) => GameHost.Lookup(path).GetComponent<Text>().text;
 
     // after login the first red-dot poll arrives (the activity panel counts its entries)
     static void Login() { Play.Login(); Play.Run("frames 100"); }
@@ -17,14 +15,14 @@ public class DailyPlayTests
     public void DailyActivityClaimsATaskTheMainRewardAndAChest()
     {
         Login();
-        Play.Run("open " + HY.TrimEnd('/') + " HuoYue");
-        Assert.Equal("今日活跃:95", Text(HY + "titleTxt"));
+        Play.Run("open " + HY + " HuoYue");
+        Assert.Equal("今日活跃:95", Play.Text(HY + "titleTxt"));
         string o = Play.Run("press " + HY + "itemParent/item(Clone)#1/bt", "show MainCameraUM/jinBi");
         Assert.Contains("消息: 领取成功,获得500金币", o);
         Assert.Contains("jinBi = 26300", o);
         o = Play.Run("press " + HY + "itemParent/item(Clone)/bt");
         Assert.Contains("消息: 领取主线奖励成功", o);
-        Assert.Equal("2/5", Text(HY + "itemParent/item(Clone)/jindu"));
+        Assert.Equal("2/5", Play.Text(HY + "itemParent/item(Clone)/jindu"));
         o = Play.Run("press " + HY + "heshuo/#1", "press " + HY + "BoxRewardShow/bg/close");
         Assert.Contains("/getHuoYueBaoXiang: ", o);
         Assert.Equal(13, UserInfoJH.userWupinList["303"].count);
@@ -34,7 +32,7 @@ public class DailyPlayTests
     public void ActivityChecksClaimsChestsInOrderAndJumpsToScreens()
     {
         Login();
-        Play.Run("open " + HY.TrimEnd('/') + " HuoYue", "press " + HY + "itemParent/item(Clone)#1/bt");
+        Play.Run("open " + HY + " HuoYue", "press " + HY + "itemParent/item(Clone)#1/bt");
         // a claimed task, tapped again, is refused by the server
         Assert.Contains("消息: 该任务奖励已领取", Play.Run("press " + HY + "itemParent/item(Clone)#5/bt"));
         // 95 points: chest 0 claimed, chest 1 claimable, chest 2 waits for it, chest 3 locked
@@ -43,8 +41,8 @@ public class DailyPlayTests
         Assert.Contains("你的活跃度不足", Play.Run("press " + HY + "heshuo/#3", "press " + HY + "BoxRewardShow/bg/close"));
         // an unfinished task opens its screen; the tips list's pairing entry opens the pairing screen
         Assert.Contains("/getDaoMuData: ", Play.Run("press " + HY + "itemParent/item(Clone)#3/bt"));
-        Play.Run("open " + HY.TrimEnd('/'), "call HuoYue.ShowRewardTipsPanel");
-        Assert.Equal("可领取新训练宠物", Text(HY + "TipsList/#1/Place"));
+        Play.Run("open " + HY, "call HuoYue.ShowRewardTipsPanel");
+        Assert.Equal("可领取新训练宠物", Play.Text(HY + "TipsList/#1/Place"));
         Assert.Contains("/selectJiaoPeiInfo: ", Play.Run("press " + HY + "TipsList/#1/ReceiveBt"));
     }
 
@@ -67,7 +65,7 @@ public class DailyPlayTests
     {
         Login();
         Play.Run("call UIUtilManager.setParent @Window/dialog", "call UIUtilManager.instenceGm dialog/assistant", "press " + AS + "TogList_1");
-        Assert.Equal("购买地精金币", Text(AS + "itemGrid/#3/Name"));
+        Assert.Equal("购买地精金币", Play.Text(AS + "itemGrid/#3/Name"));
         string o = Play.Run("press " + AS + "itemGrid/#3/Button");
         Assert.Contains("在交易中心购买【地精的金币】", o);
         Assert.Contains("/getPriceZuanShi: ", o);
@@ -80,7 +78,7 @@ public class DailyPlayTests
         Assert.Contains("需要食物链达到10段哦", Play.Run("press " + AS + "itemGrid/#0/Button"));
         // the proficiency row switches tab and stays open
         Play.Run("call UIUtilManager.instenceGm dialog/assistant", "press " + AS + "itemGrid/#4/Button");
-        Assert.Equal("商店购买特训药水", Text(AS + "itemGrid/#0/Name"));
+        Assert.Equal("商店购买特训药水", Play.Text(AS + "itemGrid/#0/Name"));
     }
 
     [Fact]
@@ -88,11 +86,11 @@ public class DailyPlayTests
     {
         Login();
         Play.Run("open Window/dialog/riChang RiChang", "call RiChang.openDaTi @Window/dialog/dati");
-        Assert.Equal("9/10", Text("Window/dialog/dati/tiCount"));
+        Assert.Equal("9/10", Play.Text("Window/dialog/dati/tiCount"));
         string o = Play.Run("call DaTi.huida 1", "show MainCameraUM/jinBi");
         Assert.Contains("消息: 回答正确!", o);
         Assert.Contains("jinBi = 26100", o);
-        Assert.Equal("10/10", Text("Window/dialog/dati/tiCount"));
+        Assert.Equal("10/10", Play.Text("Window/dialog/dati/tiCount"));
         Play.Run("call DaTi.huida 2");
         Assert.True(GameHost.Lookup("Window/dialog/dati/datiOver").activeSelf);
         // once the screen is closed an answer is refused
@@ -105,9 +103,9 @@ public class DailyPlayTests
     {
         Login();
         Play.Run("open Window/dialog/kaoGu", "call Window/dialog/kaoGu/anim:Bao.hideWp");
-        Assert.Equal(" × 3", Text("Window/dialog/kaoGu/baoTuTxt"));
+        Assert.Equal(" × 3", Play.Text("Window/dialog/kaoGu/baoTuTxt"));
         Assert.Contains("/DaoMuing: ", Play.Run("call KaoGu.openDaoMu 4"));
-        Assert.Equal(" × 2", Text("Window/dialog/kaoGu/baoTuTxt"));
+        Assert.Equal(" × 2", Play.Text("Window/dialog/kaoGu/baoTuTxt"));
         Assert.Equal(2, UserInfoJH.userWupinList["351"].count);
         Assert.DoesNotContain("/DaoMuing: ", Play.Run("call KaoGu.openDaoMu 4"));   // a dug cell
         Play.Run("call KaoGu.openDaoMu 0");
@@ -116,7 +114,7 @@ public class DailyPlayTests
         // the reset board's cells can be dug again; with no map left the diamond exchange offers one
         string o = Play.Run("call KaoGu.openDaoMu 4");
         Assert.Contains("消息: 藏宝图不足,无法考古", o);
-        Assert.Equal("藏宝图", Text("MainCameraUM/diamondExchangeUICtrl/exchangeImgName"));
+        Assert.Equal("藏宝图", Play.Text("MainCameraUM/diamondExchangeUICtrl/exchangeImgName"));
     }
 
     [Fact]
@@ -129,9 +127,9 @@ public class DailyPlayTests
         Play.Run("press MainCameraUM/dialogisOK/okBt", "press " + JP + "selectMo(Clone)/moitemParent/#3");
         Assert.False(UserInfoJH.userMonsters.ContainsKey("204"));
         Assert.Contains("消息: 已经没有更多了", Play.Run("call JiaoPei.nextPage"));
-        Assert.Equal("等待训练", Text(JP + "bg/jiaopeitu/title"));
+        Assert.Equal("等待训练", Play.Text(JP + "bg/jiaopeitu/title"));
         Play.Run("press " + JP + "jpParent/#0/jiaoPei");
-        Assert.Equal("训练中", Text(JP + "bg/jiaopeitu/title"));
+        Assert.Equal("训练中", Play.Text(JP + "bg/jiaopeitu/title"));
         // too few diamonds for the early collect: refused before sending
         AppGlobal.UM.zuanShi.text = "30";
         Assert.Contains("还差2时15分", Play.Run("call JiaoPei.lQSW"));

@@ -11,13 +11,11 @@ public class MiniGamesTests
     // a mini-game button outside the challenge (the adventure scene's), on a manager of its own
     const string Manager = "open Window/ScenceWinowMain/maoXian/gmManager OtherGameManager";
 
-    static T Live<T>() where T : Component => (T)GameHost.Live(typeof(T));
     static void Hit(Component target, Component other, string message = "OnTriggerEnter2D") =>
         target.SendMessage(message, other.GetComponent<BoxCollider2D>());
     static void Drag(MonoBehaviour stick, float x, float y) =>
         ((IDragHandler)stick).OnDrag(new PointerEventData { position = new Vector2(x, y) });
     static Eat_EnemyControl Newest(Eat_Born b) => b.transform.GetChild(b.transform.childCount - 1).GetComponent<Eat_EnemyControl>();
-    static string Text(string path) => GameHost.Lookup(path).GetComponent<Text>().text;
 
     [Fact]
     public void LauncherOpensTheGamesAndUploadsAScoreOutsideTheChallenge()
@@ -28,11 +26,11 @@ public class MiniGamesTests
         Transform window = GameHost.Lookup("Window/testGame/window").transform;
         Assert.NotNull(window.Find("EatEnemy(Clone)").GetComponent<Eat_Mananger>().bornLeft);
         Assert.NotNull(window.Find("FlyGame(Clone)").GetComponent<FlyPlayerController>().enemyBorn);
-        Assert.Equal("20/20", Text("Window/testGame/window/TankGame(Clone)/baseHpText"));
+        Assert.Equal("20/20", Play.Text("Window/testGame/window/TankGame(Clone)/baseHpText"));
 
         Play.Run(Manager);
         bool closed = false;
-        Live<OtherGameManager>().uploadScorce("120", "shiZhe", () => closed = true);
+        Play.Live<OtherGameManager>().uploadScorce("120", "shiZhe", () => closed = true);
         string o = Play.Run("frames 1");
         Assert.Contains("/postYXScore: ", o);
         Assert.Contains("消息: 分数提交成功", o);
@@ -52,8 +50,8 @@ public class MiniGamesTests
         Assert.Contains("item1 = <size=30><color=#FFEB7FFF>1.海风</color></size>  <color=red>3280</color>", o);
         Assert.Contains("item4 = <size=30><color=#FFEB7FFF>4.</color></size>  -", o);
         Assert.Contains("消息: 挑战开始", o);
-        Assert.Equal("次数:2次", Text("everyDayGame(Clone)/leftTxt"));
-        FlyPlayerController fly = Live<FlyPlayerController>();   // today's game 3: 穿越丛林
+        Assert.Equal("次数:2次", Play.Text("everyDayGame(Clone)/leftTxt"));
+        FlyPlayerController fly = Play.Live<FlyPlayerController>();   // today's game 3: 穿越丛林
         Play.Run("press " + Dialog + "FlyGame(Clone)/startPanel/BeginButton", "call FlyPlayerController.Jump",
             "call FlyPlayerController.AddScore 100", "call FlyPlayerController.Death", "call FlyPlayerController.ToAgain");
         o = Play.Run("press " + Dialog + "FlyGame(Clone)/startPanel/BeginButton");
@@ -69,15 +67,15 @@ public class MiniGamesTests
         Play.Run(Manager, "call OtherGameManager.openShiZheShengCun1", "press " + Dialog + "EatEnemy(Clone)/StartPanel/BeginBt");
         Eat_Mananger m = Eat_Mananger.Instance;
         Transform player = m.Player.transform;
-        Drag(Live<Eat_JoyStick>(), 0, 300);
-        Drag(Live<Eat_JoyStick>(), -300, 0);   // turns halfway each time: (1,0) -> (.5,.5) -> (-.25,.25), at speed 2
+        Drag(Play.Live<Eat_JoyStick>(), 0, 300);
+        Drag(Play.Live<Eat_JoyStick>(), -300, 0);   // turns halfway each time: (1,0) -> (.5,.5) -> (-.25,.25), at speed 2
         Assert.Equal(new Vector2(-0.5f, 0.5f), player.GetComponent<Rigidbody2D>().velocity);
         Assert.Equal(-1, player.GetComponent<EatPlayer>().lookat);
 
         var small = new Eat_EnemyAttribute { Grade = 1, score = 100, sizeRatio = 0.5f, lookSide = 1 };
         m.bornLeft.BornEnemy(small);
         Hit(Newest(m.bornLeft), player);
-        Assert.Equal("50", Text(Dialog + "EatEnemy(Clone)/numValuePanel/SumScoreTemp"));   // half of 100
+        Assert.Equal("50", Play.Text(Dialog + "EatEnemy(Clone)/numValuePanel/SumScoreTemp"));   // half of 100
 
         var prop = new GameObject("prop").AddComponent<Eat_Props>();
         prop.propID = 7;   // 血脉细胞: grade +3 for a while
@@ -85,13 +83,13 @@ public class MiniGamesTests
         var big = new Eat_EnemyAttribute { Grade = 4, score = 300, sizeRatio = 1f, lookSide = -1 };
         m.bornRight.BornEnemy(big);
         Hit(Newest(m.bornRight), player);
-        Assert.Equal("200", Text(Dialog + "EatEnemy(Clone)/numValuePanel/SumScoreTemp"));
+        Assert.Equal("200", Play.Text(Dialog + "EatEnemy(Clone)/numValuePanel/SumScoreTemp"));
 
         Play.Run("frames 200");   // the grade prop has worn off: the same enemy now eats the player
         m.bornRight.BornEnemy(big);
         Hit(Newest(m.bornRight), player);
         Play.Run("frames 100");
-        Assert.Equal("你坚持到了第1层食物链!\n总分为200", Text(Dialog + "EatEnemy(Clone)/StartPanel/TipsText"));
+        Assert.Equal("你坚持到了第1层食物链!\n总分为200", Play.Text(Dialog + "EatEnemy(Clone)/StartPanel/TipsText"));
         string o = Play.Run("press " + Dialog + "EatEnemy(Clone)/StartPanel/BeginBt");
         Assert.Contains("/postYXScore: ", o);
         Assert.True(m == null);
@@ -117,7 +115,7 @@ public class MiniGamesTests
         string o = Play.Run("call FlyPlayerController.ExitFlyClick", "press MainCameraUM/dialogisOK/cancelBt",
             "call FlyPlayerController.Death", "call FlyPlayerController.ToAgain");
         Assert.Contains("对话框: 本次结果将不会上传", o);
-        Assert.Equal("很遗憾,游戏结束,你的得分是\n350分", Text(Dialog + "FlyGame(Clone)/startPanel/TipsText"));
+        Assert.Equal("很遗憾,游戏结束,你的得分是\n350分", Play.Text(Dialog + "FlyGame(Clone)/startPanel/TipsText"));
         o = Play.Run("press " + Dialog + "FlyGame(Clone)/startPanel/BeginButton");
         Assert.Contains("/postYXScore: ", o);
     }
@@ -145,7 +143,7 @@ public class MiniGamesTests
         Assert.True(int.Parse(g.scoreText.text) >= before + 45, g.scoreText.text);   // 3 tiles x 15
         Assert.True(b == null);   // the line was cleared
         Play.Run("frames 6100");   // 120 s
-        Assert.StartsWith("游戏结束，你的得分是", Text(Dialog + "SanXiao(Clone)/startUI/TipsText"));
+        Assert.StartsWith("游戏结束，你的得分是", Play.Text(Dialog + "SanXiao(Clone)/startUI/TipsText"));
         string o = Play.Run("press " + Dialog + "SanXiao(Clone)/startAndExitBtn");
         Assert.Contains("/postYXScore: ", o);
     }
@@ -156,8 +154,8 @@ public class MiniGamesTests
         Play.Login();
         Play.Run(Manager, "call OtherGameManager.openYingXiongWuDi1", "press " + Dialog + "YingXiongWuDi(Clone)/startAndExitBtn");
         MonsterGameCtrl m = MonsterGameCtrl.instance;
-        MonPlayerMove player = Live<MonPlayerMove>();
-        Drag(Live<MEat_JoyStick>(), 0, 300);
+        MonPlayerMove player = Play.Live<MonPlayerMove>();
+        Drag(Play.Live<MEat_JoyStick>(), 0, 300);
         Assert.Equal(MonDir.Up, player.m_dir);
         Assert.Equal(MMoveState.Walk, player.m_state);
         Hit(player, m.propPre.transform);   // not an enemy
@@ -165,7 +163,7 @@ public class MiniGamesTests
         m.AddScore("30|");
         for (int i = 0; i < 10; i++) Hit(player, m.enemys[0]);
         Assert.Equal("0/10", m.bloodText.text);
-        Assert.Equal("游戏结束，你的得分是30", Text(Dialog + "YingXiongWuDi(Clone)/startUI/TipsText"));
+        Assert.Equal("游戏结束，你的得分是30", Play.Text(Dialog + "YingXiongWuDi(Clone)/startUI/TipsText"));
         string o = Play.Run("press " + Dialog + "YingXiongWuDi(Clone)/startAndExitBtn");
         Assert.Contains("/postYXScore: ", o);
     }
@@ -177,26 +175,26 @@ public class MiniGamesTests
         Play.Run(Manager, "call OtherGameManager.openShouHuGame1");
         string game = Dialog + "TankGame(Clone)/";
         PlayerInfo p = PlayerInfo.instance;
-        Drag(Live<Eat_JoyStick>(), 0, 300);
+        Drag(Play.Live<Eat_JoyStick>(), 0, 300);
         Assert.True(p.GetComponent<Rigidbody2D>().velocity.y > 0);
         p.hurt(6);
         Prop hp = GameHost.Lookup(game + "mapLayer/hp/prop").GetComponent<Prop>();
         foreach (string prop in new[] { "penetrate", "shot", "multiple", "stone", "leaf", "hp", "speed", "baseHp" })
             Hit(GameHost.Lookup(game + "mapLayer/" + prop + "/prop").GetComponent<Prop>(), p);
-        Assert.Equal("1", Text(game + "UILayer/AttackButton/ShotShoot/Text"));
-        Assert.Equal("3", Text(game + "stoneNumText"));
-        Assert.Equal("3", Text(game + "leafNumText"));
+        Assert.Equal("1", Play.Text(game + "UILayer/AttackButton/ShotShoot/Text"));
+        Assert.Equal("3", Play.Text(game + "stoneNumText"));
+        Assert.Equal("3", Play.Text(game + "leafNumText"));
         Assert.Equal(9f, p.Hp);   // 10 - 6 + 5
-        Assert.Equal("<color=blue>基地血量恢复！</color>", Text(game + "warningText"));
+        Assert.Equal("<color=blue>基地血量恢复！</color>", Play.Text(game + "warningText"));
         Play.Run("frames 2");
         Assert.True(hp == null);   // picked up once
 
-        TK_CollisionDetection zone = Live<TK_CollisionDetection>();
+        TK_CollisionDetection zone = Play.Live<TK_CollisionDetection>();
         Hit(zone, p);
         Hit(zone, p, "OnTriggerStay2D");
         Assert.Equal(-1f, p.GetComponent<Rigidbody2D>().velocity.y);   // pushed back
         p.hurt(10);
-        Assert.Equal("<color=red>守护者阵亡，游戏结束！</color>", Text(game + "warningText"));
+        Assert.Equal("<color=red>守护者阵亡，游戏结束！</color>", Play.Text(game + "warningText"));
         Play.Run("frames 110");
         Assert.True(p == null);
     }

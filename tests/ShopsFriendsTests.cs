@@ -2,16 +2,12 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class ShopsFriendsTests
 {
     const string S = "Window/dialog/shops/", Ok = "press MainCameraUM/dialogisOK/okBt", Chat = "Window/Chat/", Type = "type Window/Chat/contxt ";
-    static string Text(string path) => GameHost.Lookup(path).GetComponent<Text>().text;
-    static T Live<T>() where T : Component => (T)GameHost.Live(typeof(T));
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
-    static int Count(string wpId) => UserInfoJH.userWupinList[wpId].count;
 
     [Fact]
     public void ShopSellsForGoldAndARefusedDiamondBuyOpensTheRecharge()
@@ -20,8 +16,8 @@ public class ShopsFriendsTests
         string o = Play.Run("open Window/dialog/shops ShopManager", "press " + S + "itemContent/#0/bt",
             "type " + S + "wpCountTxt 101", "call ShopManager.goumai", "type " + S + "wpCountTxt 3", "call ShopManager.goumai");
         Assert.Contains("消息: 数量错误，应该在1-100", o);
-        Assert.Equal("25500", Text("MainCameraUM/jinBi"));
-        Assert.Equal(8, Count("301"));
+        Assert.Equal("25500", Play.Text("MainCameraUM/jinBi"));
+        Assert.Equal(8, Play.Count("301"));
         o = Play.Run("call ShopManager.select zuanshi", "press " + S + "itemContent/#2/bt", "type " + S + "wpCountTxt 10", "call ShopManager.goumai");
         Assert.Contains("消息: 钻石不足，请先充值", o);
         Assert.False(GameHost.Lookup("Window/dialog/shops").activeSelf);
@@ -37,7 +33,7 @@ public class ShopsFriendsTests
         Assert.Contains("对话框: 该生物的价格已变为200钻石，请确认后再购买", o);
         o = Play.Run(Ok, "call ShopManager.goumaiMon", Ok, "call ShopManager.lingQuPaiMaiMonsters", "call ShopManager.lingQuPaiMaiMonsters");
         Assert.True(UserInfoJH.userMonsters.ContainsKey("603") && UserInfoJH.userMonsters.ContainsKey("251"));
-        Assert.Equal("160", Text("MainCameraUM/zuanShi"));
+        Assert.Equal("160", Play.Text("MainCameraUM/zuanShi"));
         Assert.Contains("消息: 没有可以领取的生物", o);
     }
 
@@ -48,8 +44,8 @@ public class ShopsFriendsTests
         const string D = "type MainCameraUM/diamondExchangeUICtrl/inputTxt ", Buy = "call DiamondExchangeUICtrl.queDing";
         string o = Play.Run("call DiamondExchangeUICtrl.openDialog 13", D + "0", Buy, D + "3", Buy);
         Assert.Contains("消息: 购买数量必须大于零!", o);
-        Assert.Equal("300", Text("MainCameraUM/zuanShi"));
-        Assert.Equal(5, Count("307"));
+        Assert.Equal("300", Play.Text("MainCameraUM/zuanShi"));
+        Assert.Equal(5, Play.Count("307"));
         o = Play.Run("call DiamondExchangeUICtrl.openDialog 1100", D + "10", Buy);
         Assert.Contains("消息: 购买需要钻石：500,钻石不够,是否要充值走一波？!", o);
         Assert.True(GameHost.Lookup("Window/dialog/chongzhi").activeSelf);
@@ -61,11 +57,11 @@ public class ShopsFriendsTests
         Play.Login();
         const string X = "Window/dialog/jiYinTiQu(Clone)/";
         Play.Run("call UIUtilManager.setParent @Window/dialog", "call UIUtilManager.instenceGm dialog/jiYinTiQu");
-        Assert.Equal("本次免费", Text(X + "title1"));
+        Assert.Equal("本次免费", Play.Text(X + "title1"));
         Play.Run("call Extract.Open1Extract true", "frames 400");
-        Assert.Equal("24小时后免费", Text(X + "title1"));
+        Assert.Equal("24小时后免费", Play.Text(X + "title1"));
         Play.Run("press " + X + "ok", "call Extract.Open10Extract true", "frames 600", "press " + X + "ok");
-        Assert.Equal("90", Text("MainCameraUM/zuanShi"));
+        Assert.Equal("90", Play.Text("MainCameraUM/zuanShi"));
         string o = Play.Run("call Extract.Open10Extract false", Ok);
         Assert.Contains("对话框: 钻石不足，是否前往充值？", o);
     }
@@ -76,11 +72,11 @@ public class ShopsFriendsTests
         Play.Login();
         const string J = "Window/dialog/jiFenShop(Clone)/", Ex = "press " + J + "exchangeBt";
         Play.Run("open Window/dialog/shops ShopManager", "call ShopManager.openJFShop");
-        Assert.Equal("可用积分:850", Text(J + "keYonJiFenTxt"));
+        Assert.Equal("可用积分:850", Play.Text(J + "keYonJiFenTxt"));
         string o = Play.Run("press " + J + "shopItemParent/#1", "type " + J + "wpCtTxt 2", Ex,
             "press " + J + "shopItemParent/#0", "type " + J + "wpCtTxt 0", Ex, "press " + J + "shopItemParent/#2", Ex);
-        Assert.Equal("可用积分:450", Text(J + "keYonJiFenTxt"));
-        Assert.Equal(4, Count("305"));
+        Assert.Equal("可用积分:450", Play.Text(J + "keYonJiFenTxt"));
+        Assert.Equal(4, Play.Count("305"));
         Assert.Contains("消息: 兑换数量错误", o);
         Assert.Contains("消息: 积分不足", o);
     }
@@ -99,7 +95,7 @@ public class ShopsFriendsTests
         Play.Login();
         const string A = "type Window/firents/bg/selectFirendWindow/nickNameTxt ", Add = "call AddFriend.addFriend";
         Play.Run("open Window/firents/bg/selectFirendWindow AddFriend");
-        AddFriend af = Live<AddFriend>();
+        AddFriend af = Play.Live<AddFriend>();
         string o = Play.Run("call AddFriend.init", "call AddFriend.addTJ 0", A + " 月影 ", Add, Add, A + "  ", Add, A + "无名氏", Add);
         Assert.True(UserInfoJH.friends.ContainsKey("905") && UserInfoJH.friends.ContainsKey("906"));
         Assert.Equal("石头", af.tJFriends[0].nickName.text);
@@ -137,7 +133,7 @@ public class ShopsFriendsTests
     public void ChatPollStartsWithTheMainWindowAndSendingKeepsItsRules()
     {
         Play.Login();
-        ChatGetMessage chat = Live<ChatGetMessage>();
+        ChatGetMessage chat = Play.Live<ChatGetMessage>();
         const string Send = "call ChatGetMessage.sendMessageJH";
         string o = Play.Run("call ChatGetMessage.open", Type + "大家好", Send, Type + "还有人吗", Send, "frames 300", Type + "  ", Send,
             Type + new string('话', 31), Send);
@@ -153,7 +149,7 @@ public class ShopsFriendsTests
         o = Play.Run(tab[2], tab[3], tab[4], Send, "call ChatGetMessage.openMonster @Window/Chat");
         Assert.Contains("消息: 你尚未加入部落噢！快加加入组织吧！", o);
         Assert.Contains("消息: 你尚未加入队伍！快加邀请小伙伴攻陷副本吧！", o);
-        Assert.Equal("恭喜玩家 海风 在基因提取中获得稀有基因【力量基因】！", Text(Chat + "content/#0/content"));
+        Assert.Equal("恭喜玩家 海风 在基因提取中获得稀有基因【力量基因】！", Play.Text(Chat + "content/#0/content"));
         Assert.Contains("消息: 该频道是无法发言的噢！", o);
         Assert.Contains("消息: 当前频道不能发送任何消息噢！", o);
     }
@@ -164,11 +160,11 @@ public class ShopsFriendsTests
         Play.Login();
         const string C = "press " + Chat + "chatSelectMos(Clone)/bg/", Open = "call ChatGetMessage.openMonster @Window/Chat", Send = "call ChatSelectMos.sendMsg";
         Play.Run("call ChatGetMessage.open", Open, C + "MOleft/content/#1", Send);
-        Assert.Equal("<color=#2800FFFF>【骷髅战士】</color>", Text(Chat + "content/#0/content"));
+        Assert.Equal("<color=#2800FFFF>【骷髅战士】</color>", Play.Text(Chat + "content/#0/content"));
         Play.Run("frames 300", Open, C + "ShowWuPin", C + "ShowMon", C + "ShowWuPin");
         Assert.Equal(UserInfoJH.userWupinList.Count, GameHost.Lookup(Chat + "chatSelectMos(Clone)/bg/WPleft/content").transform.childCount);
         Play.Run(C + "WPleft/content/#8", Send);
-        Assert.Equal("<color=#2800FFFF>【青铜短剑】</color>", Text(Chat + "content/#0/content"));
+        Assert.Equal("<color=#2800FFFF>【青铜短剑】</color>", Play.Text(Chat + "content/#0/content"));
     }
 
     [Fact]
@@ -177,7 +173,7 @@ public class ShopsFriendsTests
         Play.Login();
         const string Stranger = "press " + Chat + "content/chatItemOther(Clone)#3/head";
         Play.Run("call ChatGetMessage.open", "press " + Chat + "content/chatItemOther(Clone)/head");
-        Assert.Equal("海风", Text("MainCameraUM/SUI/nickNameTxt"));
+        Assert.Equal("海风", Play.Text("MainCameraUM/SUI/nickNameTxt"));
         Assert.False(AppGlobal.UM.SUI.addFBt.activeSelf);
         Play.Run(Stranger);
         Assert.True(AppGlobal.UM.SUI.addFBt.activeSelf);
@@ -200,8 +196,8 @@ public class ShopsFriendsTests
         o = Play.Run(Code + "TX1001", OK, Ok, Code + "HF8826", OK, Ok, "call FriendInvitation.openBox 2", Claim, "call FriendInvitation.openBox 1", Claim,
             "call FriendInvitation.openBox 3", Claim, Box6, Claim, Box6, Claim);
         Assert.Contains("消息: 不能填写自己的邀请码", o);
-        Assert.Equal("填写完成", Text(I + "DownBlack/OK/Text"));
-        Assert.Equal(new[] { 3, 8 }, new[] { Count("307"), Count("301") });   // chests 2 and 6
+        Assert.Equal("填写完成", Play.Text(I + "DownBlack/OK/Text"));
+        Assert.Equal(new[] { 3, 8 }, new[] { Play.Count("307"), Play.Count("301") });   // chests 2 and 6
         Assert.Equal(2, o.Split("消息: 对不起，你已领取该宝箱物品，不能重复领取").Length - 1);
         Assert.Contains("消息: 对不起，你的邀请人数不足，赶紧去邀请好友吧！", o);
         Assert.DoesNotContain("Error", o);
@@ -218,8 +214,8 @@ public class ShopsFriendsTests
         Assert.Contains("消息: 请先通过食物链4", Play.Run(Claim));
         AppGlobal.UM.level.text = "25";
         Assert.Contains("消息: 领取成功", Play.Run(Claim));
-        Assert.Equal(7, Count("304"));
+        Assert.Equal(7, Play.Count("304"));
         Assert.Equal(0, GameHost.Lookup(C + "parentLv/liCheng").transform.childCount);
-        Assert.Equal("冒险家", Text(C + "itemParent/#2/name"));   // claimed: last, without its button
+        Assert.Equal("冒险家", Play.Text(C + "itemParent/#2/name"));   // claimed: last, without its button
     }
 }

@@ -3,33 +3,22 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class StartTests
 {
-    static string Text(string path) => GameHost.Lookup(path).GetComponent<Text>().text;
     static bool Active(string path) => GameHost.Lookup(path).activeInHierarchy;
-
-    // a new account that has just registered and logged in (no nickname yet)
-    static string NewPlayer(string name)
-    {
-        Play.Start();
-        Play.Run("press Window/selectServer/selectRect/#0", "open Window/register", "type Window/register/uname " + name,
-            "type Window/register/pwd1 secret01", "type Window/register/pwd2 secret01", "call Register.submit");
-        return Play.Run("type Window/login/uname " + name, "type Window/login/pwd secret01", "call Login.LoginGo");
-    }
 
     [Fact]
     public void StartListsTheServersLastChosenFirstWithNoticesAndMusic()
     {
         string o = Play.Start();
         Assert.Contains("公告: 维护说明", o);
-        Assert.StartsWith("<color=yellow>开服公告</color>", Text("Window/gongGao/contentTxt"));
+        Assert.StartsWith("<color=yellow>开服公告</color>", Play.Text("Window/gongGao/contentTxt"));
         Assert.NotNull(AppGlobal.UM.audioSource.clip);
         Assert.Same(AppGlobal.UM.audioManager.bg_login, AppGlobal.UM.audioSource.clip);
 
-        string second = Text("Window/selectServer/selectRect/#1/Text");
+        string second = Play.Text("Window/selectServer/selectRect/#1/Text");
         Play.Run("press Window/selectServer/selectRect/#1");
         Assert.Equal(second, AppGlobal.serverId + "-" + AppGlobal.serverName);
         Assert.Equal(AppGlobal.serverId, PlayerPrefs.GetString("oldServer"));
@@ -38,7 +27,7 @@ public class StartTests
         Assert.False(Active("Window/selectServer"));
 
         Play.Start();
-        Assert.Equal(second, Text("Window/selectServer/selectRect/#0/Text"));
+        Assert.Equal(second, Play.Text("Window/selectServer/selectRect/#0/Text"));
     }
 
     [Fact]
@@ -115,7 +104,7 @@ public class StartTests
     public void OpeningPlaysTheFirstBattleAndTheStoryThenCharacterCreation()
     {
         // until the host builds the battle view at Window/PK, the blank PC and MC are opened by hand
-        string o = NewPlayer("opener01");
+        string o = Play.NewPlayer("opener01");
         Assert.Contains("/getFirstPkLogo: ", o);
         Assert.Equal("初入进化岛", AppGlobal.UM.chengJiuDg.nameTxt.text);   // the reply's chengJiuJh
         string[] tap = Enumerable.Repeat("call Talk.nextTk", 4).ToArray();
@@ -124,7 +113,7 @@ public class StartTests
         Play.Run("frames 2000");
         Play.Run(tap.Skip(1).ToArray()); // the three lines after it, then the battle is skipped
         Play.Run("frames 500", "call PKControl.ClosePk true", "frames 200");
-        Assert.StartsWith("于是，达尔文进化岛重现于世", Text("Window/login/firstSelectRole/diaLog/Walk"));
+        Assert.StartsWith("于是，达尔文进化岛重现于世", Play.Text("Window/login/firstSelectRole/diaLog/Walk"));
         for (int i = 0; i < 10; i++)
         {
             Play.Run("press Window/login/firstSelectRole/diaLogBt", "frames 300");
@@ -136,14 +125,14 @@ public class StartTests
     [Fact]
     public void NewPlayerSkipsTheOpeningAndNamesTheCharacter()
     {
-        NewPlayer("skipper01");
+        Play.NewPlayer("skipper01");
         Play.Run("call FirstAnimOne.SkipStartAni");
         Assert.True(Active("Window/login/selectRole"));
-        string o = Play.Run("call FirstLogin.selectMon 4", "frames 50");
-        Assert.Equal("精灵", Text("Window/login/selectRole/raceText"));
+        Play.Run("call FirstLogin.selectMon 4", "frames 50");
+        Assert.Equal("精灵", Play.Text("Window/login/selectRole/raceText"));
         Assert.Contains("消息: 勇士，你的名字应该大于2个字符小于6位", Play.Run("type Window/login/selectRole/nickNameTxt  ", "call FirstLogin.submitNickName"));
         Assert.Contains("消息: 操作失败,含有违禁字:管理员", Play.Run("type Window/login/selectRole/nickNameTxt 管理员", "call FirstLogin.submitNickName"));
-        o = Play.Run("type Window/login/selectRole/nickNameTxt 小绿叶", "call FirstLogin.submitNickName");
+        string o = Play.Run("type Window/login/selectRole/nickNameTxt 小绿叶", "call FirstLogin.submitNickName");
         Assert.Contains("消息: 创建角色成功", o);
         Assert.Equal("小绿叶", AppGlobal.UM.nickName.text);
         Assert.Equal("50", AppGlobal.UM.HeadId);

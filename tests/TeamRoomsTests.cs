@@ -1,17 +1,14 @@
 // Issue 11: team rooms — tribe battle rooms (FightOfFaction), the legion hunt (OldLegion + JtMonMap), the TongLing dungeon.
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class TeamRoomsTests
 {
     const string Bl = "Window/dialog/banpaiFight(Clone)", Jt = "Window/dialog/sgjuntuan(Clone)", Tl = "Window/dialog/tongling(Clone)";
 
-    static string Text(string path) => GameHost.Lookup(path).GetComponent<Text>().text;
-
-    // the panel as the game makes it: InBuLuo.click(6) for the tribe battle, the daily panel's buttons for the others
+    // the panel as the game makes it from the daily panel's button
     static string Open(string prefab, string opener) => Play.Run("call UIUtilManager.setParent @Window/dialog",
-        opener == null ? "call UIUtilManager.instenceGm " + prefab : "open Window/dialog/riChang RiChang", opener == null ? "" : "call RiChang." + opener + " " + prefab);
+        "open Window/dialog/riChang RiChang", "call RiChang." + opener + " " + prefab);
 
     // slot p taken with the picker's i-th creature (201 疾风狼, 202 骷髅战士, …)
     static string TakeSlot(string screen, string type, int p, int i) =>
@@ -21,21 +18,21 @@ public class TeamRoomsTests
     public void TribeBattleRoomFillsItsSlotsPatrolsAndFightsAnotherTribe()
     {
         Play.Login();
-        Open("dialog/banpaiFight", null);
+        Play.Run("call UIUtilManager.setParent @Window/dialog", "call UIUtilManager.instenceGm dialog/banpaiFight");   // as InBuLuo.click(6) makes it
         Play.Run("call FightOfFaction.createRoom");
         Assert.Contains("消息: 出战成功", TakeSlot(Bl, "FightOfFaction", 1, 1));
         Play.Run("frames 400");   // two polls: 星辰 takes slot 2, 月影 slot 3
-        Assert.Equal("[25]探险家", Text(Bl + "/fightRoom/RoomContent/1/name"));
-        Assert.Equal("[24]星辰", Text(Bl + "/fightRoom/RoomContent/2/name"));
+        Assert.Equal("[25]探险家", Play.Text(Bl + "/fightRoom/RoomContent/1/name"));
+        Assert.Equal("[24]星辰", Play.Text(Bl + "/fightRoom/RoomContent/2/name"));
         Assert.Contains("消息: 已将该队员踢出房间", Play.Run("call FightOfFaction.battle 2", "call FightOfFaction.TRen"));
-        Assert.Equal("", Text(Bl + "/fightRoom/RoomContent/2/name"));
+        Assert.Equal("", Play.Text(Bl + "/fightRoom/RoomContent/2/name"));
 
         string o = Play.Run("call FightOfFaction.OpenMap", "press " + Bl + "/facMap/mapContent/#0", "frames 450");
         Assert.Contains("goBlPK", o);
-        Assert.Equal("狼牙部落", Text("Window/PK/nameTxts_1").Split('\n')[0]);
-        Assert.Equal("贡献+20", Text("Window/PK/JL/exp/expTxt"));
+        Assert.Equal("狼牙部落", Play.Text("Window/PK/nameTxts_1").Split('\n')[0]);
+        Assert.Equal("贡献+20", Play.Text("Window/PK/JL/exp/expTxt"));
         Play.Run("frames 1500", "call PKControl.ClosePk true");
-        Assert.Equal("部落积分:10", Text(Bl + "/bljf"));
+        Assert.Equal("部落积分:10", Play.Text(Bl + "/bljf"));
         Assert.Contains("消息: 退出房间成功", Play.Run("call FightOfFaction.closeRoomClick", "press MainCameraUM/dialogisOK/okBt"));
         Assert.False(GameHost.Lookup(Bl + "/fightRoom").activeSelf);
     }
@@ -49,7 +46,7 @@ public class TeamRoomsTests
         TakeSlot(Jt, "OldLegion", 1, 0);
         Assert.Contains("消息: 准备成功", Play.Run("call OldLegion.ready"));
         Play.Run("call OldLegion.openComZfUI", "press " + Jt + "/zhenfaChoose(Clone)/zfItemParent/#1");
-        Assert.Equal("<size=25>(护甲+20%)</size>", Text(Jt + "/roomGm/RoomContent/1/des"));
+        Assert.Equal("<size=25>(护甲+20%)</size>", Play.Text(Jt + "/roomGm/RoomContent/1/des"));
         Play.Run("call OldLegion.openMap");
         Assert.Equal(2, GameHost.Lookup(Jt + "/roomGm/monMap/mapContent").transform.childCount);   // the beaten beast is not placed
 
@@ -58,11 +55,11 @@ public class TeamRoomsTests
         // once the fight is announced nobody leaves the team
         Assert.Contains("消息: 队伍马上开始战斗,无法退出队伍!", Play.Run("call OldLegion.goToCloseMap"));
         Play.Run("frames 300");
-        Assert.Equal("远古巨龙", Text("Window/PK/nameTxts_1").Split('\n')[0]);
-        Assert.Equal("元宝+800", Text("Window/PK/JL/jinbi/jinbiTxt"));
+        Assert.Equal("远古巨龙", Play.Text("Window/PK/nameTxts_1").Split('\n')[0]);
+        Assert.Equal("元宝+800", Play.Text("Window/PK/JL/jinbi/jinbiTxt"));
         Assert.Equal("26600", AppGlobal.UM.jinBi.text);
         Play.Run("frames 1500", "call PKControl.ClosePk true", "frames 50");
-        Assert.Equal("剩余奖励次数:2", Text(Jt + "/leftCountTxt"));
+        Assert.Equal("剩余奖励次数:2", Play.Text(Jt + "/leftCountTxt"));
     }
 
     [Fact]
@@ -77,11 +74,11 @@ public class TeamRoomsTests
         for (int stage = 1; stage <= 3; stage++)
         {
             Assert.Contains("tlPk", Play.Run("call TongLing.gotlPk", "frames 400"));
-            Assert.Equal("通灵神殿-" + stage, Text("Window/PK/nameTxts_1").Split('\n')[0]);
+            Assert.Equal("通灵神殿-" + stage, Play.Text("Window/PK/nameTxts_1").Split('\n')[0]);
             Play.Run("frames 1500", "call PKControl.ClosePk true");
         }
-        Assert.Equal("您已经通关，领取终极宝箱后会自动退出副本！", Text(Tl + "/roomTitle"));
-        Assert.Equal("剩余奖励次数:0", Text(Tl + "/leftCountTxt"));
+        Assert.Equal("您已经通关，领取终极宝箱后会自动退出副本！", Play.Text(Tl + "/roomTitle"));
+        Assert.Equal("剩余奖励次数:0", Play.Text(Tl + "/leftCountTxt"));
         Assert.Equal(11, UserInfoJH.userWupinList["303"].count);   // the stage rewards: 初级经验书 +1, 名望徽章 +1
         Assert.Equal(4, UserInfoJH.userWupinList["302"].count);
         Play.Run("call TongLing.openBaoXiang");
@@ -100,7 +97,7 @@ public class TeamRoomsTests
         Assert.Equal(1, GameHost.Lookup(Jt + "/seleltRoomParent").transform.childCount);
 
         Play.Run("press " + Jt + "/seleltRoomParent/#0", "frames 250");   // 星辰's room; he is on the map
-        Assert.Equal("队长:星辰", Text(Jt + "/roomTitle"));
+        Assert.Equal("队长:星辰", Play.Text(Jt + "/roomTitle"));
         Play.Run("call OldLegion.battle 1");
         Assert.False(GameHost.Lookup(Jt + "/battleOrTR/tRBtn").activeSelf);   // no kick for a member
         o = Play.Run("press " + Jt + "/roomGm/monMap/mapContent/#0");
