@@ -38,6 +38,11 @@ public class TribeTests
         Play.Run("call BuLuo.exit", "frames 600", "call UIUtilManager.instenceGm dialog/buluo");
         Assert.Equal("21", AppGlobal.UM.blId);
         Assert.True(GameHost.Lookup(In).activeSelf);
+        // left, a second founding is refused for the 160 diamonds and the poll keeps the player out of any tribe
+        Play.Run("call InBuLuo.exitBuLuo", "call BuLuo.exit", "call UIUtilManager.instenceGm dialog/buluo", "type " + B + "notBuluo/blNameTxt 狼牙部落",
+            "call NotBuluo.zhongzuClick @" + B + "notBuluo/zhongzu/shouzu");
+        Assert.Contains("消息: 钻石不足", Play.Run("call NotBuluo.createBl", "frames 600"));
+        Assert.Equal("0", AppGlobal.UM.blId);
     }
 
     [Fact]

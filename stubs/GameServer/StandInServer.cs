@@ -1,8 +1,8 @@
 // Stand-in for the game's servers (main server, game server, channel sign-in check).
 // It is not the real server: it answers each action by name from replies.json and keeps in
 // memory only the little state that the jobs' own checks need: accounts, sessions and nicknames,
-// and for one login the gold and diamonds, one-time claims and the changes a job makes (creatures,
-// warehouse, tribe, line-ups, team rooms).
+// and for one login the gold, diamonds, stamina and fame, one-time claims and the changes a job
+// makes (creatures, warehouse, tribe, line-ups, team rooms).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +26,7 @@ namespace GameServer
             public int Id;
             public string Name, Pwd, NickName, HeadGid;
             public DateTime Created = DateTime.Now;
-            public int ZuanShi, JinBi;   // 余额：每次登录取 xingLogin2 的值，购买时扣除
+            public int ZuanShi, JinBi, TiLi, MingWang;   // 余额、体力、名望：每次登录取 xingLogin2 的值，购买、冒险时增减
             public Dictionary<string, int> Bought = new Dictionary<string, int>();   // 本次登录买到的物品 id -> 数量；买走的生物、领过的奖励
             public Dictionary<string, int> Bound = new Dictionary<string, int>();    // 生物 id -> 绑定的技能序号（本次登录）
             public Dictionary<string, JsonObject> Mons = new Dictionary<string, JsonObject>();   // 本次登录改动过的生物
@@ -326,6 +326,8 @@ namespace GameServer
             }
             a.ZuanShi = int.Parse(p["zuanshi"].ToString());
             a.JinBi = int.Parse(p["jinbi"].ToString());
+            a.TiLi = int.Parse(p["tiLi"].ToString());
+            a.MingWang = int.Parse(p["mingWang"].ToString());
             a.Bought.Clear();
             a.Bound.Clear();
             a.Mons.Clear();
@@ -378,7 +380,8 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>消息轮询：每次只发一条 id 大于客户端 msgId 的消息（消息陆续到达），syslastId 为已发的最大 id</summary>
+        /// <summary>消息轮询：每次只发一条 id 大于客户端 msgId 的消息（消息陆续到达），syslastId 为已发的最大 id；
+        /// userInfo 为本次登录的余额、体力、名望和所在部落</summary>
         JsonObject Messages(string cookie, string encMsgId)
         {
             JsonObject r = Entry("getFirendMessage");
@@ -392,6 +395,8 @@ namespace GameServer
                 {
                     u["zuanshi"] = a.ZuanShi.ToString();
                     u["jinbi"] = a.JinBi.ToString();
+                    u["tiLi"] = a.TiLi.ToString();
+                    u["mingWang"] = a.MingWang.ToString();
                     u["blId"] = a.BlId;
                 }
             }
@@ -783,7 +788,7 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>部落（本次登录）：建立、退出改所在部落；踢出的成员、处理过或清空的申请、赠出的仓库物品不再列出；boss 的情况按本次登录挑战过的次数（0/1）取分项</summary>
+        /// <summary>部落（本次登录）：建立（钻石足够时）、退出改所在部落；踢出的成员、处理过或清空的申请、赠出的仓库物品不再列出；boss 的情况按本次登录挑战过的次数（0/1）取分项</summary>
         JsonObject Tribe(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
         {
             string key;
@@ -795,7 +800,7 @@ namespace GameServer
             JsonObject r = Entry(name);
             switch (name)
             {
-                case "createBl": if (r["state"]?.ToString() != "0") a.BlId = r["blId"].ToString(); break;
+                case "createBl": Balance(cookie, r); if (r["state"]?.ToString() != "0") a.BlId = r["blId"].ToString(); break;
                 case "exitBuLuo": a.BlId = "0"; break;
                 case "tiChuBuLuo": a.Bought["tiChu" + F("tiChuUid")] = 1; break;
                 case "optShenQing": a.Bought["sq" + F("sqUid")] = 1; break;
@@ -948,28 +953,26 @@ namespace GameServer
             return p == null ? 0 : int.Parse(p.ToString());
         }
 
-        /// <summary>回复中以 + 或 - 开头的金币（jinbi，竞技奖励的 usJinBi / god）、钻石（zuanshi，限时兑换的 zuanShi）是余额的变化：
-        /// 记入账号并回复新余额，不够时拒绝</summary>
+        /// <summary>回复中以 + 或 - 开头的金币（jinbi，竞技奖励的 usJinBi / god）、钻石（zuanshi，限时兑换的 zuanShi）、体力（tili / tiLi）、名望（mingWang）
+        /// 是余额的变化：记入账号并回复新余额；不够时拒绝，拒绝的回复只带这些字段的现有余额</summary>
         void Balance(string cookie, JsonObject r)
         {
             Account a = Session(cookie, out _);
-            foreach (string f in new[] { "usJinBi", "god", "jinbi", "zuanshi", "zuanShi" })
+            if (a == null) return;
+            string[] change = new[] { "usJinBi", "god", "jinbi", "zuanshi", "zuanShi", "tili", "tiLi", "mingWang" }
+                .Where(f => r[f]?.ToString() is string v && v != "" && (v[0] == '+' || v[0] == '-')).ToArray();
+            string lack = change.FirstOrDefault(f => Sum(a, f) + int.Parse(r[f].ToString()) < 0);
+            if (lack != null)
             {
-                string v = r[f]?.ToString();
-                if (a == null || string.IsNullOrEmpty(v) || (v[0] != '+' && v[0] != '-')) continue;
-                bool gold = !f.StartsWith("zuan");
-                int left = (gold ? a.JinBi : a.ZuanShi) + int.Parse(v);
-                if (left < 0)
-                {
-                    r.Clear();
-                    r["state"] = "0";
-                    r["msg"] = gold ? "金币不足" : "钻石不足";
-                    return;
-                }
-                if (gold) a.JinBi = left; else a.ZuanShi = left;
-                r[f] = left.ToString();
+                foreach (string k in r.Select(kv => kv.Key).Except(change).ToList()) r.Remove(k);
+                r["state"] = "0";
+                r["msg"] = lack.StartsWith("zuan") ? "钻石不足" : lack.StartsWith("ti") ? "体力不足" : "金币不足";
             }
+            foreach (string f in change) r[f] = (lack != null ? Sum(a, f) : Sum(a, f) += int.Parse(r[f].ToString())).ToString();
         }
+
+        /// <summary>回复字段记入的账号余额</summary>
+        static ref int Sum(Account a, string f) => ref f.StartsWith("zuan") ? ref a.ZuanShi : ref f.StartsWith("ti") ? ref a.TiLi : ref f == "mingWang" ? ref a.MingWang : ref a.JinBi;
 
         /// <summary>玩家的一个物品或生物（登录数据 userWupin / mos，或仓库里原有的）的副本</summary>
         JsonObject Owned(string list, string id)
