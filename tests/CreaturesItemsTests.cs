@@ -79,6 +79,10 @@ public class CreaturesItemsTests
         Assert.Contains("消息: 变色成功", o);
         Assert.Equal("1", UserInfoJH.userMonsters["201"].isBY);
         Assert.Contains("消息: 改变颜色需要【彩虹之泪】", Play.Run("call MonsterSelect.bianseClick"));
+        // the bought gem is a bag item of its own: the treasure maps stay
+        o = Play.Run("call MonsterSelect.xingGeConvet", "call DiamondExchangeUICtrl.queDing", "call MonsterSelect.xingGeConvet", "press MainCameraUM/dialogisOK/okBt");
+        Assert.Contains("消息: 成功转换为：【机敏】性格", o);
+        Assert.Equal(3, Play.Count("351"));
         // the server asks for the growth item itself (state 3)
         o = Play.Run("call MonsterSelect.reloadAttClick", "press MainCameraUM/dialogisOK/okBt");
         Assert.Contains("消息: 刷新成长需要【成长之水】", o);
@@ -177,9 +181,10 @@ public class CreaturesItemsTests
         Play.Run("open Window/dialog/TalentSystem TalentSystem");
         Assert.Equal("攻击+6", row.desTxt.text);
         Assert.Equal("所需金币:68", row.expText.text);   // (3*20+100)*3*0.1+20
-        Assert.Contains("消息: 天赋升级成功", Play.Run("call TalentSystem.upLv 0"));
-        Assert.Equal("Lv4", row.lvTxt.text);
-        Assert.Equal("25732", AppGlobal.UM.jinBi.text);
+        Assert.Contains("消息: 天赋升级成功", Play.Run("call TalentSystem.upLv 2"));
+        Assert.Equal("Lv3", row.lvTxt.text);   // only the row tapped goes up, for its own cost
+        Assert.Equal("Lv6", ts.itemParent.GetChild(2).GetComponent<ItemModel>().lvTxt.text);
+        Assert.Equal("25680", AppGlobal.UM.jinBi.text);
     }
 
     [Fact]

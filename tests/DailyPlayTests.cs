@@ -118,14 +118,14 @@ public class DailyPlayTests
     }
 
     [Fact]
-    public void PairingPostsPairsAndCollectsEarlyForFiftyDiamonds()
+    public void PairingPostsPairsCollectsEarlyForFiftyDiamondsAndWithdraws()
     {
         Login();
         string o = Play.Run("call UIUtilManager.setParent @Window/dialog", "call UIUtilManager.instenceGm dialog/jiaoPei");
         Assert.Contains("对话框: 你暂未选择生物训练", o);
         Assert.Contains("消息: 没有发布生物,无法领取生物!", Play.Run("call JiaoPei.lQSW"));
-        Play.Run("press MainCameraUM/dialogisOK/okBt", "press " + JP + "selectMo(Clone)/moitemParent/#3");
-        Assert.False(UserInfoJH.userMonsters.ContainsKey("204"));
+        Play.Run("press MainCameraUM/dialogisOK/okBt", "press " + JP + "selectMo(Clone)/moitemParent/#0");
+        Assert.False(UserInfoJH.userMonsters.ContainsKey("201"));
         Assert.Contains("消息: 已经没有更多了", Play.Run("call JiaoPei.nextPage"));
         Assert.Equal("等待训练", Play.Text(JP + "bg/jiaopeitu/title"));
         Play.Run("press " + JP + "jpParent/#0/jiaoPei");
@@ -139,6 +139,11 @@ public class DailyPlayTests
         AppGlobal.UM.zuanShi.text = "360";
         Play.Run("call JiaoPei.lQSW", "press MainCameraUM/dialogisOK/okBt");
         Assert.Equal("310", AppGlobal.UM.zuanShi.text);
-        Assert.Equal("0.7", UserInfoJH.userMonsters["204"].liliangAdd.ToString("F1"));
+        Assert.Equal("1.5", UserInfoJH.userMonsters["201"].liliangAdd.ToString("F1"));   // the creature posted comes back trained
+        Play.Run("call JiaoPei.JPAndXZ", "press " + JP + "selectMo(Clone)/moitemParent/#1");
+        Assert.False(UserInfoJH.userMonsters.ContainsKey("202"));
+        Assert.Contains("消息: 取回成功", Play.Run("call JiaoPei.getBackSW"));
+        Assert.True(UserInfoJH.userMonsters.ContainsKey("202"));
+        Assert.Contains("消息: 没有发布生物,无法取回生物!", Play.Run("call JiaoPei.getBackSW"));
     }
 }

@@ -28,12 +28,12 @@ public class TribeTests
     public void FoundingChecksNameAndRaceThenCostsDiamondsAndLasts()
     {
         string o = Open() + Play.Run("type " + B + "notBuluo/blNameTxt 探险者之家大家庭", "call NotBuluo.createBl",
-            "type " + B + "notBuluo/blNameTxt 探险者之家", "call NotBuluo.createBl");
+            "type " + B + "notBuluo/blNameTxt 月光部落", "call NotBuluo.createBl");
         Assert.Contains("消息: 部落的名字应该大于1个字符小于6位", o);
         Assert.Contains("消息: 请选择你部落的种族", o);
-        Play.Run("call NotBuluo.zhongzuClick @" + B + "notBuluo/zhongzu/shouzu", "call NotBuluo.createBl");
+        Play.Run("call NotBuluo.zhongzuClick @" + B + "notBuluo/zhongzu/wangling", "call NotBuluo.createBl");
         Assert.Equal("160", Play.Text("MainCameraUM/zuanShi"));
-        Assert.StartsWith("部落：探险者之家\n酋长:探险家\n种族:兽族", Play.Text(In + "dg/buLuoInfo/txt/info"));
+        Assert.StartsWith("部落：月光部落\n酋长:探险家\n种族:亡灵", Play.Text(In + "dg/buLuoInfo/txt/info"));
         // the message poll keeps the player in the tribe: reopened, the screen shows the in-tribe panel
         Play.Run("call BuLuo.exit", "frames 600", "call UIUtilManager.instenceGm dialog/buluo");
         Assert.Equal("21", AppGlobal.UM.blId);

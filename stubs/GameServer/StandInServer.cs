@@ -38,6 +38,7 @@ namespace GameServer
             public JsonObject Pvp = new JsonObject();                                // 竞技玩法（本次登录）：防守阵容、排位/单挑/3v3 的出战生物、轮询次数
             public TeamRoom Room;                                                    // 所在的组队房间（部落之争 / 魔兽 / 通灵，本次登录）
             public string BlId = "0";                                                // 所在部落（本次登录）：createBl 建立，exitBuLuo 退出
+            public JsonObject Founded;                                               // 本次登录建立的部落：blId、部落名、种族、酋长
         }
 
         class TeamRoom
@@ -48,6 +49,7 @@ namespace GameServer
             public JsonArray Mons;            // 各位置上的生物（客户端 monArrs 的格式）
             public JsonNode Zf;               // 使用中的阵法 zfInfo
             public JsonObject Counts = new JsonObject();   // 上一场战斗后的次数、积分、资源（之后的轮询照此回复）
+            public string Target, NanDu;      // 队长选定的对手（部落之争的房间号 / 魔兽 id），通灵房间的难度
         }
 
         // FirstLogin 的五个初始生物（selectId 0..4）对应的头像 id
@@ -214,11 +216,12 @@ namespace GameServer
                 case "lqHuoYueSinger": reply = Earn(cookie, Once(cookie, name, form["typeId"], "该任务奖励已领取"), "adJb"); break;
                 case "daTiMu": reply = Earn(cookie, Pick(cookie, name, form["tid"]), "jinbi"); break;
                 case "getDaoMuData": case "DaoMuing": case "reloadDaoMu": reply = DaoMu(cookie, name); break;
+                case "getTianFuInfo": case "upTianFu": reply = Talent(cookie, form, name); break;
                 case "hangUpJPCW": reply = Pairing(cookie, name, Pick(cookie, name, form["MonId"])); break;
                 case "selectJiaoPeiInfo": case "QQJp": case "getBackSW": reply = Pairing(cookie, name, Entry(name)); break;
-                case "lQSW": reply = Pairing(cookie, name, Earn(cookie, Pick(cookie, name, form["zuanShi"]), "cost", true)); break;
+                case "lQSW": reply = Pairing(cookie, name, Pick(cookie, name, form["zuanShi"])); break;
                 case "createBl": case "exitBuLuo": case "tiChuBuLuo": case "optShenQing": case "clearAllSq": case "zengSongTCY": case "getBuLuoBossInfo":
-                case "buLuoChengYuan": case "hGChengYuan": case "buLuoShenQing": case "getBlCkInfo": reply = Tribe(cookie, form, name); break;
+                case "buLuoInfo": case "buLuoChengYuan": case "hGChengYuan": case "buLuoShenQing": case "getBlCkInfo": reply = Tribe(cookie, form, name); break;
                 case "renMingBuLuo": case "buyGoods": reply = Pick(cookie, name, form["type"]); break;
                 case "jianShe": reply = Pick(cookie, name, form["jianSheType"]); break;
                 case "blQiangDuo": reply = Pick(cookie, name, form["tuid"]); break;
@@ -449,7 +452,8 @@ namespace GameServer
 
         /// <summary>组队房间（部落之争 bl、魔兽 jt、通灵 tl）：建房或进房（条目按房间号 / 难度分项）后记下房间的成员；
         /// 上阵、踢人、准备改成员，队长巡逻时队伍在地图上；轮询按进房后第 n 次取条目的 "n" 分项（"*" 为其余），
-        /// 分项的 join 是这时进房的队员；队长选定对手后的下一次轮询开战（条目 pk 的第 k 场）</summary>
+        /// 分项的 join 是这时进房的队员（已在房间的不再入座）；队长选定对手后的下一次轮询开战（条目 pk 的第 k 场），
+        /// 对手是选定的部落或魔兽（地图上的名字），通灵的关卡为房间的难度</summary>
         JsonObject Room(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
         {
             string key;
@@ -465,7 +469,7 @@ namespace GameServer
             {
                 r = join ? Pick(cookie, name, form["roomId"]) : kind == "tl" ? Pick(cookie, name, form["nandu"]) : r;
                 if (r["state"]?.ToString() != "1" && r.ContainsKey("state")) return r;
-                a.Room = new TeamRoom { Kind = kind, Lead = !join, Map = join && kind != "tl",
+                a.Room = new TeamRoom { Kind = kind, Lead = !join, Map = join && kind != "tl", NanDu = r["nandu"]?.ToString(),
                     Leader = join ? r["nickName"].ToString() : a.NickName, Mons = r["monArrs"] as JsonArray ?? new JsonArray() };
                 r["nickName"] = a.Room.Leader;
                 r["monArrs"] = a.Room.Mons.DeepClone();
@@ -509,6 +513,7 @@ namespace GameServer
                 if (!s.Lead) return Result("0", "你不是队长,无法进行该操作!");
                 if (kind == "tl" && s.Mons.Any(m => m["isReady"].ToString() != "1")) return Result("0", "还有队员没有准备");
                 s.Fight = r["state"]?.ToString() != "2";
+                s.Target = Field(kind == "bl" ? "otherRoomId" : "gwId");
                 s.Map = false;
             }
             else if (name.Contains("xit"))
@@ -523,13 +528,25 @@ namespace GameServer
                 r = (s.Fight ? pk[Math.Min(s.Fights++, pk.Count - 1)] : r[s.Polls.ToString()] ?? r["*"]).DeepClone().AsObject();
                 s.Fight = false;
                 foreach (JsonNode m in r["join"] as JsonArray ?? new JsonArray())
-                    if (!s.Mons.Any(x => x[pos].ToString() == m[pos].ToString())) s.Mons.Add(m.DeepClone());
+                    if (!s.Mons.Any(x => x[pos].ToString() == m[pos].ToString() || x["uid"].ToString() == m["uid"].ToString())) s.Mons.Add(m.DeepClone());
                 r.Remove("join");
                 foreach (string f in new[] { "pkCount", "jlCount", "jf", "ziyuan" })
                     if (r[f] != null && r["state"].ToString() == "3") s.Counts[f] = r[f].ToString();
                     else if (r[f] != null && s.Counts[f] != null) r[f] = s.Counts[f].ToString();
                 if (r["result"]?[me] is JsonObject u && u["usJinBi"] != null) u["usJinBi"] = (a.JinBi += int.Parse((u["jinbi"] ?? u["jbJiangLi"]).ToString())).ToString();
                 if (s.Map && r["state"].ToString() != "3") { r["state"] = "2"; r["inMap"] = "1"; r["isReady"] = "1"; }
+                if (r["state"].ToString() == "3" && r["result"] is JsonObject fight)
+                {
+                    JsonNode t = (r["data"] ?? r["mapInfo"]?["info"])?.AsArray().FirstOrDefault(x => (x["id"] ?? x["roomId"]).ToString() == s.Target);
+                    if (kind == "bl" && t != null) fight["buluos"][1]["blName"] = t["blName"].ToString();
+                    if (kind == "bl" && a.Founded?["blId"]?.ToString() == a.BlId) fight["buluos"][0]["blName"] = a.Founded["blName"].ToString();
+                    if (kind == "jt" && t != null)
+                    {
+                        fight["difang"] = t["name"].ToString();
+                        foreach (JsonNode g in fight["guaiWuInfo"].AsArray().Where(g => g["p"].ToString() == "2")) { g["mid"] = t["mid"].ToString(); g["name"] = t["name"].ToString(); }
+                    }
+                    if (s.NanDu != null) fight["nandu"] = s.NanDu;
+                }
                 r["nickName"] = s.Leader;
                 if (s.Zf != null) r["zfInfo"] = s.Zf.DeepClone();
                 if (s.Zf?[0]?["zName"] != null && r["result"] is JsonObject res) res["zhenFa1"] = s.Zf[0]["zName"].ToString();
@@ -783,7 +800,7 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>部落（本次登录）：建立、退出改所在部落；踢出的成员、处理过或清空的申请、赠出的仓库物品不再列出；boss 的情况按本次登录挑战过的次数（0/1）取分项</summary>
+        /// <summary>部落（本次登录）：建立、退出改所在部落，建立的部落的信息是请求的部落名、种族，酋长是自己；踢出的成员、处理过或清空的申请、赠出的仓库物品不再列出；boss 的情况按本次登录挑战过的次数（0/1）取分项</summary>
         JsonObject Tribe(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
         {
             string key;
@@ -804,8 +821,14 @@ namespace GameServer
                 case "getBuLuoBossInfo": r = (JsonObject)r[a.Bought.ContainsKey("pkBlBoss") ? "1" : "0"].DeepClone(); break;
                 case "buLuoShenQing": r["data"] = Left(r, "data", "sq", "uid"); break;
                 case "getBlCkInfo": r["result"] = Left(r, "result", "ck", "ckid"); break;
+                case "buLuoInfo":
+                    if (a.Founded?["blId"]?.ToString() == a.BlId)
+                        foreach (string f in new[] { "blName", "zhongzu", "nickName" }) r["data"][f] = a.Founded[f].ToString();
+                    break;
                 default: r["data"] = Left(r, "data", "tiChu", "uid"); break;
             }
+            if (name == "createBl" && a.BlId == r["blId"]?.ToString())
+                a.Founded = new JsonObject { ["blId"] = a.BlId, ["blName"] = F("blName"), ["zhongzu"] = F("zhongzu"), ["nickName"] = a.NickName };
             return r;
         }
 
@@ -820,17 +843,66 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>生物训练：发布、训练、取回、领取的回复里的 playerData / second 记下，查询时回复记下的</summary>
+        /// <summary>生物训练：发布、训练、取回、领取的回复里的 playerData / second 记下，查询时回复记下的；
+        /// 训练、领取、取回的是发布的那只生物（没有时拒绝）：训练回复它的 playerData，领取、取回回复它的数据 mos，
+        /// 领取时它的成长加上条目 change 的变化（ori / change 为前后的成长），提前领取花费 cost 钻石</summary>
         JsonObject Pairing(string cookie, string name, JsonObject r)
         {
             Account a = Session(cookie, out _);
-            if (a == null || !(r["playerData"] is JsonArray)) return r;
+            if (a == null) return r;
+            JsonNode posted = (a.Pairing?["playerData"] as JsonArray)?.FirstOrDefault()?.DeepClone();
+            if (name == "QQJp" || name == "lQSW" || name == "getBackSW")
+            {
+                if (posted == null) return Result("0", "没有发布生物,无法" + (name == "QQJp" ? "训练" : name == "lQSW" ? "领取" : "取回") + "生物!");
+                string id = posted["MonId"].ToString();
+                if (name == "QQJp") { posted["isJp"] = "1"; r["playerData"] = new JsonArray(posted); }
+                else if (r["playerData"] != null)
+                {
+                    JsonObject mon = (JsonObject)Changed(a, new JsonObject(), id, null);
+                    if (r["change"] is JsonArray d)
+                    {
+                        string[] f = { "liliangAdd", "minjieAdd", "moliAdd" };
+                        r["ori"] = new JsonArray(f.Select(k => (JsonNode)mon[k].ToString()).ToArray());
+                        for (int i = 0; i < f.Length; i++) mon[f[i]] = (decimal.Parse(mon[f[i]].ToString()) + decimal.Parse(d[i].ToString())).ToString();
+                        r["change"] = new JsonArray(f.Select(k => (JsonNode)mon[k].ToString()).ToArray());
+                        r["imageId"] = mon["mid"].ToString();
+                        r["ski"] = mon["Skills"].ToString().Split('|').ElementAtOrDefault(1) ?? "0";
+                        a.Mons[id] = (JsonObject)mon.DeepClone();
+                    }
+                    r["mos"] = mon;
+                }
+                if (name == "lQSW") Earn(cookie, r, "cost", true);
+            }
+            if (!(r["playerData"] is JsonArray)) return r;
             if (name != "selectJiaoPeiInfo") a.Pairing = (JsonObject)r.DeepClone();
             else if (a.Pairing != null)
             {
                 r["playerData"] = a.Pairing["playerData"].DeepClone();
                 r["second"] = a.Pairing["second"]?.DeepClone() ?? "0";
             }
+            return r;
+        }
+
+        /// <summary>天赋：upTianFu 升级第 index 项（条目 getTianFuInfo 的 data 中的次序），花费该项当前等级的金币（客户端显示的算法）；
+        /// 本次登录升到的等级记在账号上，查询时回复</summary>
+        JsonObject Talent(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
+        {
+            Account a = Session(cookie, out string key);
+            if (a == null) return Result("0", "请重新登录");
+            JsonObject r = Entry(name), d = Entry("getTianFuInfo")["data"].DeepClone().AsObject();
+            string[] rows = d.Select(kv => kv.Key).Where(k => k != "tianfu").ToArray();
+            foreach (string f in rows) if (a.Bought.TryGetValue("tianfu" + f, out int up)) d[f] = up.ToString();
+            if (name == "upTianFu")
+            {
+                if (!int.TryParse(Decrypt(form["index"], key), out int i) || i < 0 || i >= rows.Length) return Result("0", "没有该项");
+                int lv = int.Parse(d[rows[i]].ToString()), cost = (int)((lv * 20 + 100) * lv * 0.1f) + 20 + lv / 20 * 2000;
+                if (cost > a.JinBi) return Result("0", "金币不足");
+                a.JinBi -= cost;
+                a.Bought["tianfu" + rows[i]] = lv + 1;
+                d[rows[i]] = (lv + 1).ToString();
+                r["jinbi"] = a.JinBi.ToString();
+            }
+            r["data"] = d;
             return r;
         }
 
