@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 兵器之争的Boss
+/// 兵器之争的Boss：死亡时结束Boss阶段并升一级
 /// </summary>
 public class MEnemyBoss : MEnemyCtrl
 {
@@ -13,5 +13,11 @@ public class MEnemyBoss : MEnemyCtrl
         {
             transform.localScale = new Vector3(1.5f, 1.5f, 1);
         }
+    }
+
+    protected override void onDead()
+    {
+        MonsterGameCtrl.instance.isInboss = false;
+        MonsterGameCtrl.instance.UpdateLevel();
     }
 }

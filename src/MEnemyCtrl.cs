@@ -1,11 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// 兵器之争的敌人：在750高的格子区域内沿一个方向移动，碰到边界掉头；关卡越高越快
+/// 兵器之争的敌人：在750高的格子区域内沿一个方向移动，碰到边界掉头；关卡越高越快。
+/// 被玩家的子弹击中即死亡：离开敌人列表，加score分，30%掉落道具
 /// </summary>
 public class MEnemyCtrl : MonoBehaviour
 {
     public Transform playerTrs;
+    public int score = 10;
     float speed = 2f;
     protected Vector3 dir = Vector3.right;
     protected bool followPlayer;//是否追踪玩家
@@ -44,5 +46,31 @@ public class MEnemyCtrl : MonoBehaviour
             return;
         }
         transform.localPosition = pos;
+    }
+
+    //玩家的子弹（tag为Bullet，穿透子弹为PenetrateBullet且击中后不消失）
+    void OnTriggerEnter2D(Collider2D co)
+    {
+        if (co.tag != "Bullet" && co.tag != "PenetrateBullet" || !MonsterGameCtrl.instance.enemys.Remove(this))
+            return;
+        if (co.tag == "Bullet")
+        {
+            Destroy(co.gameObject);
+        }
+        MonsterGameCtrl.instance.AddScore(score.ToString());
+        GameObject eff = Instantiate(MonsterGameCtrl.instance.shootHitShootEff);
+        eff.transform.SetParent(transform.parent, false);
+        eff.transform.localPosition = transform.localPosition;
+        Destroy(eff, 1f);
+        if (Random.Range(1, 101) <= 30)
+        {
+            MonsterGameCtrl.instance.addPropAtPos(transform.position);
+        }
+        Destroy(gameObject);
+        onDead();
+    }
+
+    protected virtual void onDead()
+    {
     }
 }

@@ -149,7 +149,7 @@ public class MiniGamesTests
     }
 
     [Fact]
-    public void ShooterLosesHpOnlyToEnemiesAndEndsAtZero()
+    public void ShooterKillsWithItsOwnFireTakesPropsBeatsTheBossAndUploadsTheScore()
     {
         Play.Login();
         Play.Run(Manager, "call OtherGameManager.openYingXiongWuDi1", "press " + Dialog + "YingXiongWuDi(Clone)/startAndExitBtn");
@@ -157,15 +157,52 @@ public class MiniGamesTests
         MonPlayerMove player = Play.Live<MonPlayerMove>();
         Drag(Play.Live<MEat_JoyStick>(), 0, 300);
         Assert.Equal(MonDir.Up, player.m_dir);
-        Assert.Equal(MMoveState.Walk, player.m_state);
+        Play.Run("frames 60");
+        Transform bullet = m.bulletLayer.GetChild(0);
+        Assert.True(bullet.position.y > player.transform.position.y + 30);   // fired upward from shootPos
+        MEnemyCtrl first = m.enemys[0];
+        Hit(first, bullet);
+        Assert.Equal("10", m.socreText.text);
+        Assert.DoesNotContain(first, m.enemys);
         Hit(player, m.propPre.transform);   // not an enemy
         Assert.Equal("10/10", m.bloodText.text);
-        m.AddScore("30|");
-        for (int i = 0; i < 10; i++) Hit(player, m.enemys[0]);
+
+        MProp[] props = m.bgEffLayer.GetComponentsInChildren<MProp>();
+        props[0].SetType(MPropType.Shot);
+        Hit(props[0], player);
+        Assert.Equal("散射x10", m.shootText.text);
+        int before = m.bulletLayer.childCount;
+        player.SendMessage("shoot");
+        Assert.Equal(before + 3, m.bulletLayer.childCount);   // a fan of three
+        Assert.Equal("散射x9", m.shootText.text);
+
+        Play.Run("frames 6000");   // the 30th enemy is the boss
+        Assert.True(m.isInboss);
+        Hit(m.enemys.Find(e => e is MEnemyBoss), m.bulletLayer.GetChild(0));
+        Assert.False(m.isInboss);
+        Assert.Equal("2", m.levelTxt.text);
+        Assert.Equal("110", m.socreText.text);
+
+        m.addPropAtPos(Vector3.zero);
+        props = m.bgEffLayer.GetComponentsInChildren<MProp>();
+        props[props.Length - 1].SetType(MPropType.SunShield);
+        Hit(props[props.Length - 1], player);
+        Assert.Equal("1", m.fangHuText.text);
+        Hit(player, m.enemys[0]);
+        Assert.Equal("10/10", m.bloodText.text);   // the shield took it
+        Assert.Equal("0", m.fangHuText.text);
+
+        Transform shot = System.Array.Find(m.gameLayer.GetComponentsInChildren<BoxCollider2D>(), c => c.tag == "EnemyBullet").transform;
+        Hit(player, shot);
+        Assert.Equal("9/10", m.bloodText.text);
+        for (int i = 0; i < 9; i++) Hit(player, m.enemys[0]);
         Assert.Equal("0/10", m.bloodText.text);
-        Assert.Equal("游戏结束，你的得分是30", Play.Text(Dialog + "YingXiongWuDi(Clone)/startUI/TipsText"));
+        Play.Run("frames 110");
+        Assert.Equal(0, m.bulletLayer.childCount);   // the dead player fires no more
+        Assert.Equal("游戏结束，你的得分是110", Play.Text(Dialog + "YingXiongWuDi(Clone)/startUI/TipsText"));
         string o = Play.Run("press " + Dialog + "YingXiongWuDi(Clone)/startAndExitBtn");
         Assert.Contains("/postYXScore: ", o);
+        Assert.Contains("消息: 分数提交成功", o);
     }
 
     [Fact]
