@@ -901,11 +901,11 @@ namespace GameServer
             {
                 if (!int.TryParse(Decrypt(form["index"], key), out int i) || i < 0 || i >= rows.Length) return Result("0", "没有该项");
                 int lv = int.Parse(d[rows[i]].ToString()), cost = (int)((lv * 20 + 100) * lv * 0.1f) + 20 + lv / 20 * 2000;
-                if (cost > a.JinBi) return Result("0", "金币不足");
-                a.JinBi -= cost;
+                r["jinbi"] = (-cost).ToString();
+                Balance(cookie, r);
+                if (r["state"]?.ToString() == "0") return r;
                 a.Bought["tianfu" + rows[i]] = lv + 1;
                 d[rows[i]] = (lv + 1).ToString();
-                r["jinbi"] = a.JinBi.ToString();
             }
             r["data"] = d;
             return r;
