@@ -80,6 +80,7 @@ public static partial class GameHost
             [dialog] = true, [getMsg] = true, [pk] = true, [loginInit] = true,
         };
         Link<PKControl>("HG", getMsg);
+        getMsg.GetComponent<HttpGetMsg>().JF.transform.SetParent(getMsg.transform, false);   // the notice banner it got shows under it
         Link<SelectServer>("loginGm", login);
         Link<Login>("loginGm", login);
         Link<Login>("scenceWindow", main);

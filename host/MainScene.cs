@@ -39,11 +39,11 @@ public static partial class GameHost
                 sd.skillDesDowns.Add(slot.GetComponent<PKCanMoInfoDown>());
             }
             ZhuZao zz = Make(dlg, "zhuzao", typeof(ZhuZao)).GetComponent<ZhuZao>();
-            zz.wpItem = Make(zz.transform, "wpItem", typeof(WuPinGmselect)).GetComponent<WuPinGmselect>();   // its own row template
+            zz.wpItem = Child(zz.transform, "wpItem", typeof(WuPinGmselect)).GetComponent<WuPinGmselect>();   // its own row template, active as a prefab's
             zz.addZBButtons = zz.addZBButtons.Take(5).ToArray();
             zz.addJYButtons = zz.addJYButtons.Take(2).ToArray();
         }
-        // One friends panel at Window/firents for HttpGetMsg.FC, AddFriend.FC, ChatSelectMos and the friends
+        // One friends panel at Window/firents for HttpGetMsg.FC, both AddFriends' FC, ChatSelectMos and the friends
         // button; AddFriend fills its four recommendation slots (tJFriends); ChatGetMessage.leftClick picks
         // the channel by its five tabs (btns: all, world, tribe, team, system); FriendInvitation.Awake wires
         // the five chests under boxParent
@@ -53,7 +53,7 @@ public static partial class GameHost
             Transform tj = Child(add.transform, "tj").transform;
             for (int i = 0; i < 4; i++) add.GetComponent<AddFriend>().tJFriends.Add(Child(tj, i.ToString(), typeof(FirendItem)).GetComponent<FirendItem>());
             Link<HttpGetMsg>("FC", firents);
-            Link<AddFriend>("FC", firents);
+            foreach (AddFriend af in new[] { add.GetComponent<AddFriend>(), AppGlobal.UM.SUI.af }) af.FC = firents.GetComponent<FirendsControls>();
             GameObject chat = Make(window, "Chat", typeof(ChatGetMessage));
             Transform tabs = Child(chat.transform, "tabs").transform;
             foreach (string tab in new[] { "all", "world", "buluo", "duiwu", "sys" }) chat.GetComponent<ChatGetMessage>().btns.Add(Child(tabs, tab, typeof(Button)).GetComponent<Button>());
@@ -153,6 +153,8 @@ public static partial class GameHost
             jl.wpTxt.transform.SetParent(wp, false);
             foreach (Text t in new[] { jl.expTxt, jl.jinbiTxt, jl.mingWangTxt }) t.transform.SetParent(Child(jl.transform, t.name.Replace("Txt", "")).transform, false);
         }
+        // SeeUserInfo (the profile card UM.SUI) shows the title's row (chengHaoTxt's parent) only for a player with a title
+        AppGlobal.UM.SUI.chengHaoTxt.transform.SetParent(Child(AppGlobal.UM.SUI.transform, "chengHao").transform, false);
         // PaiWei.initP fills its two ranked slots pa1 / pa2, panels shown on the ranked screen Window/dialog/paiwei
         {
             GameObject paiwei = Make(window.Find("dialog"), "paiwei");

@@ -131,6 +131,7 @@ public class JjDefend : MonoBehaviour {
         comSelectUI.noClick();
         tempMonArrs = jd["monArrs"];
         initMons(tempMonArrs);
+        refreshZfUI(lastZfJd);
     }
 
     //关闭生物选择界面

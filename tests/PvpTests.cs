@@ -49,8 +49,13 @@ public class PvpTests
         Assert.Equal("替换", Play.Text(d + "/shangHeTiHuan"));
         Pick(d, 3);
         Assert.Equal("<18>森林精灵", Play.Text(d + "/room/5/name"));
+        Play.Run("call JjDefend.battle 7", "call JjDefend.showChoose");
+        Pick(d, 0);   // 疾风狼 moves from slot 2
+        string room = Play.Run("show " + d + "/room");
+        Assert.Contains(d + "/room/7/name = <22>疾风狼", room);
+        Assert.Contains(d + "/room/2/name = <color=#7EFDE2FF><size=20>(无加成)</size></color>", room);
 
-        Assert.Contains("消息: 下阵成功", Play.Run("call JjDefend.battle 2", "call JjDefend.downBattleEnter"));
+        Assert.Contains("消息: 下阵成功", Play.Run("call JjDefend.battle 7", "call JjDefend.downBattleEnter"));
         Assert.Contains("消息: 该位置没有生物!", Play.Run("call JjDefend.downBattleEnter"));
         Assert.Contains("您还未选择出战生物", Play.Run("call JjDefend.battleEnter -1"));
 

@@ -13,8 +13,9 @@ public class ShopsFriendsTests
     public void ShopSellsForGoldAndARefusedDiamondBuyOpensTheRecharge()
     {
         Play.Login();
-        string o = Play.Run("open Window/dialog/shops ShopManager", "press " + S + "itemContent/#0/bt",
+        string o = Play.Run("open Window/dialog/shops ShopManager", "show " + S + "itemContent", "press " + S + "itemContent/#0/bt",
             "type " + S + "wpCountTxt 101", "call ShopManager.goumai", "type " + S + "wpCountTxt 3", "call ShopManager.goumai");
+        Assert.Contains(S + "itemContent/shopItem2(Clone)/nameTxt = 体力药水", o);
         Assert.Contains("消息: 数量错误，应该在1-100", o);
         Assert.Equal("25500", Play.Text("MainCameraUM/jinBi"));
         Assert.Equal(8, Play.Count("301"));
@@ -28,8 +29,9 @@ public class ShopsFriendsTests
     public void MarketAsksAgainWhenThePriceChangedAndGivesAuctionCreaturesBackOnce()
     {
         Play.Login();
-        string o = Play.Run("open Window/dialog/shops ShopManager", "call ShopManager.monsterItemClick",
+        string o = Play.Run("open Window/dialog/shops ShopManager", "call ShopManager.monsterItemClick", "show " + S + "itemContent",
             "press " + S + "itemContent/#2/bt", "call ShopManager.goumaiMon", Ok);
+        Assert.Contains(S + "itemContent/shopItem2(Clone)#1/nameTxt = 骷髅战士(25)", o);
         Assert.Contains("对话框: 该生物的价格已变为200钻石，请确认后再购买", o);
         o = Play.Run(Ok, "call ShopManager.goumaiMon", Ok, "call ShopManager.lingQuPaiMaiMonsters", "call ShopManager.lingQuPaiMaiMonsters");
         Assert.True(UserInfoJH.userMonsters.ContainsKey("603") && UserInfoJH.userMonsters.ContainsKey("251"));
@@ -97,7 +99,9 @@ public class ShopsFriendsTests
         Play.Run("open Window/firents/bg/selectFirendWindow AddFriend");
         AddFriend af = Play.Live<AddFriend>();
         string o = Play.Run("call AddFriend.init", "call AddFriend.addTJ 0", A + " 月影 ", Add, Add, A + "  ", Add, A + "无名氏", Add);
-        Assert.True(UserInfoJH.friends.ContainsKey("905") && UserInfoJH.friends.ContainsKey("906"));
+        string list = Play.Run("show Window/firents/firendItParent");
+        Assert.Contains("firendItParent/firendItem(Clone)#2/nickName = 星辰", list);
+        Assert.Contains("firendItParent/firendItem(Clone)#3/nickName = 月影", list);
         Assert.Equal("石头", af.tJFriends[0].nickName.text);
         Assert.Contains("消息: 对方已经是你的好友", o);
         Assert.Contains("消息: 请输入好友昵称", o);
@@ -139,6 +143,7 @@ public class ShopsFriendsTests
             Type + new string('话', 31), Send);
         Assert.DoesNotContain("尚未初始化", o);
         Assert.Equal(5, chat.content.childCount);   // the four world lines polled since login, and the own one
+        Assert.Contains("/content = 出售盘古石，私聊", Play.Run("show " + Chat + "content"));   // a world line without a title
         Assert.Contains("消息: 你说话太快了，休息5秒吧！", o);
         Assert.Contains("消息: 请输入聊天内容", o);
         Assert.Contains("消息: 最多只能输入30个字噢！", o);
@@ -149,7 +154,7 @@ public class ShopsFriendsTests
         o = Play.Run(tab[2], tab[3], tab[4], Send, "call ChatGetMessage.openMonster @Window/Chat");
         Assert.Contains("消息: 你尚未加入部落噢！快加加入组织吧！", o);
         Assert.Contains("消息: 你尚未加入队伍！快加邀请小伙伴攻陷副本吧！", o);
-        Assert.Equal("恭喜玩家 海风 在基因提取中获得稀有基因【力量基因】！", Play.Text(Chat + "content/#0/content"));
+        Assert.Contains(Chat + "content/chatItemOther(Clone)/content = 恭喜玩家 海风 在基因提取中获得稀有基因【力量基因】！", Play.Run("show " + Chat + "content"));
         Assert.Contains("消息: 该频道是无法发言的噢！", o);
         Assert.Contains("消息: 当前频道不能发送任何消息噢！", o);
     }
@@ -172,9 +177,13 @@ public class ShopsFriendsTests
     {
         Play.Login();
         const string Stranger = "press " + Chat + "content/chatItemOther(Clone)#3/head";
-        Play.Run("call ChatGetMessage.open", "press " + Chat + "content/chatItemOther(Clone)/head");
-        Assert.Equal("海风", Play.Text("MainCameraUM/SUI/nickNameTxt"));
+        string card = Play.Run("call ChatGetMessage.open", "press " + Chat + "content/chatItemOther(Clone)/head", "show MainCameraUM/SUI");
+        Assert.Contains("MainCameraUM/SUI/nickNameTxt = 海风", card);
+        Assert.Contains("MainCameraUM/SUI/chengHao/chengHaoTxt = 海洋之子", card);
         Assert.False(AppGlobal.UM.SUI.addFBt.activeSelf);
+        card = Play.Run("call SeeUserInfo.showUsInfo 906", "show MainCameraUM/SUI");   // 月影 has no title: the card stays open without its row
+        Assert.Contains("MainCameraUM/SUI/nickNameTxt = 月影", card);
+        Assert.DoesNotContain("chengHao", card);
         Play.Run(Stranger);
         Assert.True(AppGlobal.UM.SUI.addFBt.activeSelf);
         Assert.Contains("消息: 添加好友成功", Play.Run("call SeeUserInfo.addFriend", Stranger));

@@ -143,8 +143,7 @@ public class StartTests
     public void BackgroundServiceKeepsUnreadMessagesAndShowsNotices()
     {
         Play.Login();
-        string o = Play.Run("frames 1100");
-        Assert.Contains("系统公告: 恭喜玩家 海风 创造出传说生物！", o);
+        Assert.Contains("Window/dialog/getMsg/JF/msgTxt = 恭喜玩家 海风 创造出传说生物！", Play.Run("frames 800", "show Window/dialog/getMsg"));
         HttpGetMsg hg = GameObject.Find("Window/dialog/getMsg").GetComponent<HttpGetMsg>();
         Assert.Equal("你好，一起去冒险吗？", hg.msgNewList["901"][0]["content"].ToString());
         Assert.Single(hg.sysMessages);

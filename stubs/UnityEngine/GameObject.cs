@@ -10,6 +10,7 @@ namespace UnityEngine
         internal Transform tr;
         internal bool asset;            // root of an asset (a loaded prefab): outside the scene
         internal bool activeSelfRaw = true;
+        internal bool closedPanel;      // the blank scene's inactive stand-in for a game script field: copies of it are active, as a prefab's
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -27,6 +28,7 @@ namespace UnityEngine
         {
             var go = Raw(name);
             go.activeSelfRaw = active;
+            go.closedPanel = !active;
             go.Attach(new RectTransform());//the scene's objects are UI objects: each has a RectTransform
             go.tr.SetParentRaw(parent);
             return go;

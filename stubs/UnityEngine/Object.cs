@@ -47,6 +47,7 @@ namespace UnityEngine
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(src, map);
             copy.name = src.name + "(Clone)";
+            copy.activeSelfRaw |= src.closedPanel;   // the blank scene's closed panel that the code copies stood for a prefab
             foreach (var v in map.Values) if (v is Component c && !(c is Transform)) Remap(c, map);
             Vector3 world = copy.tr.position;
             copy.tr.SetParentRaw(parent);
