@@ -619,11 +619,11 @@ namespace GameServer
                     if (name == "getDanTiaoZhiWangInfo") r["mid"] = Keep("dantiao", name, e => e["mid"]).DeepClone();
                     break;
                 case "shiWuLianPk":
-                    // 名望（登录数据）达到当前段位所需（swlList）才能挑战，胜利后升一段；1、3、10、19 段升段时上阵数加一
+                    // 名望（本次登录）达到当前段位所需（swlList）才能挑战，胜利后升一段；1、3、10、19 段升段时上阵数加一
                     JsonObject me = Entry("xingLogin2");
                     int lv = (int?)a.Pvp["swl"] ?? (a.MaoXian > 0 ? 1 : int.Parse(me["level"].ToString()));
                     int need = int.Parse(me["swlList"].AsArray().First(x => x["lv"].ToString() == lv.ToString())["needExp"].ToString());
-                    if (int.Parse(me["mingWang"].ToString()) < need) return Result("3", "名望不足" + need + "，无法挑战食物链" + (lv + 1) + "段");
+                    if (a.MingWang < need) return Result("3", "名望不足" + need + "，无法挑战食物链" + (lv + 1) + "段");
                     a.Pvp["swl"] = lv + 1;
                     r["shiwuLevel"] = (lv + 1).ToString();
                     r["addPkCount"] = new[] { 1, 3, 10, 19 }.Contains(lv) ? (Array.IndexOf(new[] { 1, 3, 10, 19 }, lv) + 2).ToString() : "0";
@@ -1077,7 +1077,7 @@ namespace GameServer
             int n = int.Parse(ct);
             if (n < 1) return Result("0", "使用数量必须大于0");
             r["rCount"] = ct;
-            foreach (string f in new[] { "jinbi", "zuanshi" })
+            foreach (string f in new[] { "jinbi", "zuanshi", "tiLi" })
                 if (r[f] != null) r[f] = (int.Parse(r[f].ToString()) * n).ToString("+0;-0");
             if (r["newMos"] is JsonObject) r["newMos"] = Changed(a, r["newMos"].DeepClone(), Decrypt(form["usMid"], key), r["newSkId"]?.ToString());
             return r;
