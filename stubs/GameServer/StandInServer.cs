@@ -2,7 +2,7 @@
 // It is not the real server: it answers each action by name from replies.json and keeps in
 // memory only the little state that the jobs' own checks need: accounts, sessions and nicknames,
 // and for one login the gold, diamonds, stamina and fame, one-time claims and the changes a job
-// makes (creatures, warehouse, tribe, line-ups, team rooms).
+// makes (creatures, warehouse, tribe, talents, pairing, line-ups, team rooms).
 using System;
 using System.Collections.Generic;
 using System.IO;
