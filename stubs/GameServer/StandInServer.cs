@@ -817,7 +817,12 @@ namespace GameServer
             JsonObject r = Entry(name);
             switch (name)
             {
-                case "createBl": Balance(cookie, r); if (r["state"]?.ToString() != "0") a.BlId = r["blId"].ToString(); break;
+                case "createBl":
+                    Balance(cookie, r);
+                    if (r["state"]?.ToString() == "0") break;
+                    a.BlId = r["blId"].ToString();
+                    a.Founded = new JsonObject { ["blId"] = a.BlId, ["blName"] = F("blName"), ["zhongzu"] = F("zhongzu"), ["nickName"] = a.NickName };
+                    break;
                 case "exitBuLuo": a.BlId = "0"; break;
                 case "tiChuBuLuo": a.Bought["tiChu" + F("tiChuUid")] = 1; break;
                 case "optShenQing": a.Bought["sq" + F("sqUid")] = 1; break;
@@ -832,8 +837,6 @@ namespace GameServer
                     break;
                 default: r["data"] = Left(r, "data", "tiChu", "uid"); break;
             }
-            if (name == "createBl" && a.BlId == r["blId"]?.ToString())
-                a.Founded = new JsonObject { ["blId"] = a.BlId, ["blName"] = F("blName"), ["zhongzu"] = F("zhongzu"), ["nickName"] = a.NickName };
             return r;
         }
 
