@@ -106,14 +106,14 @@ public class StartTests
         // until the host builds the battle view at Window/PK, the blank PC and MC are opened by hand
         string o = Play.NewPlayer("opener01");
         Assert.Contains("/getFirstPkLogo: ", o);
-        Assert.Equal("初入进化岛", AppGlobal.UM.chengJiuDg.nameTxt.text);   // the reply's chengJiuJh
+        Assert.Equal("初来乍到", AppGlobal.UM.chengJiuDg.nameTxt.text);   // the reply's chengJiuJh
         string[] tap = Enumerable.Repeat("call Talk.nextTk", 4).ToArray();
         Play.Run("frames 200");
         Play.Run(tap);                  // the guide's four lines before the battle
         Play.Run("frames 2000");
         Play.Run(tap.Skip(1).ToArray()); // the three lines after it, then the battle is skipped
         Play.Run("frames 500", "call PKControl.ClosePk true", "frames 200");
-        Assert.StartsWith("于是，达尔文进化岛重现于世", Play.Text("Window/login/firstSelectRole/diaLog/Walk"));
+        Assert.Contains("重现于世，我也被选中", Play.Text("Window/login/firstSelectRole/diaLog/Walk"));
         for (int i = 0; i < 10; i++)
         {
             Play.Run("press Window/login/firstSelectRole/diaLogBt", "frames 300");

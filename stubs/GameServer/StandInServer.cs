@@ -260,8 +260,8 @@ namespace GameServer
         JsonObject ServerList()
         {
             JsonArray data = new JsonArray();
-            data.Add(new JsonObject { ["id"] = "1", ["name"] = "进化岛一区", ["ip"] = BaseUrl });
-            data.Add(new JsonObject { ["id"] = "2", ["name"] = "进化岛二区", ["ip"] = BaseUrl });
+            data.Add(new JsonObject { ["id"] = "1", ["name"] = "一区", ["ip"] = BaseUrl });
+            data.Add(new JsonObject { ["id"] = "2", ["name"] = "二区", ["ip"] = BaseUrl });
             return new JsonObject { ["state"] = "1", ["data"] = data };
         }
 
