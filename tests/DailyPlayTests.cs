@@ -91,7 +91,7 @@ public class DailyPlayTests
         Assert.Contains("消息: 回答正确!", o);
         Assert.Contains("jinBi = 26100", o);
         Assert.Equal("10/10", Play.Text("Window/dialog/dati/tiCount"));
-        Play.Run("call DaTi.huida 2");
+        Assert.Contains("\"mingWang\":\"1220\"", Play.Run("call DaTi.huida 2", "frames 600"));   // its fame is kept for the poll
         Assert.True(GameHost.Lookup("Window/dialog/dati/datiOver").activeSelf);
         // once the screen is closed an answer is refused
         Play.Run("call UIUtilManager.setActiveForAnim @Window/dialog/dati false");

@@ -78,6 +78,7 @@ public class TeamRoomsTests
             Play.Run("frames 1500", "call PKControl.ClosePk true");
         }
         Assert.Equal("您已经通关，领取终极宝箱后会自动退出副本！", Play.Text(Tl + "/roomTitle"));
+        Assert.Equal("1290", AppGlobal.UM.mingWang);   // three stages' fame, kept by the polls
         Assert.Equal("剩余奖励次数:0", Play.Text(Tl + "/leftCountTxt"));
         Assert.Equal(11, UserInfoJH.userWupinList["303"].count);   // the stage rewards: 初级经验书 +1, 名望徽章 +1
         Assert.Equal(4, UserInfoJH.userWupinList["302"].count);

@@ -214,7 +214,7 @@ namespace GameServer
                 case "createJTRoom": case "jtinRoom": case "jtBattle": case "jtTRRoom": case "jtReady": case "jtOpenMap": case "jtCloseMap": case "goJTPK": case "jtExitRoom": case "jtReLoad":
                 case "createTLRoom": case "inTLRoom": case "tlBattle": case "tlTRRoom": case "tlReady": case "tlPk": case "exitTLRoom": case "tlReLoad": reply = Room(cookie, form, name); break;
                 case "lqHuoYueSinger": reply = Earn(cookie, Once(cookie, name, form["typeId"], "该任务奖励已领取"), "adJb"); break;
-                case "daTiMu": reply = Earn(cookie, Pick(cookie, name, form["tid"]), "jinbi"); break;
+                case "daTiMu": reply = Earn(cookie, Earn(cookie, Pick(cookie, name, form["tid"]), "jinbi"), "mingWang"); break;
                 case "getDaoMuData": case "DaoMuing": case "reloadDaoMu": reply = DaoMu(cookie, name); break;
                 case "getTianFuInfo": case "upTianFu": reply = Talent(cookie, form, name); break;
                 case "hangUpJPCW": reply = Pairing(cookie, name, Pick(cookie, name, form["MonId"])); break;
@@ -539,6 +539,7 @@ namespace GameServer
                     if (r[f] != null && r["state"].ToString() == "3") s.Counts[f] = r[f].ToString();
                     else if (r[f] != null && s.Counts[f] != null) r[f] = s.Counts[f].ToString();
                 if (r["result"]?[me] is JsonObject u && u["usJinBi"] != null) u["usJinBi"] = (a.JinBi += int.Parse((u["jinbi"] ?? u["jbJiangLi"]).ToString())).ToString();
+                if (r["result"]?[me] is JsonObject w && w["adMw"] != null) w["mingWang"] = (a.MingWang += int.Parse(w["adMw"].ToString())).ToString();
                 if (s.Map && r["state"].ToString() != "3") { r["state"] = "2"; r["inMap"] = "1"; r["isReady"] = "1"; }
                 if (r["state"].ToString() == "3" && r["result"] is JsonObject fight)
                 {
@@ -840,13 +841,13 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>奖励的金币（回复里的加数）记入余额，或花费的钻石从余额扣除，消息轮询报的余额随之改变</summary>
+        /// <summary>奖励的金币或名望（回复里的加数）记入余额，或花费的钻石从余额扣除，消息轮询报的余额随之改变</summary>
         JsonObject Earn(string cookie, JsonObject r, string field, bool diamonds = false)
         {
             Account a = Session(cookie, out _);
             if (a != null && r["state"]?.ToString() != "0" && int.TryParse(r[field]?.ToString(), out int v))
             {
-                if (diamonds) a.ZuanShi -= v; else a.JinBi += v;
+                if (diamonds) a.ZuanShi -= v; else Sum(a, field) += v;
             }
             return r;
         }
