@@ -538,8 +538,11 @@ namespace GameServer
                 foreach (string f in new[] { "pkCount", "jlCount", "jf", "ziyuan" })
                     if (r[f] != null && r["state"].ToString() == "3") s.Counts[f] = r[f].ToString();
                     else if (r[f] != null && s.Counts[f] != null) r[f] = s.Counts[f].ToString();
-                if (r["result"]?[me] is JsonObject u && u["usJinBi"] != null) u["usJinBi"] = (a.JinBi += int.Parse((u["jinbi"] ?? u["jbJiangLi"]).ToString())).ToString();
-                if (r["result"]?[me] is JsonObject w && w["adMw"] != null) w["mingWang"] = (a.MingWang += int.Parse(w["adMw"].ToString())).ToString();
+                if (r["result"]?[me] is JsonObject u)
+                {
+                    if (u["usJinBi"] != null) u["usJinBi"] = (a.JinBi += int.Parse((u["jinbi"] ?? u["jbJiangLi"]).ToString())).ToString();
+                    if (u["adMw"] != null) u["mingWang"] = (a.MingWang += int.Parse(u["adMw"].ToString())).ToString();
+                }
                 if (s.Map && r["state"].ToString() != "3") { r["state"] = "2"; r["inMap"] = "1"; r["isReady"] = "1"; }
                 if (r["state"].ToString() == "3" && r["result"] is JsonObject fight)
                 {
