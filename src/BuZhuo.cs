@@ -18,7 +18,7 @@ public class BuZhuo : MonoBehaviour
     public GameObject effect;
     bool isGetMonster;
     public AudioClip audioSusseed, audioFail;
-    string resultMessage = "恭喜你捕抓成功";
+    string resultMessage = "捕抓失败";
 
 
     public void init(JsonData moInfo)
