@@ -307,7 +307,7 @@ public class FlyPlayerController : MonoBehaviour
 
     public void UseProtect()
     {
-        if (gameStates == GameStates.Stop)
+        if (gameStates == GameStates.Stop || isUseProtect)
         {
             return;
         }
