@@ -78,6 +78,7 @@ public class HuoDongCtrl : MonoBehaviour
     }
     void activityMsg_resultHandler(WWW www, JsonData jd)
     {
+        AppGlobal.UM.loding.closeLoding();
         if (www.error != null)
         {
             AppGlobal.UM.messageRect.showMessage("服务器连接失败,请检查网络");
