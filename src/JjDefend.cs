@@ -251,7 +251,7 @@ public class JjDefend : MonoBehaviour {
     }
 
     /// <summary>
-    /// Stored so a later dismount can redraw; tempMonArrs must already be set and non-empty.
+    /// Stored so a later dismount can redraw; tempMonArrs must already be set.
     /// </summary>
     void refreshZfUI(JsonData jd) {
         lastZfJd = jd;
@@ -263,7 +263,7 @@ public class JjDefend : MonoBehaviour {
         Monsters m; 
         for (int i = 0; i < selectRoomParent.childCount; i++) {
             // Missing fields read as 0 through optionInt and count as empty.
-            int mid = JHJsonUtils.optionInt(tempMonArrs[0], "p" + (i + 1));
+            int mid = tempMonArrs.Count > 0 ? JHJsonUtils.optionInt(tempMonArrs[0], "p" + (i + 1)) : 0;
             m = null;
             if (mid > 0 && UserInfoJH.userMonsters.ContainsKey(mid.ToString())) {
                 UserInfoJH.userMonsters.TryGetValue(mid.ToString(),out m);
