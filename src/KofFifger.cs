@@ -373,7 +373,7 @@ public class KofFifger : MonoBehaviour
         //show vs userimg  left
         for (int j = 1; j <= 3; j++)
         {
-            if (kofFighers.ContainsKey(j))
+            if (kofFighers.ContainsKey(j) && UserInfoJH.userMonsters.ContainsKey(kofFighers[j]))
             {
                 leftImgs[j-1].overrideSprite = JhUtils.getMonseterIcon(UserInfoJH.userMonsters[kofFighers[j]].mid);
             }
