@@ -36,11 +36,11 @@ public class Login : MonoBehaviour
     }
     void OnEnable()
     {
-        if (PlayerPrefs.HasKey("pwd"))
+        if (PlayerPrefs.HasKey("uName"))
         {
             uname.text = PlayerPrefs.GetString("uName");
-            pwd.text = PlayerPrefs.GetString("pwd");
         }
+        PlayerPrefs.DeleteKey("pwd");
     }
     public void LoginGo()
     {
@@ -55,7 +55,6 @@ public class Login : MonoBehaviour
             return;
         }
         PlayerPrefs.SetString("uName", uname.text);
-        PlayerPrefs.SetString("pwd", pwd.text);
         AppGlobal.COOKIE = string.Empty;
         AppGlobal.MMKey = string.Empty;
         AppGlobal.TokenKey = string.Empty;

@@ -71,6 +71,7 @@ public class StartTests
         Assert.Equal(4, UserInfoJH.userMonsters.Count);
         Assert.Equal(2, UserInfoJH.friends.Count);
         Assert.Equal(16, AppGlobal.MMKey.Length);
+        Assert.False(PlayerPrefs.HasKey("pwd"));
     }
 
     [Fact]

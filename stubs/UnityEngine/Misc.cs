@@ -34,6 +34,7 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetString(string key, string value) => values[key] = value;
         public static bool HasKey(string key) => values.ContainsKey(key);
+        public static void DeleteKey(string key) => values.Remove(key);
     }
 
     public static class SystemInfo
