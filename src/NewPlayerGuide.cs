@@ -1035,10 +1035,7 @@ public class NewPlayerGuide : MonoBehaviour
             // The handbook grid is frozen for the same reason. removeClickTujian2 turns it back
             // on.
             card.transform.parent.GetComponent<GridLayoutGroup>().enabled = false;
-            addEvent2(card, delegate ()
-            {
-                removeClickTujian2();
-            }, 0.3f);
+            addEvent2(card, new UnityAction(removeClickTujian2), 0.3f);
         });
 
     }
@@ -1785,11 +1782,7 @@ public class NewPlayerGuide : MonoBehaviour
     private void zhuXianRenWu()
     {
         Button b = GameObject.Find("Window/dialog/huoyue/mask/itemParent").transform.GetChild(0).FindChild("bt").GetComponent<Button>();
-        addEvent2(b, delegate ()
-        {
-
-            clearRenWu();
-        }, 0.13f);
+        addEvent2(b, new UnityAction(clearRenWu), 0.13f);
     }
 
     private void clearRenWu()
@@ -2380,7 +2373,7 @@ public class NewPlayerGuide : MonoBehaviour
         yield return new WaitForSeconds(waitTime);
         // The copy is instantiated under newPlayerView so it renders above the blocking layer. It
         // is not a child of the original layout, so layout groups do not move it.
-        GameObject go = (GameObject)Instantiate(bt.gameObject, AppGlobal.UM.newPlayerView);
+        GameObject go = (GameObject)Instantiate(bt.gameObject, AppGlobal.UM.newPlayerView, true);
         tempButton = go.GetComponent<Button>();
         // When imagePath names a child, that child's sprite is copied from img. This covers
         // buttons whose visible icon is set at runtime on a sub-image, which a plain Instantiate
