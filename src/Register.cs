@@ -81,7 +81,6 @@ public class Register : MonoBehaviour
         if (jd["state"].ToString() == "1")
         {
             PlayerPrefs.SetString("uName", uname.text);
-            PlayerPrefs.SetString("pwd", pwd1.text);
             LI.playLodingAudio(false);
             UM.setActiveForAnim(RegGm, false, 0, true);
             UM.setActiveForAnim(loginGm, true, 0, true);
