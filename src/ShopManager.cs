@@ -441,7 +441,11 @@ public class ShopManager : MonoBehaviour
         UM.setActiveForAnim(itemContent.gameObject, true, 0f, false);
        
         
-        // The guide checks read only the first entry, so they assume the data array is not empty.
+        // The guide checks read only the first entry, so they are skipped when the data array is empty.
+        if (jdHuoban.Count == 0)
+        {
+            return;
+        }
         if (jd["data"][0]["typeId"].ToString() == "xibao" && !isZuanshi && AppGlobal.UM.maoxianLevel==3)
         {
             AppGlobal.UM.newPlayerGuide.ChoiceNormalXiBao();
