@@ -37,6 +37,11 @@ public class TribalPeriphery : MonoBehaviour
         goGetInfo();
     }
 
+    void OnDisable()
+    {
+        cancelGetInfo();
+    }
+
     void getBossInfo()
     {
         // The loading overlay appears only for the first request; later 5-second polls refresh

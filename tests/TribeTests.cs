@@ -1,4 +1,5 @@
 // The tribe (issue 10): browse, found, run, build, shop, raid, salary, notice, storage, boss and the war map, each from the start.
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -139,6 +140,9 @@ public class TribeTests
         const string P = In + "buluoboss(Clone)/";
         Play.Run("call InBuLuo.click 7");
         Assert.Equal("可挑战次数：1", Play.Text(P + "coldText"));
+        // hidden and shown again, the panel keeps one poll every 5 seconds
+        Play.Run("call UIUtilManager.setActiveForAnim @" + B + "inbuluo false 0 false", "open " + B + "inbuluo");
+        Assert.Single(Regex.Matches(Play.Run("frames 300"), "getBuLuoBossInfo"));
         Play.Run("call TribalPeriphery.tzBoss", "frames 1500");
         Assert.Equal("对boss造成了1200点伤害", Play.Text("Window/PK/JL/msgTxt"));
         Play.Run("call PKControl.ClosePk true");
