@@ -103,8 +103,8 @@ public class factionMap : MonoBehaviour
             string id = JHJsonUtils.optionString(temp, "roomId");
             int zhiweiLv = JHJsonUtils.optionInt(temp, "zhiweiLv");
             string blName = JHJsonUtils.optionString(temp, "blName");
-            // Only rooms that also have a head count entry get a button.
-            if (roomRenShu.ContainsKey(id))
+            // Only rooms that also have a head count entry and a free spawn point get a button.
+            if (roomRenShu.ContainsKey(id) && a < rectList.Count)
             {
                 string count = roomRenShu[id];
                 GameObject itemObj = Instantiate(facMonBtn.gameObject, mapContent, false) as GameObject;
@@ -129,8 +129,8 @@ public class factionMap : MonoBehaviour
                 Tweener t2 = itemObj.transform.DOScaleY(1f, time);
                 seq.Append(t2);
                 seq.SetLoops(-1, LoopType.Yoyo);
-                // With more than 20 entries, rectList has only 20 items, so this index can run
-                // past its end.
+                // With more than 20 entries, rectList has only 20 items, so entries past its end
+                // are not drawn.
                 itemObj.GetComponent<RectTransform>().anchoredPosition = rectList[a];
             }
         }
@@ -142,7 +142,7 @@ public class factionMap : MonoBehaviour
             int zhiweiLv = JHJsonUtils.optionInt(temp, "zhiweiLv");
             string blName = JHJsonUtils.optionString(temp, "blName");
             string monsterId = JHJsonUtils.optionString(temp, "mid");
-            if (roomOtherRenShu.ContainsKey(id))
+            if (roomOtherRenShu.ContainsKey(id) && a + mapInfo.Count < rectList.Count)
             {
                 string count = roomOtherRenShu[id];
                 GameObject itemObj = Instantiate(facMonBtn.gameObject, mapContent, false) as GameObject;
