@@ -1,4 +1,4 @@
-// Issue 6: adventure maps and stages, the battle replay, capture, formation and the beginner guide.
+// Adventure maps and stages, the battle replay, capture, formation and the beginner guide.
 using UnityEngine;
 using Xunit;
 

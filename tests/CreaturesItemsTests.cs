@@ -1,4 +1,4 @@
-// Creatures and items (issue 4): each job reached from the start after logging in, with typed host commands.
+// Creatures and items: each job reached from the start after logging in, with typed host commands.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Daily play (issue 9): the daily activity, the activities hub, the helper, the quiz, the treasure dig and
+// Daily play: the daily activity, the activities hub, the helper, the quiz, the treasure dig and
 // creature pairing, each reached from the start after logging in.
 using Xunit;
 

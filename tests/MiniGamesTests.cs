@@ -1,4 +1,4 @@
-// The mini-games (issue 12): launched from the start, played through their own handlers (touches and
+// The mini-games: launched from the start, played through their own handlers (touches and
 // collisions as the engine would deliver them), scores uploaded.
 using UnityEngine;
 using UnityEngine.EventSystems;

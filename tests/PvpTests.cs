@@ -1,4 +1,4 @@
-// Issue 7: arena and defence, duel, ranked matches, food-chain rank, cross-server 3v3, escort.
+// Arena and defence, duel, ranked matches, food-chain rank, cross-server 3v3, escort.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Shops, draws and friends (issue 5), each from the start with the checks its code makes.
+// Shops, draws and friends, each from the start with the checks its code makes.
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The start and the login jobs (issue 3): server list and notices, register, log in, the channel SDK's
+// The start and the login jobs: server list and notices, register, log in, the channel SDK's
 // callbacks, the opening, creating a character and the main window's background service.
 using System.IO;
 using System.Linq;

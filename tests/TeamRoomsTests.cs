@@ -1,4 +1,4 @@
-// Issue 11: team rooms — tribe battle rooms (FightOfFaction), the legion hunt (OldLegion + JtMonMap), the TongLing dungeon.
+// Team rooms — tribe battle rooms (FightOfFaction), the legion hunt (OldLegion + JtMonMap), the TongLing dungeon.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// The tribe (issue 10): browse, found, run, build, shop, raid, salary, notice, storage, boss and the war map, each from the start.
+// The tribe: browse, found, run, build, shop, raid, salary, notice, storage, boss and the war map, each from the start.
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;

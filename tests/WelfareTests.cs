@@ -1,4 +1,4 @@
-// Welfare activities and sign-ins (issue 8), each from the start with the checks its code makes.
+// Welfare activities and sign-ins, each from the start with the checks its code makes.
 using UnityEngine;
 using Xunit;
 
