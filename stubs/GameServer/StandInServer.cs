@@ -248,8 +248,7 @@ namespace GameServer
         /// <summary>replies.json 中该动作的回复（副本）；没有条目时回复成功</summary>
         JsonObject Entry(string name)
         {
-            JsonObject entry = replies[name]?.DeepClone() as JsonObject;
-            return entry ?? new JsonObject { ["state"] = "1", ["msg"] = "成功" };
+            return replies[name]?.DeepClone() as JsonObject ?? new JsonObject { ["state"] = "1", ["msg"] = "成功" };
         }
 
         static JsonObject Result(string state, string msg)
@@ -468,7 +467,7 @@ namespace GameServer
             string pos = kind == "tl" ? "pkPostion" : "pkPosition", me = a.Id.ToString();
             string Field(string f) => Decrypt(form[f], key) ?? "";
             JsonObject r = Entry(name);
-            TeamRoom s = a.Room;
+            TeamRoom room = a.Room;
             bool join = name.EndsWith("inRoom") || name == "inTLRoom";
             if (join || name.Contains("reate"))
             {
@@ -480,21 +479,21 @@ namespace GameServer
                 r["monArrs"] = a.Room.Mons.DeepClone();
                 return r;
             }
-            if (s == null || s.Kind != kind) return Result("0", "你不在房间中");
-            JsonNode mine = s.Mons.FirstOrDefault(m => m["uid"].ToString() == me);
+            if (room == null || room.Kind != kind) return Result("0", "你不在房间中");
+            JsonNode mine = room.Mons.FirstOrDefault(m => m["uid"].ToString() == me);
             if (name.EndsWith("Battle"))
             {
                 JsonObject mon = Owned("mos", Field("mid"));
                 if (mon == null) return Result("0", "该生物不存在");
-                if (s.Mons.Any(m => m != mine && m[pos].ToString() == Field("p"))) return Result("0", "该位置已有队员");
-                s.Mons.Remove(mine);
-                s.Mons.Add(new JsonObject { [pos] = Field("p"), [kind == "tl" ? "sourceMid" : "imageId"] = mon["mid"].ToString(), ["isReady"] = "0", ["uid"] = me,
+                if (room.Mons.Any(m => m != mine && m[pos].ToString() == Field("p"))) return Result("0", "该位置已有队员");
+                room.Mons.Remove(mine);
+                room.Mons.Add(new JsonObject { [pos] = Field("p"), [kind == "tl" ? "sourceMid" : "imageId"] = mon["mid"].ToString(), ["isReady"] = "0", ["uid"] = me,
                     ["isBY"] = mon["isBY"].ToString(), ["byColor"] = mon["byColor"].ToString(), ["lv"] = Entry("xingLogin2")["level"].ToString(), ["nickName"] = a.NickName });
             }
             else if (name.EndsWith("TRRoom"))
             {
-                if (!s.Lead || !s.Mons.Remove(s.Mons.FirstOrDefault(m => m != mine && m[pos].ToString() == Field("p"))))
-                    r = Result("0", s.Lead ? "该位置没有队员" : "你不是队长,无法进行该操作!");   // 踢人的回复总带 monArrs
+                if (!room.Lead || !room.Mons.Remove(room.Mons.FirstOrDefault(m => m != mine && m[pos].ToString() == Field("p"))))
+                    r = Result("0", room.Lead ? "该位置没有队员" : "你不是队长,无法进行该操作!");   // 踢人的回复总带 monArrs
             }
             else if (name.EndsWith("Ready"))
             {
@@ -505,21 +504,21 @@ namespace GameServer
             }
             else if (name.EndsWith("OpenMap"))
             {
-                if (!s.Lead) return Result("0", "只有队长才能开始巡逻");
-                s.Map = true;
+                if (!room.Lead) return Result("0", "只有队长才能开始巡逻");
+                room.Map = true;
             }
             else if (name.EndsWith("CloseMap"))
             {
-                if (!s.Lead) { a.Room = null; return Result("2", "你已退出队伍"); }
-                s.Map = false;
+                if (!room.Lead) { a.Room = null; return Result("2", "你已退出队伍"); }
+                room.Map = false;
             }
             else if (name.StartsWith("go") || name == "tlPk")
             {
-                if (!s.Lead) return Result("0", "你不是队长,无法进行该操作!");
-                if (kind == "tl" && s.Mons.Any(m => m["isReady"].ToString() != "1")) return Result("0", "还有队员没有准备");
-                s.Fight = r["state"]?.ToString() != "2";
-                s.Target = Field(kind == "bl" ? "otherRoomId" : "gwId");
-                s.Map = false;
+                if (!room.Lead) return Result("0", "你不是队长,无法进行该操作!");
+                if (kind == "tl" && room.Mons.Any(m => m["isReady"].ToString() != "1")) return Result("0", "还有队员没有准备");
+                room.Fight = r["state"]?.ToString() != "2";
+                room.Target = Field(kind == "bl" ? "otherRoomId" : "gwId");
+                room.Map = false;
             }
             else if (name.Contains("xit"))
             {
@@ -528,25 +527,25 @@ namespace GameServer
             }
             else
             {
-                s.Polls++;
+                room.Polls++;
                 JsonArray pk = r["pk"] as JsonArray;
-                r = (s.Fight ? pk[Math.Min(s.Fights++, pk.Count - 1)] : r[s.Polls.ToString()] ?? r["*"]).DeepClone().AsObject();
-                s.Fight = false;
+                r = (room.Fight ? pk[Math.Min(room.Fights++, pk.Count - 1)] : r[room.Polls.ToString()] ?? r["*"]).DeepClone().AsObject();
+                room.Fight = false;
                 foreach (JsonNode m in r["join"] as JsonArray ?? new JsonArray())
-                    if (!s.Mons.Any(x => x[pos].ToString() == m[pos].ToString() || x["uid"].ToString() == m["uid"].ToString())) s.Mons.Add(m.DeepClone());
+                    if (!room.Mons.Any(x => x[pos].ToString() == m[pos].ToString() || x["uid"].ToString() == m["uid"].ToString())) room.Mons.Add(m.DeepClone());
                 r.Remove("join");
                 foreach (string f in new[] { "pkCount", "jlCount", "jf", "ziyuan" })
-                    if (r[f] != null && r["state"].ToString() == "3") s.Counts[f] = r[f].ToString();
-                    else if (r[f] != null && s.Counts[f] != null) r[f] = s.Counts[f].ToString();
+                    if (r[f] != null && r["state"].ToString() == "3") room.Counts[f] = r[f].ToString();
+                    else if (r[f] != null && room.Counts[f] != null) r[f] = room.Counts[f].ToString();
                 if (r["result"]?[me] is JsonObject u)
                 {
                     if (u["usJinBi"] != null) u["usJinBi"] = (a.JinBi += int.Parse((u["jinbi"] ?? u["jbJiangLi"]).ToString())).ToString();
                     if (u["adMw"] != null) u["mingWang"] = (a.MingWang += int.Parse(u["adMw"].ToString())).ToString();
                 }
-                if (s.Map && r["state"].ToString() != "3") { r["state"] = "2"; r["inMap"] = "1"; r["isReady"] = "1"; }
+                if (room.Map && r["state"].ToString() != "3") { r["state"] = "2"; r["inMap"] = "1"; r["isReady"] = "1"; }
                 if (r["state"].ToString() == "3" && r["result"] is JsonObject fight)
                 {
-                    JsonNode t = (r["data"] ?? r["mapInfo"]?["info"])?.AsArray().FirstOrDefault(x => (x["id"] ?? x["roomId"]).ToString() == s.Target);
+                    JsonNode t = (r["data"] ?? r["mapInfo"]?["info"])?.AsArray().FirstOrDefault(x => (x["id"] ?? x["roomId"]).ToString() == room.Target);
                     if (kind == "bl" && t != null) fight["buluos"][1]["blName"] = t["blName"].ToString();
                     if (kind == "bl" && a.Founded?["blId"]?.ToString() == a.BlId) fight["buluos"][0]["blName"] = a.Founded["blName"].ToString();
                     if (kind == "jt" && t != null)
@@ -554,13 +553,13 @@ namespace GameServer
                         fight["difang"] = t["name"].ToString();
                         foreach (JsonNode g in fight["guaiWuInfo"].AsArray().Where(g => g["p"].ToString() == "2")) { g["mid"] = t["mid"].ToString(); g["name"] = t["name"].ToString(); }
                     }
-                    if (s.NanDu != null) fight["nandu"] = s.NanDu;
+                    if (room.NanDu != null) fight["nandu"] = room.NanDu;
                 }
-                r["nickName"] = s.Leader;
-                if (s.Zf != null) r["zfInfo"] = s.Zf.DeepClone();
-                if (s.Zf?[0]?["zName"] != null && r["result"] is JsonObject res) res["zhenFa1"] = s.Zf[0]["zName"].ToString();
+                r["nickName"] = room.Leader;
+                if (room.Zf != null) r["zfInfo"] = room.Zf.DeepClone();
+                if (room.Zf?[0]?["zName"] != null && r["result"] is JsonObject res) res["zhenFa1"] = room.Zf[0]["zName"].ToString();
             }
-            r["monArrs"] = s.Mons.DeepClone();
+            r["monArrs"] = room.Mons.DeepClone();
             return r;
         }
 
@@ -613,13 +612,13 @@ namespace GameServer
                 case "getJinJiChangInfo": case "jinJiChangPk": case "getDanTiaoZhiWangInfo": case "danTiaoPk":
                     // 竞技场、单挑的每日挑战次数（查询条目的 pkCount / pkCt）减去本次登录已挑战的次数，用完后不能挑战；单挑每次获胜加一胜点
                     string info = name == "jinJiChangPk" ? "getJinJiChangInfo" : name == "danTiaoPk" ? "getDanTiaoZhiWangInfo" : name;
-                    JsonObject e0 = Entry(info);
-                    string count = e0.ContainsKey("pkCount") ? "pkCount" : "pkCt";
-                    int used = (int?)a.Pvp[info] ?? 0, left = int.Parse(e0[count].ToString()) - used;
+                    JsonObject infoEntry = Entry(info);
+                    string count = infoEntry.ContainsKey("pkCount") ? "pkCount" : "pkCt";
+                    int used = (int?)a.Pvp[info] ?? 0, left = int.Parse(infoEntry[count].ToString()) - used;
                     if (name != info && left <= 0) return Result("0", "今日挑战次数已用完");
                     if (name != info) a.Pvp[info] = ++used;
                     r[name == "danTiaoPk" ? "pkct" : count] = (name == info ? left : left - 1).ToString();
-                    if (e0.ContainsKey("shenliCt")) r["shenliCt"] = (int.Parse(e0["shenliCt"].ToString()) + used).ToString();
+                    if (infoEntry.ContainsKey("shenliCt")) r["shenliCt"] = (int.Parse(infoEntry["shenliCt"].ToString()) + used).ToString();
                     if (name == "getDanTiaoZhiWangInfo") r["mid"] = Keep("dantiao", name, e => e["mid"]).DeepClone();
                     break;
                 case "shiWuLianPk":
@@ -815,7 +814,7 @@ namespace GameServer
             string key;
             Account a = Session(cookie, out key);
             if (a == null) return Result("0", "请重新登录");
-            string F(string f) => Decrypt(form[f], key) ?? "";
+            string Field(string f) => Decrypt(form[f], key) ?? "";
             JsonArray Left(JsonObject e, string list, string mark, string field) =>
                 new JsonArray((e[list] as JsonArray ?? new JsonArray()).Where(x => !a.Bought.ContainsKey(mark + x[field]) && !a.Bought.ContainsKey(mark + "*")).Select(x => x.DeepClone()).ToArray());
             JsonObject r = Entry(name);
@@ -825,13 +824,13 @@ namespace GameServer
                     Balance(cookie, r);
                     if (r["state"]?.ToString() == "0") break;
                     a.BlId = r["blId"].ToString();
-                    a.Founded = new JsonObject { ["blId"] = a.BlId, ["blName"] = F("blName"), ["zhongzu"] = F("zhongzu"), ["nickName"] = a.NickName };
+                    a.Founded = new JsonObject { ["blId"] = a.BlId, ["blName"] = Field("blName"), ["zhongzu"] = Field("zhongzu"), ["nickName"] = a.NickName };
                     break;
                 case "exitBuLuo": a.BlId = "0"; break;
-                case "tiChuBuLuo": a.Bought["tiChu" + F("tiChuUid")] = 1; break;
-                case "optShenQing": a.Bought["sq" + F("sqUid")] = 1; break;
+                case "tiChuBuLuo": a.Bought["tiChu" + Field("tiChuUid")] = 1; break;
+                case "optShenQing": a.Bought["sq" + Field("sqUid")] = 1; break;
                 case "clearAllSq": a.Bought["sq*"] = 1; break;
-                case "zengSongTCY": a.Bought["ck" + F("ckid")] = 1; r["result"] = Left(Entry("getBlCkInfo"), "result", "ck", "ckid"); break;
+                case "zengSongTCY": a.Bought["ck" + Field("ckid")] = 1; r["result"] = Left(Entry("getBlCkInfo"), "result", "ck", "ckid"); break;
                 case "getBuLuoBossInfo": r = (JsonObject)r[a.Bought.ContainsKey("pkBlBoss") ? "1" : "0"].DeepClone(); break;
                 case "buLuoShenQing": r["data"] = Left(r, "data", "sq", "uid"); break;
                 case "getBlCkInfo": r["result"] = Left(r, "result", "ck", "ckid"); break;
