@@ -97,28 +97,28 @@ namespace UnityEngine
                         if (v.StartsWith("tag=")) { at.go.tag = v.Substring(4); continue; }
                         if (v == "active=false") { at.go.activeSelfRaw = false; continue; }   // a child the prefab keeps hidden until code shows it
                         var f = t.GetField(v.Split('=')[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                        string x = v.Substring(v.IndexOf('=') + 1);
-                        if (f.FieldType.IsArray && int.TryParse(x, out int n))
+                        string value = v.Substring(v.IndexOf('=') + 1);
+                        if (f.FieldType.IsArray && int.TryParse(value, out int n))
                         {
                             // "field=N": an array field holding N elements (blank ones past the first)
                             f.SetValue(c, BlankScene.Resize((Array)f.GetValue(c), f.FieldType, f.Name, at.go, n));
                             continue;
                         }
-                        if (x.StartsWith("@") && x.Contains(','))
+                        if (value.StartsWith("@") && value.Contains(','))
                         {
                             // "@a,@b,…": a List<> field holding the prefab's own objects in that order
                             var list = (System.Collections.IList)Activator.CreateInstance(f.FieldType);
-                            foreach (var p in x.Split(',')) list.Add(go.tr.Find(p.Substring(1)).go.GetOrAdd(f.FieldType.GetGenericArguments()[0]));
+                            foreach (var p in value.Split(',')) list.Add(go.tr.Find(p.Substring(1)).go.GetOrAdd(f.FieldType.GetGenericArguments()[0]));
                             f.SetValue(c, list);
                             continue;
                         }
-                        if (x.StartsWith("@") || x.StartsWith("res:"))
+                        if (value.StartsWith("@") || value.StartsWith("res:"))
                         {
-                            var to = x[0] == '@' ? go.tr.Find(x.Substring(1)).go : (GameObject)Load(x.Substring(4), typeof(GameObject));
-                            f.SetValue(c, f.FieldType == typeof(GameObject) ? to : (object)to.GetOrAdd(f.FieldType));
+                            var to = value[0] == '@' ? go.tr.Find(value.Substring(1)).go : (GameObject)Load(value.Substring(4), typeof(GameObject));
+                            f.SetValue(c, f.FieldType == typeof(GameObject) ? to : to.GetOrAdd(f.FieldType));
                             continue;
                         }
-                        f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, x) : Convert.ChangeType(x, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                        f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
             return go;
