@@ -255,8 +255,7 @@ public static partial class GameHost
             Console.WriteLine("host: no method " + name + " with " + args.Count + " arguments");
             return;
         }
-        ParameterInfo[] ps = m.GetParameters();
-        object[] values = ps.Select((p, i) => i < args.Count ? Arg(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+        object[] values = m.GetParameters().Select((p, i) => i < args.Count ? Arg(args[i], p.ParameterType) : p.DefaultValue).ToArray();
         object result = m.Invoke(c, values);
         if (result is IEnumerator e)
         {
