@@ -122,17 +122,17 @@ public class FirendsControls : MonoBehaviour
         item.timeTxt.text = createTime;
         item.head.overrideSprite = JhUtils.getMonseterIcon(headGid);
         //展示卡片 "¤id¤【名字】¤SW/WP"
-        string[] mid = content.Split('¤');
-        if (mid.Length == 4)
+        string[] card = content.Split('¤');
+        if (card.Length == 4)
         {
-            item.content.text = "<color=#2800FFFF>" + mid[2] + "</color>";
-            if (mid[3] == "SW")
+            item.content.text = "<color=#2800FFFF>" + card[2] + "</color>";
+            if (card[3] == "SW")
             {
-                item.btn.onClick.AddListener(() => { AppGlobal.UM.canMonsterInfo.getMonsterInfo(mid[1]); });
+                item.btn.onClick.AddListener(() => { AppGlobal.UM.canMonsterInfo.getMonsterInfo(card[1]); });
             }
-            else if (mid[3] == "WP")
+            else if (card[3] == "WP")
             {
-                item.btn.onClick.AddListener(() => { AppGlobal.UM.zhuangBeiDes.openRealZbInfo(mid[1]); });
+                item.btn.onClick.AddListener(() => { AppGlobal.UM.zhuangBeiDes.openRealZbInfo(card[1]); });
             }
         }
         else
@@ -193,27 +193,27 @@ public class FirendsControls : MonoBehaviour
     //发送按钮
     void sendMsg()
     {
-        string a = contxt.text.Trim();
-        if (a.Length < 1)
+        string msg = contxt.text.Trim();
+        if (msg.Length < 1)
         {
             AppGlobal.UM.messageRect.showMessage("请输入聊天内容");
             return;
         }
-        a = a.Replace('¤', ' ');
-        string b = JhUtils.checkZString(a);
-        if (b != null)
+        msg = msg.Replace('¤', ' ');
+        string error = JhUtils.checkZString(msg);
+        if (error != null)
         {
-            AppGlobal.UM.messageRect.showMessage(b);
+            AppGlobal.UM.messageRect.showMessage(error);
             return;
         }
         contxt.text = string.Empty;
-        sendMsgByMOS(a);
+        sendMsgByMOS(msg);
     }
 
     //展示生物或物品
     void openMonster()
     {
-        GameObject g = (GameObject)Instantiate(Resources.Load<GameObject>("dialog/chatSelectMos"));
+        GameObject g = Instantiate(Resources.Load<GameObject>("dialog/chatSelectMos"));
         g.transform.SetParent(transform, false);
     }
 
