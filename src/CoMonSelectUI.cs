@@ -19,7 +19,7 @@ public class CoMonSelectUI : MonoBehaviour
         titleTxt.text = title;
         foreach (Monsters mos in UserInfoJH.userMonsters.Values)
         {
-            Transform item = ((GameObject)Instantiate(moItem)).transform;
+            Transform item = Instantiate(moItem).transform;
             item.FindChild("img").GetComponent<Image>().overrideSprite = JhUtils.getMonseterIcon(mos.mid);
             item.FindChild("nameAndLevel").GetComponent<Text>().text = mos.name + "\n等级:" + mos.level;
             string userMoId = mos.userMoId;

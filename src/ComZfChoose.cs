@@ -51,7 +51,7 @@ public class ComZfChoose : MonoBehaviour
         JsonData data = jd["data"];
         for (int i = 0; i < data.Count; i++)
         {
-            Transform item = ((GameObject)Instantiate(zfItem)).transform;
+            Transform item = Instantiate(zfItem).transform;
             item.FindChild("name").GetComponent<Text>().text = data[i]["zName"].ToString();
             item.FindChild("des").GetComponent<Text>().text = JHJsonUtils.optionString(data[i], "des");
             string zfId = data[i]["id"].ToString();

@@ -85,7 +85,7 @@ public class EnemyBorn : MonoBehaviour
 
     void Born()
     {
-        GameObject enemy = (GameObject)Instantiate(enemyPres[Random.Range(0, enemyPres.Length)]);
+        GameObject enemy = Instantiate(enemyPres[Random.Range(0, enemyPres.Length)]);
         enemy.transform.SetParent(transform, false);
         enemy.transform.localPosition = new Vector3(1100, Random.Range(-250f, 250f), 0);
         enemys.Add(enemy);

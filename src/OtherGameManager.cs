@@ -14,11 +14,10 @@ public class OtherGameManager : MonoBehaviour
     GameObject openGame(string path)
     {
         riskGame = FindObjectOfType<RiskGame>();
-        GameObject obj = Resources.Load(path) as GameObject;
-        GameObject en = (GameObject)Instantiate(obj);
-        en.transform.SetParent(GameObject.Find("Window/dialog").transform, false);
-        en.transform.localPosition = Vector3.zero;
-        return en;
+        GameObject game = Instantiate(Resources.Load(path) as GameObject);
+        game.transform.SetParent(GameObject.Find("Window/dialog").transform, false);
+        game.transform.localPosition = Vector3.zero;
+        return game;
     }
 
     //守护战争
