@@ -104,7 +104,6 @@ public class StartTests
     [Fact]
     public void OpeningPlaysTheFirstBattleAndTheStoryThenCharacterCreation()
     {
-        // until the host builds the battle view at Window/PK, the blank PC and MC are opened by hand
         string o = Play.NewPlayer("opener01");
         Assert.Contains("/getFirstPkLogo: ", o);
         Assert.Equal("初来乍到", AppGlobal.UM.chengJiuDg.nameTxt.text);   // the reply's chengJiuJh
