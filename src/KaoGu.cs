@@ -149,6 +149,7 @@ public class KaoGu : MonoBehaviour {
         UM.pingBi.SetActive(true);
         HtppUtil toSend = new HtppUtil();
         WWWForm form = new WWWForm();
+        form.AddField("index", JHCodeUtil.Encrypt(index.ToString(), AppGlobal.MMKey));
         toSend.resultHandler += openDaoMuResult_resultHandler;
         toSend.post(AppGlobal.SERVER_IP + ServerAction.DaoMuing, form);
     }

@@ -108,6 +108,9 @@ public class DailyPlayTests
         Assert.Equal(" × 2", Play.Text("Window/dialog/kaoGu/baoTuTxt"));
         Assert.Equal(2, UserInfoJH.userWupinList["351"].count);
         Assert.DoesNotContain("/DaoMuing: ", Play.Run("call KaoGu.openDaoMu 4"));   // a dug cell
+        // the dug cell is sent, so it stays dug when the screen opens again
+        Play.Run("call UIUtilManager.setActiveForAnim @Window/dialog/kaoGu false 0 false", "open Window/dialog/kaoGu", "frames 100");
+        Assert.DoesNotContain("/DaoMuing: ", Play.Run("call KaoGu.openDaoMu 4"));
         Play.Run("call KaoGu.openDaoMu 0");
         Assert.Contains("消息: 重置成功", Play.Run("call KaoGu.reloadDaomu"));
         Assert.False(UserInfoJH.userWupinList.ContainsKey("351"));

@@ -215,7 +215,7 @@ namespace GameServer
                 case "createTLRoom": case "inTLRoom": case "tlBattle": case "tlTRRoom": case "tlReady": case "tlPk": case "exitTLRoom": case "tlReLoad": reply = Room(cookie, form, name); break;
                 case "lqHuoYueSinger": reply = Earn(cookie, Once(cookie, name, form["typeId"], "该任务奖励已领取"), "adJb"); break;
                 case "daTiMu": reply = Earn(cookie, Earn(cookie, Pick(cookie, name, form["tid"]), "jinbi"), "mingWang"); break;
-                case "getDaoMuData": case "DaoMuing": case "reloadDaoMu": reply = DaoMu(cookie, name); break;
+                case "getDaoMuData": case "DaoMuing": case "reloadDaoMu": reply = DaoMu(cookie, form, name); break;
                 case "getTianFuInfo": case "upTianFu": reply = Talent(cookie, form, name); break;
                 case "hangUpJPCW": reply = Pairing(cookie, name, Pick(cookie, name, form["MonId"])); break;
                 case "selectJiaoPeiInfo": case "QQJp": case "getBackSW": reply = Pairing(cookie, name, Entry(name)); break;
@@ -917,10 +917,12 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>考古：挖一格或重置用掉一张藏宝图（登录数据里的 351），用完后回复条目 "none"；剩余张数写入 BTcount / ct</summary>
-        JsonObject DaoMu(string cookie, string name)
+        /// <summary>考古：挖一格或重置用掉一张藏宝图（登录数据里的 351），用完后回复条目 "none"；剩余张数写入 BTcount / ct。
+        /// 挖过的格（index 从 1 起）在盘面里记为 "-1"，重置后清空</summary>
+        JsonObject DaoMu(string cookie, System.Collections.Specialized.NameValueCollection form, string name)
         {
-            Account a = Session(cookie, out _);
+            string key;
+            Account a = Session(cookie, out key);
             if (a == null) return Result("0", "请重新登录");
             a.Bought.TryGetValue("baoTu", out int used);
             int left = int.Parse(Owned("userWupin", "351")?["count"]?.ToString() ?? "0") - used;
@@ -928,10 +930,15 @@ namespace GameServer
             if (name == "getDaoMuData")
             {
                 r["BTcount"] = left.ToString();
+                for (int i = 1; i <= 9; i++)
+                    if (a.Bought.ContainsKey("dug" + i)) r["dmdata"][i - 1] = "-1";
                 return r;
             }
             if (left < 1) return (JsonObject)r["none"].DeepClone();
             a.Bought["baoTu"] = used + 1;
+            if (name == "reloadDaoMu")
+                for (int i = 1; i <= 9; i++) a.Bought.Remove("dug" + i);
+            else a.Bought["dug" + Decrypt(form["index"], key)] = 1;
             r = (JsonObject)r["ok"].DeepClone();
             r["ct"] = (left - 1).ToString();
             return r;
