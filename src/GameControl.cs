@@ -295,7 +295,8 @@ public class GameControl : MonoBehaviour {
 
     /// <summary>
     /// Rebuilds the board in place without the drop-in animation. The timer is stopped here and
-    /// restarted at the end, so no seconds pass during the rebuild.
+    /// restarted at the end, so no seconds pass during the rebuild. A timer started meanwhile (by
+    /// doStartAction or a nested rebuild) is stopped again first, so only one runs.
     /// </summary>
     IEnumerator refreshGame() {
         foreach (DiamondItem tr in diamonds) {
@@ -327,6 +328,7 @@ public class GameControl : MonoBehaviour {
         if (!checkHonAndVerticalCanClear (false)) {
             checkHaveStep ();
         }
+        CancelInvoke ("CountTime");
         InvokeRepeating("CountTime",1,1);
     }
 

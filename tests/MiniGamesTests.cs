@@ -149,6 +149,19 @@ public class MiniGamesTests
     }
 
     [Fact]
+    public void MatchThreeStartingBoardWithoutMovesIsRebuiltAndTheClockRunsOnce()
+    {
+        Play.Login();
+        Play.Run(Manager, "call OtherGameManager.openSanXiao1", "press " + Dialog + "SanXiao(Clone)/startAndExitBtn");
+        // while the board drops in: colour (r,c) = (c + 3r) % 6 + 1 leaves no move
+        foreach (DiamondItem d in GameControl.instance.diamonds) d.setColor((d.colIndex + 3 * d.rowIndex) % 6 + 1);
+        Assert.Contains("消息: 无细胞可消除,重组细胞!时间额外获得3秒", Play.Run("frames 100"));
+        int left = int.Parse(Play.Text(Dialog + "SanXiao(Clone)/leftTimeShow"));
+        Play.Run("frames 500");   // 10 s, one tick a second (two clocks would take 20)
+        Assert.InRange(left - int.Parse(Play.Text(Dialog + "SanXiao(Clone)/leftTimeShow")), 10, 11);
+    }
+
+    [Fact]
     public void ShooterKillsWithItsOwnFireTakesPropsBeatsTheBossAndUploadsTheScore()
     {
         Play.Login();
